@@ -1,0 +1,13 @@
+internal sealed class SharedInstanceHolder
+{
+    private static SharedInstanceHolder instance;
+    
+    private SharedInstanceHolder()
+    {
+    }
+    
+    internal static SharedInstanceHolder GetInstance()
+    {
+        return (instance = (instance == null) ? new SharedInstanceHolder(): instance);
+    }
+}

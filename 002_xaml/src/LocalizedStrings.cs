@@ -1,0 +1,13 @@
+using System.Resources;
+using System.Threading;
+using BRIRETO.platform1;
+using System.Globalization;
+
+/// <summary>
+/// Holds the resource manager and culture for string resources that are localized on the device.
+/// </summary>
+static class LocalizedStrings
+{
+	private static ResourceManager s_ResourceManager = new ResourceManager(AppConfig.Instance.GameAssemblyName + StringResolver.LookupString(-1662088418), AppConfig.Instance.GameAssembly);
+	private static CultureInfo s_Culture = Thread.CurrentThread.CurrentUICulture;
+}
