@@ -1,0 +1,543 @@
+// Stand-in for the Windows Phone SDK (System.Windows): the element base classes, message boxes
+// and the application object, headless. Properties keep their values, events can be raised,
+// nothing is drawn. Not the phone's code.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Threading;
+
+namespace System.Windows
+{
+    public class DependencyObject
+    {
+        private Dictionary<string, object> attached;
+
+        public Dispatcher Dispatcher
+        {
+            get { return Dispatcher.UI; }
+        }
+
+        internal DependencyObject LogicalParent { get; set; }
+
+        internal virtual IEnumerable<DependencyObject> LogicalChildren
+        {
+            get { yield break; }
+        }
+
+        internal object GetAttached(string name)
+        {
+            object value = null;
+            if (attached != null)
+            {
+                attached.TryGetValue(name, out value);
+            }
+            return value;
+        }
+
+        internal void SetAttached(string name, object value)
+        {
+            if (attached == null)
+            {
+                attached = new Dictionary<string, object>();
+            }
+            attached[name] = value;
+        }
+
+        internal static void Adopt(DependencyObject parent, object child)
+        {
+            var element = child as DependencyObject;
+            if (element != null)
+            {
+                element.LogicalParent = parent;
+            }
+        }
+    }
+
+    public enum Visibility
+    {
+        Visible,
+        Collapsed
+    }
+
+    public enum HorizontalAlignment
+    {
+        Left,
+        Center,
+        Right,
+        Stretch
+    }
+
+    public enum VerticalAlignment
+    {
+        Top,
+        Center,
+        Bottom,
+        Stretch
+    }
+
+    public enum TextWrapping
+    {
+        NoWrap,
+        Wrap
+    }
+
+    public enum TextAlignment
+    {
+        Center,
+        Left,
+        Right,
+        Justify
+    }
+
+    public enum GridUnitType
+    {
+        Auto,
+        Pixel,
+        Star
+    }
+
+    public struct Thickness
+    {
+        public Thickness(double uniform) : this(uniform, uniform, uniform, uniform)
+        {
+        }
+
+        public Thickness(double left, double top, double right, double bottom) : this()
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public double Left { get; set; }
+
+        public double Top { get; set; }
+
+        public double Right { get; set; }
+
+        public double Bottom { get; set; }
+    }
+
+    public struct GridLength
+    {
+        public GridLength(double value, GridUnitType type) : this()
+        {
+            Value = value;
+            GridUnitType = type;
+        }
+
+        public static GridLength Auto
+        {
+            get { return new GridLength(1, GridUnitType.Auto); }
+        }
+
+        public double Value { get; private set; }
+
+        public GridUnitType GridUnitType { get; private set; }
+    }
+
+    public struct Duration
+    {
+        public Duration(TimeSpan timeSpan) : this()
+        {
+            TimeSpan = timeSpan;
+        }
+
+        public TimeSpan TimeSpan { get; private set; }
+    }
+
+    public sealed class PropertyPath
+    {
+        public PropertyPath(string path, params object[] pathParameters)
+        {
+            Path = path;
+        }
+
+        public string Path { get; private set; }
+    }
+
+    public class Style
+    {
+    }
+
+    public sealed class ResourceDictionary : Dictionary<object, object>
+    {
+    }
+
+    public class RoutedEventArgs : EventArgs
+    {
+        public object OriginalSource { get; set; }
+    }
+
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class UIElement : DependencyObject
+    {
+        private double opacity = 1;
+
+        public Visibility Visibility { get; set; }
+
+        public double Opacity
+        {
+            get { return opacity; }
+            set { opacity = value; }
+        }
+
+        public event EventHandler<GestureEventArgs> Tap;
+
+        public event EventHandler<GestureEventArgs> DoubleTap;
+
+        public event KeyEventHandler KeyDown;
+
+        public event KeyEventHandler KeyUp;
+
+        public event RoutedEventHandler GotFocus;
+
+        public event RoutedEventHandler LostFocus;
+
+        public event MouseButtonEventHandler MouseLeftButtonUp;
+
+        public event MouseButtonEventHandler MouseLeftButtonDown;
+
+        internal void RaiseTap(bool doubleTap)
+        {
+            var handler = doubleTap ? DoubleTap : Tap;
+            if (handler != null)
+            {
+                handler(this, new GestureEventArgs());
+            }
+            var mouse = MouseLeftButtonUp;
+            if (!doubleTap && mouse != null)
+            {
+                mouse(this, new MouseButtonEventArgs());
+            }
+        }
+
+        internal void RaiseKeyDown(KeyEventArgs e)
+        {
+            var handler = KeyDown;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+        }
+
+        internal void RaiseFocus(bool got)
+        {
+            var handler = got ? GotFocus : LostFocus;
+            if (handler != null)
+            {
+                handler(this, new RoutedEventArgs { OriginalSource = this });
+            }
+        }
+    }
+
+    public class FrameworkElement : UIElement
+    {
+        private Dictionary<string, object> nameScope;
+        private bool loaded;
+
+        public string Name { get; set; }
+
+        public object DataContext { get; set; }
+
+        public object Tag { get; set; }
+
+        public double Width { get; set; }
+
+        public double Height { get; set; }
+
+        public Thickness Margin { get; set; }
+
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+
+        public VerticalAlignment VerticalAlignment { get; set; }
+
+        public Style Style { get; set; }
+
+        public XmlLanguage Language { get; set; }
+
+        public DependencyObject Parent
+        {
+            get { return LogicalParent; }
+        }
+
+        public ResourceDictionary Resources { get; set; }
+
+        public event RoutedEventHandler Loaded;
+
+        public event RoutedEventHandler Unloaded;
+
+        public virtual void OnApplyTemplate()
+        {
+        }
+
+        public object FindName(string name)
+        {
+            for (DependencyObject scope = this; scope != null; scope = scope.LogicalParent)
+            {
+                var element = scope as FrameworkElement;
+                object found;
+                if (element != null && element.nameScope != null && element.nameScope.TryGetValue(name, out found))
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        internal void RegisterName(string name, object value)
+        {
+            if (nameScope == null)
+            {
+                nameScope = new Dictionary<string, object>();
+            }
+            nameScope[name] = value;
+        }
+
+        /// <summary>Raises Loaded on this element and its tree, once while it stays attached.</summary>
+        internal static void RaiseLoaded(DependencyObject root)
+        {
+            var element = root as FrameworkElement;
+            if (element != null && !element.loaded)
+            {
+                element.loaded = true;
+                var handler = element.Loaded;
+                if (handler != null)
+                {
+                    handler(element, new RoutedEventArgs { OriginalSource = element });
+                }
+            }
+            foreach (var child in new List<DependencyObject>(root.LogicalChildren))
+            {
+                RaiseLoaded(child);
+            }
+        }
+
+        internal static void RaiseUnloaded(DependencyObject root)
+        {
+            var element = root as FrameworkElement;
+            if (element != null && element.loaded)
+            {
+                element.loaded = false;
+                var handler = element.Unloaded;
+                if (handler != null)
+                {
+                    handler(element, new RoutedEventArgs { OriginalSource = element });
+                }
+            }
+            foreach (var child in new List<DependencyObject>(root.LogicalChildren))
+            {
+                RaiseUnloaded(child);
+            }
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class TemplateVisualStateAttribute : Attribute
+    {
+        public string Name { get; set; }
+
+        public string GroupName { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class TemplatePartAttribute : Attribute
+    {
+        public string Name { get; set; }
+
+        public Type Type { get; set; }
+    }
+
+    public class VisualStateManager : DependencyObject
+    {
+        public static bool GoToState(Control control, string stateName, bool useTransitions)
+        {
+            control.SetAttached("VisualState", stateName);
+            return true;
+        }
+    }
+
+    public enum MessageBoxResult
+    {
+        None = 0,
+        OK = 1,
+        Cancel = 2,
+        Yes = 6,
+        No = 7
+    }
+
+    public enum MessageBoxButton
+    {
+        OK = 0,
+        OKCancel = 1
+    }
+
+    /// <summary>The device's message box: the text is shown (recorded) and the device answers.</summary>
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText)
+        {
+            return Show(messageBoxText, string.Empty, MessageBoxButton.OK);
+        }
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
+        {
+            return WindowsPhone.Device.ShowMessageBox(messageBoxText, caption, button);
+        }
+    }
+
+    public sealed class StartupEventArgs : EventArgs
+    {
+    }
+
+    public class ApplicationUnhandledExceptionEventArgs : EventArgs
+    {
+        public ApplicationUnhandledExceptionEventArgs(Exception exception)
+        {
+            ExceptionObject = exception;
+        }
+
+        public Exception ExceptionObject { get; private set; }
+
+        public bool Handled { get; set; }
+    }
+
+    public class Application
+    {
+        private static Application current;
+        private UIElement rootVisual;
+
+        public Application()
+        {
+            current = this;
+            Resources = new ResourceDictionary();
+            ApplicationLifetimeObjects = new List<object>();
+        }
+
+        public static Application Current
+        {
+            get { return current; }
+        }
+
+        public ResourceDictionary Resources { get; private set; }
+
+        public IList<object> ApplicationLifetimeObjects { get; private set; }
+
+        public UIElement RootVisual
+        {
+            get { return rootVisual; }
+            set
+            {
+                rootVisual = value;
+                if (value != null)
+                {
+                    FrameworkElement.RaiseLoaded(value);
+                }
+            }
+        }
+
+        public event EventHandler<StartupEventArgs> Startup;
+
+        public event EventHandler Exit;
+
+        public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
+
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+            global::WindowsPhone.XamlLoader.Load(component, resourceLocator);
+        }
+
+        internal void RaiseStartup()
+        {
+            var handler = Startup;
+            if (handler != null)
+            {
+                handler(this, new StartupEventArgs());
+            }
+        }
+
+        internal void RaiseExit()
+        {
+            var handler = Exit;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>Offers an exception to the app's handler; true when the app handled it.</summary>
+        internal bool OfferUnhandled(Exception e)
+        {
+            var handler = UnhandledException;
+            if (handler == null)
+            {
+                return false;
+            }
+            var args = new ApplicationUnhandledExceptionEventArgs(e);
+            handler(this, args);
+            return args.Handled;
+        }
+    }
+}
+
+namespace System.Windows.Markup
+{
+    public sealed class XmlLanguage
+    {
+        private XmlLanguage(string tag)
+        {
+            IetfLanguageTag = tag;
+        }
+
+        public string IetfLanguageTag { get; private set; }
+
+        public static XmlLanguage GetLanguage(string ietfLanguageTag)
+        {
+            return new XmlLanguage(ietfLanguageTag);
+        }
+    }
+
+    public class XamlParseException : Exception
+    {
+        public XamlParseException(string message) : base(message)
+        {
+        }
+    }
+}
+
+namespace System.Windows.Ink
+{
+    /// <summary>Placeholder: the code imports this namespace and uses none of its types.</summary>
+    public sealed class Stroke
+    {
+    }
+}
+
+namespace System.Windows.Documents
+{
+    /// <summary>Placeholder: the code imports this namespace and uses none of its types.</summary>
+    public sealed class LineBreak
+    {
+    }
+}
+
+namespace System.Windows.Resources
+{
+    /// <summary>Placeholder: the code imports this namespace and uses none of its types.</summary>
+    public sealed class StreamResourceInfo
+    {
+    }
+}
+
+namespace System.Device.Location
+{
+    /// <summary>Placeholder: the code imports this namespace and uses none of its types.</summary>
+    public sealed class GeoCoordinate
+    {
+    }
+}
