@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using WindowsPhone;
 
 namespace Tests
@@ -16,15 +17,24 @@ namespace Tests
             System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
         }
 
+        private readonly SynchronizationContext testContext = SynchronizationContext.Current;
+
         protected PhoneTest()
         {
             Device.Reset();
-            Device.Attach();
+        }
+
+        /// <summary>Runs the action as the phone's UI thread does, then pumps the UI dispatcher until idle.</summary>
+        protected static void OnPhone(Action action)
+        {
+            Device.Dispatcher.BeginInvoke(action);
+            Device.RunUntilIdle();
         }
 
         public void Dispose()
         {
             Device.Reset();
+            SynchronizationContext.SetSynchronizationContext(testContext);
         }
     }
 }

@@ -8,7 +8,7 @@ internal sealed class ChangePCPinDialogHost
         {
             dialog = new FensaTec.UI.ChangePCPin();
         }
-        FensaTec.FensaTecAPI.GetSharedInstance().ActiveWindow(dialog);
+        FensaTec.FensaTecAPI.GetSharedInstance().ActiveWindow = dialog;
         
         return dialog;
     }

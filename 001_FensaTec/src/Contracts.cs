@@ -6,6 +6,15 @@ internal interface IStatusChecker
     bool IsEnabled();
 }
 
+/// <summary>
+/// A window whose text input may hold the focus: the back key first gives the focus up.
+/// </summary>
+internal interface IFocusTracker
+{
+    bool IsNavigationBlocked();
+    void CloseFensatecBusy();
+}
+
 internal interface IRefreshable
 {
     void Refresh();

@@ -45,7 +45,7 @@ internal sealed class IsolatedSettingsStore : IValueStore
         return false;
     }
 
-	public bool GetValue( string key ){
+	public bool ContainsKey( string key ){
         try {
             IsolatedStorageSettings settings = IsolatedStorageSettings.ApplicationSettings;
             if( settings.Contains( key ) ) {

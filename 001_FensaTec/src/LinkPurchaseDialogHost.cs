@@ -13,7 +13,7 @@ internal sealed class LinkPurchaseDialogHost
             dialog.SetParentWindow(parentWindow);
         }
         
-        FensaTec.FensaTecAPI.GetSharedInstance().ActiveWindow(dialog);
+        FensaTec.FensaTecAPI.GetSharedInstance().ActiveWindow = dialog;
 
         return dialog;
     }

@@ -5,8 +5,10 @@ using System.Data.Linq;
 [Table]
 internal sealed class LocalRecord : INotifyPropertyChanged, INotifyPropertyChanging
 {
+    [Column(IsVersion = true)]
     private Binary _data;
     private string _key;
+    [Column]
     private string _value;
 
     public LocalRecord()

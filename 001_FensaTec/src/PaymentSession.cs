@@ -5,16 +5,25 @@ using System.ComponentModel;
 [Table]
 internal sealed class PaymentSession : INotifyPropertyChanged, INotifyPropertyChanging
 {
+    [Column(IsVersion = true)]
     private System.Data.Linq.Binary version;
 
     private string code;
+    [Column]
     private string reference;
+    [Column]
     private string status;
+    [Column]
     private double amount;
+    [Column]
     private string currency;
+    [Column]
     private string note = string.Empty;
+    [Column]
     private long expirySeconds;
+    [Column]
     private string secret;
+    [Column]
     private long timestamp;
 
     public PaymentSession()
@@ -129,6 +138,7 @@ internal sealed class PaymentSession : INotifyPropertyChanged, INotifyPropertyCh
         }
     }
     
+    [Column]
     private string merchant;
     
     internal string GetMerchant()
@@ -141,6 +151,7 @@ internal sealed class PaymentSession : INotifyPropertyChanged, INotifyPropertyCh
         this.merchant = value;
     }
     
+    [Column]
     private string account;
     
     internal string GetAccount()

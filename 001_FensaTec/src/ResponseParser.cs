@@ -161,6 +161,7 @@ internal sealed class ResponseParser
                 {
                     session.SetSecret((string)value[StringLookup.Lookup(1289522043)]);
                     session.SetExpirySeconds(System.Convert.ToInt32((string)value[StringLookup.Lookup(1289521857)]));
+                    session.SetTimestamp(System.DateTime.Now.AddSeconds(session.GetExpirySeconds()).ToFileTimeUtc());
                 }
                 
                 sessions.Add(session);

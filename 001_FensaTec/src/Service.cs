@@ -8,6 +8,7 @@ using System.Text;
 using FensaTec;
 using System.Text.RegularExpressions;
 using FensaTec.Model;
+using FensaTec.DBA;
 using System.IO;
 using FensaTec.Resources;
 using System.Security.Cryptography;
@@ -178,7 +179,7 @@ internal sealed class ServiceHelper
                 case Constants.ERROR_Code_GOOGLE_LOGIN_FAILED:
                     return GeneralResources.FensaTec_ERROR_GOOGLE_LOGIN_FAILED;
                 case Constants.ERROR_Code_204:
-                    return GeneralResources.FensaTec_ERROR_107;
+                    return GeneralResources.FensaTec_ERROR_204;
                 case Constants.ERROR_Code_304:
                     return GeneralResources.FensaTec_Email_Check_Error;
             }
@@ -197,6 +198,7 @@ internal sealed class ServiceHelper
                 if (null == jsonResult)
                 {
                     FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.GENERAL_ERROR, FensaTec.Resources.GeneralResources.FensaTec_ERROR_Connection);
+                    return false;
                 }
 
                 if (jsonResult is Error)
@@ -574,8 +576,7 @@ internal sealed class ServiceHelper
             {
                 p.SetTimestamp(DateTime.Now.AddSeconds((double)p.GetExpirySeconds()).ToFileTimeUtc());
             }
-            cryptography.WriteSecureText(p);
-            cryptography.ReadSecureText();
+            cryptography.SubmitAuthority(p);
         }
     }
 }

@@ -8,7 +8,7 @@ internal sealed class TransactionLimitDialogHost
         {
             dialog = new FensaTec.UI.ChangeTransactionLimit();
         }
-        FensaTec.FensaTecAPI.GetSharedInstance().ActiveWindow(dialog);
+        FensaTec.FensaTecAPI.GetSharedInstance().ActiveWindow = dialog;
         
         return dialog;    
     }

@@ -8,7 +8,7 @@ internal sealed class TurnOffPCDialogHost
         {
             dialog = new FensaTec.UI.TurnOffPC();
         }
-        FensaTec.FensaTecAPI.GetSharedInstance().ActiveWindow(dialog);
+        FensaTec.FensaTecAPI.GetSharedInstance().ActiveWindow = dialog;
         
         return dialog;
     }

@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls.Primitives;
@@ -498,7 +499,7 @@ namespace System.Windows.Controls
             set
             {
                 itemsSource = value;
-                OnItemsChanged();
+                OnItemsChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             }
         }
 
@@ -510,7 +511,7 @@ namespace System.Windows.Controls
 
         public DataTemplate ItemTemplate { get; set; }
 
-        internal virtual void OnItemsChanged()
+        protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
         }
 
@@ -633,7 +634,7 @@ namespace System.Windows.Controls.Primitives
 
         public event SelectionChangedEventHandler SelectionChanged;
 
-        internal override void OnItemsChanged()
+        protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
             selectedIndex = -1;
         }

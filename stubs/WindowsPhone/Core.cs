@@ -14,6 +14,7 @@ namespace System.Windows
     public class DependencyObject
     {
         private Dictionary<string, object> attached;
+        private List<KeyValuePair<System.Reflection.PropertyInfo, string>> bindings;
 
         public Dispatcher Dispatcher
         {
@@ -44,6 +45,44 @@ namespace System.Windows
                 attached = new Dictionary<string, object>();
             }
             attached[name] = value;
+        }
+
+        /// <summary>A one-way {Binding Path}: the property follows the path on the nearest DataContext.</summary>
+        internal void AddBinding(System.Reflection.PropertyInfo property, string path)
+        {
+            if (bindings == null)
+            {
+                bindings = new List<KeyValuePair<System.Reflection.PropertyInfo, string>>();
+            }
+            bindings.Add(new KeyValuePair<System.Reflection.PropertyInfo, string>(property, path));
+            UpdateBindings(this);
+        }
+
+        /// <summary>Re-reads the bindings of this element and of its tree.</summary>
+        internal static void UpdateBindings(DependencyObject root)
+        {
+            if (root.bindings != null)
+            {
+                object source = null;
+                for (var scope = root; scope != null && source == null; scope = scope.LogicalParent)
+                {
+                    var element = scope as FrameworkElement;
+                    source = element == null ? null : element.DataContext;
+                }
+                foreach (var binding in root.bindings)
+                {
+                    object value = source;
+                    foreach (var part in binding.Value.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        value = value == null ? null : value.GetType().GetProperty(part).GetValue(value);
+                    }
+                    binding.Key.SetValue(root, value);
+                }
+            }
+            foreach (var child in new List<DependencyObject>(root.LogicalChildren))
+            {
+                UpdateBindings(child);
+            }
         }
 
         internal static void Adopt(DependencyObject parent, object child)
@@ -243,7 +282,17 @@ namespace System.Windows
 
         public string Name { get; set; }
 
-        public object DataContext { get; set; }
+        private object dataContext;
+
+        public object DataContext
+        {
+            get { return dataContext; }
+            set
+            {
+                dataContext = value;
+                UpdateBindings(this);
+            }
+        }
 
         public object Tag { get; set; }
 

@@ -175,6 +175,12 @@ namespace WindowsPhone
             {
                 throw new XamlParseException("Unknown member " + name + " on " + type.Name);
             }
+            var binding = attribute.Value.StartsWith("{Binding", StringComparison.Ordinal) ? attribute.Value.Trim('{', '}').Substring("Binding".Length).Trim() : null;
+            if (binding != null && target is DependencyObject)
+            {
+                ((DependencyObject)target).AddBinding(property, binding.StartsWith("Path=", StringComparison.Ordinal) ? binding.Substring(5) : binding);
+                return;
+            }
             var converted = Value(attribute.Value, property.PropertyType);
             if (converted != Skip)
             {

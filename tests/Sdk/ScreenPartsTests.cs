@@ -13,8 +13,7 @@ namespace Tests.Sdk
             var bar = new ProgressBar { LoadingText = "Loading" };
             var window = new ChildWindow { Content = bar };
 
-            window.Show();
-            Device.RunUntilIdle();
+            OnPhone(window.Show);
 
             Assert.Equal("Loading", bar.LoadingTextBlock.Text);
             Assert.Same(bar.LoadingTextBlock, bar.FindName("LoadingTextBlock"));

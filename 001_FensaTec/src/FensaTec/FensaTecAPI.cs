@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
+using FensaTec.DBA;
 using FensaTec.Model;
 using FensaTec.Resources;
 using FensaTec.UI;
@@ -177,6 +178,8 @@ namespace FensaTec
         {
             try
             {
+                bool firstStart = _instance == null;
+
                 if (client != null)
                 {
                     if (Client != null)
@@ -209,7 +212,7 @@ namespace FensaTec
                 }
 
 
-                if (_instance == null)
+                if (firstStart)
                 {
                     lock (lock1)
                     {
@@ -350,7 +353,7 @@ namespace FensaTec
                     }
                     ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint27, new Dictionary<string, string>(), GetParentalStatusCompleted, null);
 
-                    DashboardHolder.Instance(null).Show();
+                    DashboardHolder.GetInstance(null).Show();
                 }
                 else
                 {
@@ -386,7 +389,7 @@ namespace FensaTec
             {
                 using (var database = new LocalStore())
                 {
-                    var transactions = database.GetFensaTecData();
+                    var transactions = database.GetAllFensaTecData();
                     foreach (var transaction in transactions)
                     {
                         database.DeleteFensaTecDataByProductID(transaction);
@@ -425,10 +428,10 @@ namespace FensaTec
             {
                 if (FensaTecAPI.GetSharedInstance().windowStack != null && FensaTecAPI.GetSharedInstance().windowStack.Count > 0)
                 {
-                    if (((IFocusTracker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).MathBackKey())
+                    if (((IFocusTracker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).IsNavigationBlocked())
                     {
                         e.Cancel = true;
-                        ((IFocusTracker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).MathBackKey();
+                        ((IFocusTracker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).CloseFensatecBusy();
 
                         return;
 
@@ -601,7 +604,7 @@ namespace FensaTec
                         FensaTecAPI.GetSharedInstance().ParentUser.Status = parentalControl.Status.ToString().ToLower();
                     }
 
-                    DashboardHolder.Instance(null).Refresh();
+                    DashboardHolder.GetInstance(null).Refresh();
 
                     return;
                 }
@@ -666,12 +669,7 @@ namespace FensaTec
                     {
                         var fensatecResponseArray = ResponseParser.ParseSessions(e.Result);
 
-                        foreach (var item in fensatecResponseArray)
-                        {
-                            database.SubmitAuthority(item);
-                        }
-
-                        if (fensatecResponseArray != null)
+                        if (fensatecResponseArray != null && fensatecResponseArray.Count > 0)
                         {
                             var account = fensatecResponseArray.First().GetAccount();
 
@@ -692,6 +690,11 @@ namespace FensaTec
                                 {
                                     FensaTecAPI.ClearProductIds();
                                 }
+                            }
+
+                            foreach (var item in fensatecResponseArray)
+                            {
+                                database.SubmitAuthority(item);
                             }
 
                             var defaultAuthority = new LocalRecord();

@@ -1128,5 +1128,77 @@ namespace FensaTec.Resources {
                 return ResourceManager.GetString("FensaTec_WebPay_PayPal_Heading", culture);
             }
         }
+        
+        public static string FensaTec_Char_Clear {
+            get {
+                return ResourceManager.GetString("FensaTec_Char_Clear", culture);
+            }
+        }
+        
+        public static string FensaTec_Char_Remove {
+            get {
+                return ResourceManager.GetString("FensaTec_Char_Remove", culture);
+            }
+        }
+        
+        public static string FensaTec_Notice_OK_ButtonText {
+            get {
+                return ResourceManager.GetString("FensaTec_Notice_OK_ButtonText", culture);
+            }
+        }
+        
+        public static string FensaTec_Notice_Text {
+            get {
+                return ResourceManager.GetString("FensaTec_Notice_Text", culture);
+            }
+        }
+        
+        public static string FensaTec_Text_Protocol_Close {
+            get {
+                return ResourceManager.GetString("FensaTec_Text_Protocol_Close", culture);
+            }
+        }
+        
+        public static string FensaTec_Text_Protocol_ConfirmChirpPaypal {
+            get {
+                return ResourceManager.GetString("FensaTec_Text_Protocol_ConfirmChirpPaypal", culture);
+            }
+        }
+        
+        public static string FensaTec_Text_Protocol_ConfirmPaypal {
+            get {
+                return ResourceManager.GetString("FensaTec_Text_Protocol_ConfirmPaypal", culture);
+            }
+        }
+        
+        public static string FensaTec_Text_Protocol_Exception {
+            get {
+                return ResourceManager.GetString("FensaTec_Text_Protocol_Exception", culture);
+            }
+        }
+        
+        public static string FensaTec_Text_Protocol_Purchase_Not_Completed {
+            get {
+                return ResourceManager.GetString("FensaTec_Text_Protocol_Purchase_Not_Completed", culture);
+            }
+        }
+        
+        public static string FensaTec_Text_URL_Complete_Purchase {
+            get {
+                return ResourceManager.GetString("FensaTec_Text_URL_Complete_Purchase", culture);
+            }
+        }
+        
+        public static string FensaTec_Text_URL_Confirm_Purchase {
+            get {
+                return ResourceManager.GetString("FensaTec_Text_URL_Confirm_Purchase", culture);
+            }
+        }
+        
+        public static string FensaTec_Text_URL_Upgrade_Purchase {
+            get {
+                return ResourceManager.GetString("FensaTec_Text_URL_Upgrade_Purchase", culture);
+            }
+        }
     }
 }

@@ -41,7 +41,7 @@ namespace FensaTec.UI
 
             // The sandbox logo is shown only when the environment string equals the SANDBOX name
             // exactly; any other value hides it.
-            if (FensaTecAPI.Environment() == Environment.SANDBOX.ToString())
+            if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
                 this.sandboxLogo.Visibility = System.Windows.Visibility.Visible;
             }
@@ -108,7 +108,7 @@ namespace FensaTec.UI
         /// </summary>
         protected override void OnOpened()
         {
-            User myUser = FensaTecAPI.GetSharedInstance().ParentUser();
+            User myUser = FensaTecAPI.GetSharedInstance().ParentUser;
             if (myUser.Email != null && myUser.Email != String.Empty)
             {
                 this.titleText.Text = GeneralResources.FensaTec_Change_Pin_Text;
@@ -132,7 +132,7 @@ namespace FensaTec.UI
             // The page's app bar is swapped in only when this window is on the shared window
             // stack; otherwise the page keeps the bar it had.
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this))
-                ((PhoneApplicationPage)FensaTecAPI.Client()).ApplicationBar = Movendappbar;
+                ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = Movendappbar;
             base.OnOpened();
         }
 
@@ -189,7 +189,7 @@ namespace FensaTec.UI
         /// <param name="e">The data for the event.</param>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            ((PhoneApplicationPage)FensaTecAPI.Client()).ApplicationBar = null;
+            ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = null;
             // Only a dialog left without finishing reopens the screen before it: the dashboard in
             // change mode, the setup intro in setup mode. The current PIN box's visibility is used
             // as the mode flag.
@@ -255,7 +255,7 @@ namespace FensaTec.UI
         private void DoPCSet()
         {
             // Read before validation so the mode test below uses the same user as OnOpened.
-            User myUser = FensaTecAPI.GetSharedInstance().ParentUser();
+            User myUser = FensaTecAPI.GetSharedInstance().ParentUser;
 
             // Clears the focus lock first, so after a failed check the cancel button leaves at
             // once.
@@ -373,7 +373,7 @@ namespace FensaTec.UI
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
 
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
             else
@@ -389,7 +389,7 @@ namespace FensaTec.UI
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
 
             }

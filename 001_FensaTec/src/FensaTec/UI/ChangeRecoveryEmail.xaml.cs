@@ -43,7 +43,7 @@ namespace FensaTec.UI
 
             // The sandbox logo is shown only when the environment string equals the SANDBOX name
             // exactly.
-            if (FensaTecAPI.Environment() == Environment.SANDBOX.ToString())
+            if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
                 this.sandboxLogo.Visibility = System.Windows.Visibility.Visible;
             }
@@ -106,7 +106,7 @@ namespace FensaTec.UI
         /// <param name="e">Event data for the event.</param>
         protected override void OnOpened()
         {
-            User myUser = FensaTecAPI.GetSharedInstance().ParentUser();
+            User myUser = FensaTecAPI.GetSharedInstance().ParentUser;
             // A non-empty e-mail on the parent means change mode, with the current PIN asked for
             // and checked; an empty or null one means step two of first-time setup.
             if (myUser.Email != null && myUser.Email != String.Empty)
@@ -131,7 +131,7 @@ namespace FensaTec.UI
 
             // The app bar goes on the page only while this window is on the shared window stack.
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this))
-                ((PhoneApplicationPage)FensaTecAPI.Client()).ApplicationBar = this.Movendappbar;
+                ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = this.Movendappbar;
 
             base.OnOpened();
         }
@@ -187,7 +187,7 @@ namespace FensaTec.UI
         /// <param name="e">The data for the event.</param>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            ((PhoneApplicationPage)FensaTecAPI.Client()).ApplicationBar = null;
+            ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = null;
             // Only a dialog left without finishing reopens the screen before it: the dashboard in
             // change mode, the PIN step in setup. The PIN box's visibility is the mode flag.
             if (!IsCompleted())
@@ -221,7 +221,7 @@ namespace FensaTec.UI
                 CloseFensatecBusy();
                 return;
             }
-            ((PhoneApplicationPage)FensaTecAPI.Client()).ApplicationBar = null;
+            ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = null;
             // Unlike the PIN dialog, nothing is reopened here; that is left to OnClosing, which
             // reopens the previous screen because the completed flag is false.
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
@@ -246,7 +246,7 @@ namespace FensaTec.UI
             CloseFensatecBusy();
             if (GetValidation())
             {
-                User myUser = FensaTecAPI.GetSharedInstance().ParentUser();
+                User myUser = FensaTecAPI.GetSharedInstance().ParentUser;
 
                 // Change mode sends the current PIN and new e-mail to the server; setup mode
                 // stores the e-mail only in the local model and moves to the transaction limit
@@ -346,7 +346,7 @@ namespace FensaTec.UI
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
             else
@@ -362,7 +362,7 @@ namespace FensaTec.UI
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
         }

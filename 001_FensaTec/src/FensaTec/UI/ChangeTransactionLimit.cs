@@ -137,8 +137,8 @@ namespace FensaTec.UI
             this.InitializeComponents();
 
             // The environment is compared as a string, so the logo only shows when
-            // FensaTecAPI.Environment() returns exactly the text of Environment.SANDBOX.
-            if (FensaTecAPI.Environment() == Environment.SANDBOX.ToString())
+            // FensaTecAPI.Environment returns exactly the text of Environment.SANDBOX.
+            if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
                 this.SandboxIndicator.Visibility = System.Windows.Visibility.Visible;
             }
@@ -222,7 +222,7 @@ namespace FensaTec.UI
             // A parent user with a non-empty email is treated as already set up and must confirm
             // with the parent password; otherwise the screen acts as a step in the setup flow and
             // no password is asked for.
-            User user = FensaTecAPI.GetSharedInstance().ParentUser();
+            User user = FensaTecAPI.GetSharedInstance().ParentUser;
 
             if (user.Email != null && user.Email != string.Empty)
             {
@@ -244,7 +244,7 @@ namespace FensaTec.UI
             // Only a Child Window on the window stack sets the ApplicationBar.            
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this))
             {
-                ((PhoneApplicationPage)FensaTecAPI.Client()).ApplicationBar = (IApplicationBar)changeTransactionLimitBar;
+                ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = (IApplicationBar)changeTransactionLimitBar;
             }            
                         
             // The password box is cleared on each open so that a password typed on an earlier
@@ -370,7 +370,7 @@ namespace FensaTec.UI
             // screen.
             SetSubmitting(true);
 
-            User user = FensaTecAPI.GetSharedInstance().ParentUser();
+            User user = FensaTecAPI.GetSharedInstance().ParentUser;
 
             if (user.Email != null && user.Email != string.Empty)
             {
@@ -495,7 +495,7 @@ namespace FensaTec.UI
                 {   // Close up FensaTec and go back to app screen
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
 
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
             else
@@ -512,7 +512,7 @@ namespace FensaTec.UI
                     // Close up FensaTec and go back to app screen
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
 
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
         }
@@ -535,12 +535,12 @@ namespace FensaTec.UI
                     // dashboard still opens.
                     if (NewPC != null)
                     {
-                        FensaTecAPI.GetSharedInstance().ParentUser().Email = NewPC.ParentEmail;
+                        FensaTecAPI.GetSharedInstance().ParentUser.Email = NewPC.ParentEmail;
 
-                        FensaTecAPI.GetSharedInstance().ParentUser().Status = NewPC.Status.ToString();
+                        FensaTecAPI.GetSharedInstance().ParentUser.Status = NewPC.Status.ToString();
                     }
 
-                    DashboardHolder.CreateParentalControlScreen(null).Show();
+                    DashboardHolder.GetInstance(null).Show();
                 }
             }
             else
@@ -555,7 +555,7 @@ namespace FensaTec.UI
                     // Close up FensaTec and go back to app screen
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
 
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
         }
@@ -575,7 +575,7 @@ namespace FensaTec.UI
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
 
-            ((PhoneApplicationPage)FensaTecAPI.Client()).ApplicationBar = null;
+            ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = null;
 
             // When the user leaves without submitting, a hidden password box means setup is in
             // progress, so the flow goes back to the recovery email step; in every other case the
@@ -589,14 +589,14 @@ namespace FensaTec.UI
                 else
                 {
                     // Show Parent Control screen
-                    DashboardHolder.CreateParentalControlScreen(null).Show();
+                    DashboardHolder.GetInstance(null).Show();
                 }
 
             }
             else
             {
                 // Show Parent Control screen
-                DashboardHolder.CreateParentalControlScreen(null).Show();
+                DashboardHolder.GetInstance(null).Show();
             }
 
             // The flag is reset here so the next opening of this instance starts out not
@@ -643,6 +643,16 @@ namespace FensaTec.UI
             // Put focus on form so that the Password Box Loses Its Focus
             base.Focus();
             SetPinFocused(false);
+        }
+
+        bool IFocusTracker.IsNavigationBlocked()
+        {
+            return HasFocusedInput();
+        }
+
+        void IFocusTracker.CloseFensatecBusy()
+        {
+            ClearInputFocus();
         }
 
         private void oldPinPasswordBox_GotFocus(object sender, RoutedEventArgs e)

@@ -71,7 +71,7 @@ namespace FensaTec.UI
             // because the request's callbacks use ProgressBar and EmailText.
             this.InitializeComponents();
 
-            if (FensaTecAPI.Environment() == Environment.SANDBOX.ToString())
+            if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
                 this.SandboxIndicator.Visibility = System.Windows.Visibility.Visible;
             }
@@ -149,13 +149,13 @@ namespace FensaTec.UI
 
                 if (ResponseSuccessful)
                 {
-                    EmailText.Text = FensaTecAPI.GetSharedInstance().ParentUser().Email;
+                    EmailText.Text = FensaTecAPI.GetSharedInstance().ParentUser.Email;
                 }
                 else
                 {
                     base.Close();
 
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
             else
@@ -171,7 +171,7 @@ namespace FensaTec.UI
                 {
                     base.Close();
 
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
         }

@@ -12,6 +12,7 @@ using System.IO.IsolatedStorage;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using FensaTec.DBA;
 using FensaTec.Resources;
 
 namespace FensaTec.UI
@@ -28,7 +29,7 @@ namespace FensaTec.UI
             InitializeComponent();
             this.purchaseType = PVPurchaseType;
             this.parentPage = PVShownWindow;
-            if (FensaTecAPI.Environment() == Environment.SANDBOX.ToString())
+            if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
                 this.sandboxLogo.Visibility = System.Windows.Visibility.Visible;
             }
@@ -111,14 +112,14 @@ namespace FensaTec.UI
             // set this app bar in main page
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this))
             {
-                ((PhoneApplicationPage)(FensaTecAPI.Client())).ApplicationBar = PVLoginPageAppBar;
+                ((PhoneApplicationPage)(FensaTecAPI.Client)).ApplicationBar = PVLoginPageAppBar;
                 SystemTray.IsVisible = false;
             }
 
             // Fields are cleared on every open, then the email is refilled from the current user
             // or, failing that, from the stored record.
             ClearFields();
-            User account = FensaTecAPI.GetSharedInstance().CurrentUser();
+            User account = FensaTecAPI.GetSharedInstance().CurrentUser;
             if (account.Email != null && account.Email != String.Empty)
             {
                 emailTextBox.Text = account.Email;
@@ -128,11 +129,11 @@ namespace FensaTec.UI
                 // address as the text box.
                 using (LocalStore prefMgr = new LocalStore())
                 {
-                    LocalRecord pref = prefMgr.GetValue(SecureConfig.ConfigStringC);
+                    LocalRecord pref = prefMgr.GetAuthority(SecureConfig.ConfigStringC);
                     if (pref != null)
                     {
                         emailTextBox.Text = pref.GetNote();
-                        FensaTecAPI.GetSharedInstance().CurrentUser().Email = pref.GetNote();
+                        FensaTecAPI.GetSharedInstance().CurrentUser.Email = pref.GetNote();
                     }
                 }
             }
@@ -187,22 +188,22 @@ namespace FensaTec.UI
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
             if (GetEntryMode() == DialogKind.LOGIN_FROM_PURCHASE_SCREEN)
             {
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
             }
 
             if (GetEntryMode() == DialogKind.LOGIN)
             {
-                PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct()).Show();
+                PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct).Show();
             }
 
             if (GetEntryMode() == DialogKind.LOGIN_FROM_CONSUMER_BALANCE)
             {
-                DashboardHolder.CreateInstance(null).Show();
+                DashboardHolder.GetInstance(null).Show();
             }
 
             if (GetEntryMode() == DialogKind.REDEEM)
             {
-                PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct()).Show();
+                PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct).Show();
             }
         }
 
@@ -216,11 +217,11 @@ namespace FensaTec.UI
             {
                 if (GetEntryMode() == DialogKind.LOGIN_FROM_CONSUMER_BALANCE)
                 {
-                    DashboardHolder.CreateInstance(null).Show();
+                    DashboardHolder.GetInstance(null).Show();
                 }
                 if (GetEntryMode() == DialogKind.LOGIN || GetEntryMode() == DialogKind.REDEEM)
                 {
-                    PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct()).Show();
+                    PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct).Show();
                 }
             }
             // The flag is reset on every close so a reopened dialog starts out treating a close as
@@ -333,13 +334,13 @@ namespace FensaTec.UI
             {
                 LocalRecord oldPref = new LocalRecord();
                 oldPref.RecordKey = SecureConfig.ConfigStringB;
-                prefMgr.RemoveValue(oldPref);
+                prefMgr.DeleteAuthorityData(oldPref);
                 LocalRecord pref = new LocalRecord();
                 pref.RecordKey = SecureConfig.ConfigStringC;
                 pref.SetNote(emailTextBox.Text);
-                prefMgr.SetValue(pref);
+                prefMgr.SubmitAuthority(pref);
             }
-            FensaTecAPI.GetSharedInstance().CurrentUser().Email = emailTextBox.Text;
+            FensaTecAPI.GetSharedInstance().CurrentUser.Email = emailTextBox.Text;
             ConsumerRegistration();
         }
 
@@ -351,7 +352,7 @@ namespace FensaTec.UI
         {
             using (LocalStore prefMgr = new LocalStore())
             {
-                LocalRecord pref = prefMgr.GetValue(SecureConfig.ConfigStringB);
+                LocalRecord pref = prefMgr.GetAuthority(SecureConfig.ConfigStringB);
                 if (pref != null)
                 {
                     if (result.UID != pref.GetNote())
@@ -373,8 +374,8 @@ namespace FensaTec.UI
         private void CheckEnvironmentParameters(User result)
         {
             WritePreferenceString(result);
-            FensaTecAPI.GetSharedInstance().CurrentUser().UID = result.UID;
-            FensaTecAPI.GetSharedInstance().CurrentUser().Email = emailTextBox.Text;
+            FensaTecAPI.GetSharedInstance().CurrentUser.UID = result.UID;
+            FensaTecAPI.GetSharedInstance().CurrentUser.Email = emailTextBox.Text;
             // Balance and purchase-screen modes link the purchase; every other mode first checks
             // whether the product is already bought.
             if (GetEntryMode() != DialogKind.LOGIN_FROM_CONSUMER_BALANCE && GetEntryMode() != DialogKind.LOGIN_FROM_PURCHASE_SCREEN)
@@ -396,7 +397,7 @@ namespace FensaTec.UI
             try
             {
                 Dictionary<string, string> postData = new Dictionary<string, string>();
-                postData[StringLookup.Lookup(1289531180)] = FensaTecAPI.ProductId();
+                postData[StringLookup.Lookup(1289531180)] = FensaTecAPI.ProductId;
                 this.progressBar.Visibility = System.Windows.Visibility.Visible;
                 ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint06, postData, CheckPurchaseStatusCompleted, null);
             }
@@ -418,20 +419,20 @@ namespace FensaTec.UI
                     PaymentSession response = ResponseParser.ParseSession(args.Result);
                     // The account field of the reply sets the environment, which drives the
                     // sandbox logo on later dialogs.
-                    FensaTecAPI.Environment(response.GetAccount());
+                    FensaTecAPI.Environment = response.GetAccount();
                     // Purchased state is read from the field returned by GetCurrency; only that
                     // exact text counts as bought.
                     if (response.GetCurrency() == PurchaseStatus.PURCHASED.ToString())
                     {
                         FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
                         ServiceHelper.SaveSession(args.Result);
-                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
+                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
                     }
                     else if (GetEntryMode() == DialogKind.REDEEM)
                     {
                         MessageBox.Show(StringLookup.Lookup(1289524122));
                         FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                        PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct()).Show();
+                        PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct).Show();
                     }
                     else
                     {
@@ -441,7 +442,7 @@ namespace FensaTec.UI
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
             else
@@ -451,7 +452,7 @@ namespace FensaTec.UI
                     CheckPurchaseStatus();
                     return;
                 }
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
             }
         }
 
@@ -477,10 +478,10 @@ namespace FensaTec.UI
                     switch (GetEntryMode())
                     {
                         case DialogKind.LOGIN_FROM_PURCHASE_SCREEN:
-                            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
+                            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
                             break;
                         case DialogKind.LOGIN_FROM_CONSUMER_BALANCE:
-                            DashboardHolder.CreateInstance(null).Show();
+                            DashboardHolder.GetInstance(null).Show();
                             break;
                     }
                 }
@@ -493,7 +494,7 @@ namespace FensaTec.UI
                     LinkPurchase();
                     return;
                 }
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
             }
         }
 
@@ -521,8 +522,8 @@ namespace FensaTec.UI
                     if (account != null)
                     {
                         WritePreferenceString(account);
-                        FensaTecAPI.GetSharedInstance().CurrentUser().Token = account.Token;
-                        FensaTecAPI.GetSharedInstance().CurrentUser().Balance = account.Balance;
+                        FensaTecAPI.GetSharedInstance().CurrentUser.Token = account.Token;
+                        FensaTecAPI.GetSharedInstance().CurrentUser.Balance = account.Balance;
                         CheckEnvironment();
                     }
                 }
@@ -535,7 +536,7 @@ namespace FensaTec.UI
                     return;
                 }
                 FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
             }
         }
 
@@ -550,8 +551,8 @@ namespace FensaTec.UI
                 LocalRecord pref = new LocalRecord();
                 pref.RecordKey = SecureConfig.ConfigStringB;
                 pref.SetNote(result.UID);
-                prefMgr.SetValue(pref);
-                FensaTecAPI.GetSharedInstance().CurrentUser().UID = result.UID;
+                prefMgr.SubmitAuthority(pref);
+                FensaTecAPI.GetSharedInstance().CurrentUser.UID = result.UID;
             }
         }
 
@@ -591,13 +592,13 @@ namespace FensaTec.UI
                     catch (Exception)
                     {
                         FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                     }
                 }
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                     return;
                 }
             }
@@ -609,7 +610,7 @@ namespace FensaTec.UI
                     return;
                 }
                 FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
             }
         }
 
@@ -631,8 +632,8 @@ namespace FensaTec.UI
                     User account = ResponseParser.ParseUser(args.Result);
                     if (account != null)
                     {
-                        FensaTecAPI.GetSharedInstance().CurrentUser().Token = account.Token;
-                        FensaTecAPI.GetSharedInstance().CurrentUser().Balance = account.Balance;
+                        FensaTecAPI.GetSharedInstance().CurrentUser.Token = account.Token;
+                        FensaTecAPI.GetSharedInstance().CurrentUser.Balance = account.Balance;
                     }
                     // Runs even when the reply parses to null, so the next request may use the
                     // token left from before.
@@ -647,7 +648,7 @@ namespace FensaTec.UI
                     return;
                 }
                 FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
             }
         }
 
@@ -691,6 +692,16 @@ namespace FensaTec.UI
             SetEmailFocused(false);
         }
 
+        bool IFocusTracker.IsNavigationBlocked()
+        {
+            return IsKeyboardOpen();
+        }
+
+        void IFocusTracker.CloseFensatecBusy()
+        {
+            RestoreEmailFocus();
+        }
+
         private void emailTextBox_GotFocus(object sender, RoutedEventArgs e)
         {
             SetEmailFocused(true);
@@ -707,9 +718,9 @@ namespace FensaTec.UI
             Dictionary<string, string> postData = new Dictionary<string, string>();
             // Sends product code, the session token and the amount as text from the current
             // product.
-            postData[StringLookup.Lookup(1289531180)] = FensaTecAPI.CurrentProduct().Code;
-            postData[StringLookup.Lookup(1289531259)] = FensaTecAPI.GetSharedInstance().CurrentUser().Token;
-            postData[StringLookup.Lookup(1289531255)] = FensaTecAPI.CurrentProduct().GetAmount().ToString();
+            postData[StringLookup.Lookup(1289531180)] = FensaTecAPI.CurrentProduct.Code;
+            postData[StringLookup.Lookup(1289531259)] = FensaTecAPI.GetSharedInstance().CurrentUser.Token;
+            postData[StringLookup.Lookup(1289531255)] = FensaTecAPI.CurrentProduct.GetAmount().ToString();
             ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint07, postData, VCPurchaseCompleted, client_UploadProgressChanged);
         }
 
@@ -724,7 +735,7 @@ namespace FensaTec.UI
                     ServiceHelper.SaveSession(args.Result);
 
                     //Clear Token
-                    User emailSetting = FensaTecAPI.GetSharedInstance().CurrentUser();
+                    User emailSetting = FensaTecAPI.GetSharedInstance().CurrentUser;
                     // The token is cleared after one successful balance request so it is not sent
                     // again.
                     emailSetting.Token = null;
@@ -734,7 +745,7 @@ namespace FensaTec.UI
                     if (emailSetting.UID != String.Empty && emailSetting.UID != null)
                     {
                         FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
+                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
                     }
                     else
                     {
@@ -742,7 +753,7 @@ namespace FensaTec.UI
                         if (purchaseEntity.GetStatus() == StringLookup.Lookup(1289527837))
                         {
                             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
+                            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
                         }
                         else
                         {
@@ -753,7 +764,7 @@ namespace FensaTec.UI
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
             else
@@ -767,7 +778,7 @@ namespace FensaTec.UI
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
         }

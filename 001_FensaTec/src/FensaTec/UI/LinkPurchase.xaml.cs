@@ -61,7 +61,7 @@ namespace FensaTec.UI
         #region Page Event Handlers
         private void ImplementControlEventHandlers()
         {
-            if (FensaTecAPI.Environment() == Environment.SANDBOX.ToString())
+            if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
                 this.sandboxLogo.Visibility = System.Windows.Visibility.Visible;
             }
@@ -79,7 +79,7 @@ namespace FensaTec.UI
         {
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this))
             {
-                ((PhoneApplicationPage)(FensaTecAPI.Client())).ApplicationBar = linkPurchasePageAppBar;
+                ((PhoneApplicationPage)(FensaTecAPI.Client)).ApplicationBar = linkPurchasePageAppBar;
             }
             base.OnOpened();
         }
@@ -121,7 +121,7 @@ namespace FensaTec.UI
         private void appBarCancelButton_Click(object sender, EventArgs e)
         {
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
+            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace FensaTec.UI
         #region Cancel Button Actions
         private void cancelButton_Click(object sender, RoutedEventArgs e)
         {
-            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
+            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
         }
         #endregion
     }

@@ -100,7 +100,7 @@ namespace FensaTec.UI {
         protected override void OnClosing(CancelEventArgs e) {
 
             if (!IsConfirmed()) {
-                DashboardHolder.CreateDashboard(null).Show();
+                DashboardHolder.GetInstance(null).Show();
             }
             // The flag is cleared on every close so the next open starts unconfirmed.
             SetConfirmed(false);

@@ -158,7 +158,7 @@ namespace FensaTec.UI {
 
         private void SettingsApplicationBarButton_Click(object sender, EventArgs e) {
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-            DashboardHolder.CreateDashboard(this).Show();
+            DashboardHolder.GetInstance(this).Show();
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace FensaTec.UI {
         /// </summary>
         private void alreadyPurchased_Click(object sender, RoutedEventArgs e) {
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-            GoogleLoginWindowProvider.ShowGoogleLogin(this, DialogKind.LP).Show();
+            GoogleLoginWindowProvider.ShowGoogleLogin(this, DialogKind.REDEEM).Show();
         }
         #endregion
 
@@ -424,7 +424,7 @@ namespace FensaTec.UI {
                 ConnLogin();
             } else {
                 FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                GoogleLoginWindowProvider.ShowGoogleLogin(this, DialogKind.Login).Show();
+                GoogleLoginWindowProvider.ShowGoogleLogin(this, DialogKind.LOGIN).Show();
             }
         }
 

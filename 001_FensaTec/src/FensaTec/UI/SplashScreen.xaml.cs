@@ -152,7 +152,7 @@ namespace FensaTec.UI
          
             this.Close();
 
-            PaymentSelectionHolder.cn(this.GetMachine()).Show();
+            PaymentSelectionHolder.CreateInstance(this.GetMachine()).Show();
 
             // Sent with no form fields. The reply fills in the parent email and status used by the
             // dashboard settings.

@@ -217,7 +217,7 @@ namespace FensaTec.UI
 
                     FensaTecAPI.GetSharedInstance().ParentUser = new User();
 
-                    DashboardHolder.bj(null).Show();
+                    DashboardHolder.GetInstance(null).Show();
 
                 }
 
@@ -278,6 +278,16 @@ namespace FensaTec.UI
             // directly in case LostFocus is not raised.
             this.Focus();
             SetPinFocused(false);
+        }
+
+        bool IFocusTracker.IsNavigationBlocked()
+        {
+            return IsInputFocused();
+        }
+
+        void IFocusTracker.CloseFensatecBusy()
+        {
+            ReleaseInputFocus();
         }
 
         void passwordBox1_GotFocus(object sender, RoutedEventArgs e)

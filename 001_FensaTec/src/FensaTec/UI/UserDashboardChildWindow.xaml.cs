@@ -242,7 +242,7 @@ namespace FensaTec.UI
         {
             SetNavigating(true);
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-            GoogleLoginWindowProvider.ShowGoogleLogin(this, DialogKind.LinkPurchase).Show();
+            GoogleLoginWindowProvider.ShowGoogleLogin(this, DialogKind.LOGIN_FROM_CONSUMER_BALANCE).Show();
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace FensaTec.UI
 
                 if (theList.SelectedItem.Equals(this.ReceiptListItem))
                 {
-                    TransactionLimitWindowProvider.ShowTransactionLimit().Show();
+                    TransactionLimitDialogHost.ShowChangeTransactionLimit().Show();
                 }
 
 
@@ -366,7 +366,7 @@ namespace FensaTec.UI
         /// Refreshes three things independently: the environment, parental control through its own
         /// callback, and the link button straight away from CurrentUser.
         /// </summary>
-        public void verifyMMProcess()
+        public void Refresh()
         {
             loadEnvironment();
 
@@ -428,7 +428,7 @@ namespace FensaTec.UI
             if (!IsNavigating() && IsMachineScreenPending())
             {
                 SetMachineScreenPending(false);
-                PaymentSelectionHolder.cn(FensaTecAPI.GetSharedInstance().PendingProduct).Show();
+                PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct).Show();
             }
             SetNavigating(false);
             base.OnClosing(e);

@@ -40,7 +40,7 @@ namespace FensaTec.UI
             stdParams["tokenId"] = tokenId;	
             // The logo shows only when the API reports the SANDBOX environment, compared by enum
             // name.
-            if (FensaTecAPI.Environment() == Environment.SANDBOX.ToString())
+            if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
                 this.LogoImage.Visibility = Visibility.Visible;
             }
@@ -127,7 +127,7 @@ namespace FensaTec.UI
             // the pending product.
             if (!IsPurchaseComplete())
             {
-                PaymentSelectionHolder.GetInstance(FensaTecAPI.GetSharedInstance().PendingProduct()).Show();
+                PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct).Show();
             }
         }
 
@@ -163,17 +163,17 @@ namespace FensaTec.UI
                     if (objFensaTecTransactionStatus.GetStatus() == "CANCEL")
                     {
                         FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
+                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
                     }
                     else
                     {
-                        User thisUser = FensaTecAPI.GetSharedInstance().CurrentUser();
+                        User thisUser = FensaTecAPI.GetSharedInstance().CurrentUser;
                         // An empty or null UID means no account is linked yet, so the
                         // link-purchase dialog is offered instead of the success message.
                         if (thisUser.UID != string.Empty && thisUser.UID != null)//already user exists
                         {
                             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
+                            FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
                         }
                         else
                         {
@@ -185,7 +185,7 @@ namespace FensaTec.UI
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
             else
@@ -217,7 +217,7 @@ namespace FensaTec.UI
                 else
                 {
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.GENERAL_ERROR, GeneralResources.FensaTec_ERROR_Connection);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.GENERAL_ERROR, GeneralResources.FensaTec_ERROR_Connection);
                 }
             }
         }
@@ -260,11 +260,11 @@ namespace FensaTec.UI
                 FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
                 if(e.Uri.AbsoluteUri.Contains(GeneralResources.FensaTec_Text_URL_Complete_Purchase))
                 { 
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_150);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_150);
                  }
                 else
                 {
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_Purchase_Failed);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_Purchase_Failed);
                 }
             }
 
@@ -272,7 +272,7 @@ namespace FensaTec.UI
             {
                 SetPurchaseComplete(true);
                 FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.GENERAL_ERROR, GeneralResources.FensaTec_ERROR_Connection);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.GENERAL_ERROR, GeneralResources.FensaTec_ERROR_Connection);
             }
 
             // Close does not set the complete flag, so OnClosed goes on to show payment selection.
@@ -285,7 +285,7 @@ namespace FensaTec.UI
             if (e.Uri.ToString() == string.Empty)
             {
                 FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client(), ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
+                FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
             }
         }
 
@@ -314,6 +314,16 @@ namespace FensaTec.UI
             base.Focus();
             SetCloseSuppressed(false);
 		}
+
+        bool IFocusTracker.IsNavigationBlocked()
+        {
+            return IsCloseSuppressed();
+        }
+
+        void IFocusTracker.CloseFensatecBusy()
+        {
+            Focus();
+        }
 
     }
 }

@@ -1,0 +1,5 @@
+internal enum QueryKind
+{
+    Primary,
+    Secondary
+}

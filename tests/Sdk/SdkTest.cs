@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+using FensaTec;
+using Microsoft.Phone.Controls;
+using Microsoft.Phone.Info;
+
+namespace Tests.Sdk
+{
+    /// <summary>The app's page as the SDK sees it: it records the callbacks it receives.</summary>
+    public sealed class HostPage : PhoneApplicationPage, IFensaTec
+    {
+        public readonly List<string> Callbacks = new List<string>();
+
+        public void PurchaseSuccessCallback(NavigationService source, string productId, string transactionId)
+        {
+            Callbacks.Add("success " + productId);
+        }
+
+        public void PurchaseFailureCallback(NavigationService source, ResultType resultType, string errorMessage, string productId)
+        {
+            Callbacks.Add(resultType + " " + errorMessage);
+        }
+    }
+
+    /// <summary>Each SDK test starts with no SDK instance, no SDK windows and an empty local database.</summary>
+    public abstract class SdkTest : PhoneTest
+    {
+        internal const string ApiKey = "test-api-key";
+
+        protected SdkTest()
+        {
+            var sdk = typeof(FensaTecAPI).Assembly;
+            foreach (var type in sdk.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly && (typeof(ChildWindow).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(FensaTecAPI) || field.FieldType == typeof(IFensaTec)))
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
+            FensaTecAPI.Environment = null;
+            using (var database = new LocalDatabase())
+            {
+                if (database.DatabaseExists())
+                {
+                    database.DeleteDatabase();
+                }
+            }
+        }
+
+        internal static HostPage Start()
+        {
+            var page = new HostPage();
+            FensaTecAPI.GetInstance(page, ApiKey, "test-app");
+            return page;
+        }
+
+        /// <summary>The local product signature, worked out apart from the SDK: sha1(code + device id + key).</summary>
+        internal static string Signature(string code)
+        {
+            var deviceId = BitConverter.ToString((byte[])DeviceExtendedProperties.GetValue("DeviceUniqueId")).Replace("-", "");
+            using (var sha = SHA1.Create())
+            {
+                return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(code + deviceId + ApiKey))).Replace("-", "").ToLower();
+            }
+        }
+
+        /// <summary>A purchase-status reply of the server, in the SDK's own field names.</summary>
+        internal static string SessionReply(string code, int productType, string note, long expirySeconds = 0)
+        {
+            var data = new Newtonsoft.Json.Linq.JObject
+            {
+                [StringLookup.Lookup(1289531180)] = code,
+                [StringLookup.Lookup(1289521967)] = StringLookup.Lookup(productType),
+                [StringLookup.Lookup(1289529278)] = PurchaseStatus.PURCHASED.ToString(),
+                [StringLookup.Lookup(1289521976)] = note,
+                [StringLookup.Lookup(1289521857)] = expirySeconds.ToString(),
+                [StringLookup.Lookup(1289522138)] = string.Empty
+            };
+            return new Newtonsoft.Json.Linq.JObject { [StringLookup.Lookup(1289528434)] = data }.ToString();
+        }
+    }
+}
