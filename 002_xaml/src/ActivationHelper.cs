@@ -27,7 +27,7 @@ static class ActivationHelper
 
         if (status == StringResolver.LookupString(-1662087626))
         {
-            var s = ActivationStore.GetInstance().GetUserId();
+            var s = ActivationStore.GetInstance().GetUserIdFromStorage();
             // A user id equal to the empty Guid text means no user was ever set, so activation is
             // reset to None.
             if (s.Equals(System.Guid.Empty.ToString()))

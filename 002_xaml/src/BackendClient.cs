@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -11,7 +12,7 @@ using BRIRETO.platform1;
 static partial class BackendClient
 {
     private static bool s_useAlternateHost = false;
-    public static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1).ToUniversalTime();
+    public static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
     /// <summary>
     /// Tells whether requests are routed to the alternate host.
@@ -163,8 +164,8 @@ static partial class BackendClient
     public static void SubmitSessionPayload()
     {
         NameValuePair[] pairs = new NameValuePair[2];
-        pairs[0] = new NameValuePair(StringResolver.LookupString(-1662087924), ActivationStore.GetInstance().GetPurchaseToken());
-        pairs[1] = new NameValuePair(StringResolver.LookupString(-1662087684), ActivationStore.GetInstance().GetProductId());
+        pairs[0] = new NameValuePair(StringResolver.LookupString(-1662087924), ActivationStore.GetInstance().GetProductId());
+        pairs[1] = new NameValuePair(StringResolver.LookupString(-1662087684), ActivationStore.GetInstance().GetPurchaseToken());
         Logger.Log(LogEvent.PurchaseVerification, pairs);
 
         string payload = StringResolver.LookupString(-1662087704) + ActivationStore.GetInstance().GetProductId()
@@ -221,10 +222,11 @@ static partial class BackendClient
         string productId = ActivationStore.GetInstance().GetProductId();
         if (!string.IsNullOrEmpty(responseText))
         {
-            PurchaseManager.GetInstance().OnPurchaseVerified(productId, responseText);
+            // The backend has the purchase: the stored transaction is consumed and completed.
+            PurchaseManager.GetInstance().ConsumeProduct(ActivationStore.GetInstance().GetPurchaseToken(), responseText);
             return;
         }
-        PurchaseManager.GetInstance().OnPurchaseResult(productId, FensaTec.ResultType.Failed, StringResolver.LookupString(-1662087950));
+        PurchaseManager.GetInstance().ReportResult(FensaTec.ResultType.GENERAL_ERROR, StringResolver.LookupString(-1662087950), productId);
     }
 
     private sealed partial class CultureCheckState

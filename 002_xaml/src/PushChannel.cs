@@ -6,7 +6,7 @@ using System.Windows.Media.Animation;
 using Microsoft.Phone.Notification;
 using System.Linq;
 using Microsoft.Phone.Shell;
-using PlatformHost.platform1;
+using BRIRETO.platform1;
 
 sealed class PushChannel
 {
@@ -20,8 +20,8 @@ sealed class PushChannel
         // Channel names cannot exceed 25 characters.
 
         // Set the name of the channel for the first time.  
-        if (ActivationStore.lq().lt() == String.Empty)
-        { ActivationStore.lq().lt(AppConfig.Instance.AppQualifiedName + ".ServerCommands"); ActivationStore.lq().rm(); }
+        if (ActivationStore.GetInstance().GetPushChannelName() == String.Empty)
+        { ActivationStore.GetInstance().SetPushChannelName(AppConfig.Instance.AppQualifiedName + ".ServerCommands"); ActivationStore.GetInstance().Save(); }
 
         // This attempts to re-open the HttpNotificationChannel
         // after the user terminates the app.
@@ -29,13 +29,13 @@ sealed class PushChannel
         {
             // Find returns null when no channel of this name exists yet, so a channel that is
             // still open is reused instead of being opened twice.
-            _channel = HttpNotificationChannel.Find(ActivationStore.lq().lt());
+            _channel = HttpNotificationChannel.Find(ActivationStore.GetInstance().GetPushChannelName());
             // If we did not already have a channel stored in settings
             // that we could find, create a new HttpNotificationChannel.
             if (_channel == null)
             {
                 // Only a new channel is opened; a found channel is already open.
-                _channel = new HttpNotificationChannel(ActivationStore.lq().lt());
+                _channel = new HttpNotificationChannel(ActivationStore.GetInstance().GetPushChannelName());
                 // Open the newly created channel.  
                 if (_channel != null)
                     _channel.Open();
@@ -108,7 +108,7 @@ sealed class PushChannel
             _channelUriUpdated(sender, e);
         }
     }
-    public Uri ChannelUri()
+    public Uri GetChannelUri()
     {
         if (_channel != null)
         {

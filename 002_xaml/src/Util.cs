@@ -45,7 +45,7 @@ internal sealed class PurchaseManager
 
         if (api == null)
         {
-            api = FensaTec.FensaTecAPI.GetInstance(page, PlatformHost.platform1.AppConfig.Instance.FensaTecAPIKey, PlatformHost.platform1.AppConfig.Instance.FensaTecAppId);
+            api = FensaTec.FensaTecAPI.GetInstance(page, BRIRETO.platform1.AppConfig.Instance.FensaTecAPIKey, BRIRETO.platform1.AppConfig.Instance.FensaTecAppId);
             host = page;
         }
     }
@@ -58,48 +58,48 @@ internal sealed class PurchaseManager
     /// </summary>
     public bool TryPurchaseProduct(string productId, out PurchaseStatus status)
     {
-        Logger.bz(c.PurchaseRequested, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId) });
+        Logger.Log(LogEvent.PurchaseRequested, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId) });
         bool result = false;
 
-        // Every method here locks on what ActivationStore.lq() returns, so the in-process check
+        // Every method here locks on ActivationStore.GetInstance(), so the in-process check
         // and the start of the purchase cannot interleave with other state changes made under that
         // lock.
-        lock (ActivationStore.lq())
+        lock (ActivationStore.GetInstance())
         {
-            if (ActivationStore.lq().ri() == ActivationMode.PurchaseInProcess)
+            if (ActivationStore.GetInstance().GetActivationMode() == ActivationMode.PurchaseInProcess)
             {
                 status = PurchaseStatus.WrongPurchaseState;
-                Logger.bz(c.PurchaseRejected, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662088032), status.ToString()) });
+                Logger.Log(LogEvent.PurchaseRejected, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662088032), status.ToString()) });
                 result = false;
             }
             else if (string.IsNullOrEmpty(productId))
             {
                 status = PurchaseStatus.ProductUnavailable;
-                Logger.bz(c.PurchaseRejected, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662088032), status.ToString()) });
+                Logger.Log(LogEvent.PurchaseRejected, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662088032), status.ToString()) });
                 result = false;
             }
             else
             {
                 try
                 {
-                    // Any status other than NotPurchased counts as owned, not only
-                    // PurchasedThisProduct.
-                    if (api.IsProductPurchased(productId) != FensaTec.PurchaseStatus.NotPurchased)
+                    // Any status other than NON_PURCHASED counts as owned, not only
+                    // PURCHASED.
+                    if (api.IsProductPurchased(productId) != FensaTec.PurchaseStatus.NON_PURCHASED)
                     {
                         status = PurchaseStatus.ProductAlreadyPurchased;
-                        Logger.bz(c.PurchaseRejected, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662088032), status.ToString()) });
+                        Logger.Log(LogEvent.PurchaseRejected, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662088032), status.ToString()) });
                         return false;
                     }
                 }
                 catch (System.Exception ex)
                 {
-                    ActivationStore.lq().lr(true);
-                    ActivationStore.lq().rm();
-                    Logger.bz(c.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662088045)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087302)) });
-                    Logger.bz(ex.Message, ex);
+                    ActivationStore.GetInstance().SetExpired(true);
+                    ActivationStore.GetInstance().Save();
+                    Logger.Log(LogEvent.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662088045)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087302)) });
+                    Logger.Log(ex.Message, ex);
                 }
 
-                Logger.bz(c.PurchaseStarted, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId) });
+                Logger.Log(LogEvent.PurchaseStarted, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId) });
                 api.PurchaseProduct(productId);
 
                 status = PurchaseStatus.None;
@@ -115,36 +115,36 @@ internal sealed class PurchaseManager
     /// Normalizes first. If a product is recorded, one of two things happens: when api reports it
     /// bought, the session payload is submitted again; otherwise the record is reset to
     /// OkToBuyNewProduct. Then productIds is scanned in order, and restoring stops at the first one
-    /// api reports as PurchasedThisProduct. Any api exception ends the whole method. A null
+    /// api reports as PURCHASED. Any api exception ends the whole method. A null
     /// productIds throws at the foreach.
     /// </summary>
     public void RestorePurchases(string[] productIds)
     {
-        lock (ActivationStore.lq())
+        lock (ActivationStore.GetInstance())
         {
             NormalizeActivationState();
 
-            if (ActivationStore.lq().lv() != string.Empty)
+            if (ActivationStore.GetInstance().GetProductId() != string.Empty)
             {
                 try
                 {
-                    if (api.IsProductPurchased(ActivationStore.lq().lv()) == FensaTec.PurchaseStatus.PurchasedThisProduct)
+                    if (api.IsProductPurchased(ActivationStore.GetInstance().GetProductId()) == FensaTec.PurchaseStatus.PURCHASED)
                     {
-                        Logger.bz(c.PaymentSubmitted, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), ActivationStore.lq().lv()), new NameValuePair(StringResolver.LookupString(-1662087684), ActivationStore.lq().lw()) });
+                        Logger.Log(LogEvent.PaymentSubmitted, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), ActivationStore.GetInstance().GetProductId()), new NameValuePair(StringResolver.LookupString(-1662087684), ActivationStore.GetInstance().GetPurchaseToken()) });
                         BackendClient.SubmitSessionPayload();
                     }
                     else
                     {
-                        ActivationStore.lq().lq(ActivationMode.OkToBuyNewProduct, string.Empty, string.Empty);
-                        ActivationStore.lq().rm();
+                        ActivationStore.GetInstance().SetActivation(ActivationMode.OkToBuyNewProduct, string.Empty, string.Empty);
+                        ActivationStore.GetInstance().Save();
                     }
                 }
                 catch (System.Exception ex)
                 {
-                    ActivationStore.lq().lr(true);
-                    ActivationStore.lq().rm();
-                    Logger.bz(c.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662088045)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087325)) });
-                    Logger.bz(ex.Message, ex);
+                    ActivationStore.GetInstance().SetExpired(true);
+                    ActivationStore.GetInstance().Save();
+                    Logger.Log(LogEvent.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662088045)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087325)) });
+                    Logger.Log(ex.Message, ex);
                     return;
                 }
             }
@@ -155,11 +155,11 @@ internal sealed class PurchaseManager
             {
                 // Read again on each pass. After the reset above it returns string.Empty, so only
                 // an empty productId would be skipped.
-                if (productId != ActivationStore.lq().lv())
+                if (productId != ActivationStore.GetInstance().GetProductId())
                 {
                     try
                     {
-                        if (api.IsProductPurchased(productId) == FensaTec.PurchaseStatus.PurchasedThisProduct)
+                        if (api.IsProductPurchased(productId) == FensaTec.PurchaseStatus.PURCHASED)
                         {
                             this.BeginRestoredPurchase(productId);
                             break;
@@ -167,10 +167,10 @@ internal sealed class PurchaseManager
                     }
                     catch (System.Exception ex)
                     {
-                        ActivationStore.lq().lr(true);
-                        ActivationStore.lq().rm();
-                        Logger.bz(c.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662088045)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087356)) });
-                        Logger.bz(ex.Message, ex);
+                        ActivationStore.GetInstance().SetExpired(true);
+                        ActivationStore.GetInstance().Save();
+                        Logger.Log(LogEvent.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662088045)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087356)) });
+                        Logger.Log(ex.Message, ex);
                         return;
                     }
                 }
@@ -186,14 +186,14 @@ internal sealed class PurchaseManager
     private void BeginRestoredPurchase(string productId)
     {
         System.Guid transactionId = System.Guid.NewGuid();
-        ActivationStore.lq().lq(ActivationMode.PurchaseInProcess, productId, transactionId.ToString());
-        ActivationStore.lq().rm();
-        Logger.bz(c.PaymentSubmitted, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), ActivationStore.lq().lv()), new NameValuePair(StringResolver.LookupString(-1662087684), ActivationStore.lq().lw()) });
+        ActivationStore.GetInstance().SetActivation(ActivationMode.PurchaseInProcess, productId, transactionId.ToString());
+        ActivationStore.GetInstance().Save();
+        Logger.Log(LogEvent.PaymentSubmitted, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), ActivationStore.GetInstance().GetProductId()), new NameValuePair(StringResolver.LookupString(-1662087684), ActivationStore.GetInstance().GetPurchaseToken()) });
         BackendClient.SubmitSessionPayload();
     }
 
     /// <summary>
-    /// Keeps the record consistent. OkToBuyNewProduct needs both strings from lv() and lw() empty,
+    /// Keeps the record consistent. OkToBuyNewProduct needs an empty product and transaction,
     /// and any other mode needs both non-empty; otherwise the record resets to OkToBuyNewProduct
     /// with empties. Because the checks use string.Empty, a null counts as non-empty: in
     /// OkToBuyNewProduct it triggers a reset, and in other modes it passes. The nested lock from
@@ -201,22 +201,22 @@ internal sealed class PurchaseManager
     /// </summary>
     private void NormalizeActivationState()
     {
-        lock (ActivationStore.lq())
+        lock (ActivationStore.GetInstance())
         {
-            ActivationMode mode = ActivationStore.lq().ri();
+            ActivationMode mode = ActivationStore.GetInstance().GetActivationMode();
 
             if (mode == ActivationMode.OkToBuyNewProduct)
             {
-                if (ActivationStore.lq().lv() != string.Empty || ActivationStore.lq().lw() != string.Empty)
+                if (ActivationStore.GetInstance().GetProductId() != string.Empty || ActivationStore.GetInstance().GetPurchaseToken() != string.Empty)
                 {
-                    ActivationStore.lq().lq(ActivationMode.OkToBuyNewProduct, string.Empty, string.Empty);
-                    ActivationStore.lq().rm();
+                    ActivationStore.GetInstance().SetActivation(ActivationMode.OkToBuyNewProduct, string.Empty, string.Empty);
+                    ActivationStore.GetInstance().Save();
                 }
             }
-            else if (ActivationStore.lq().lv() == string.Empty || ActivationStore.lq().lw() == string.Empty)
+            else if (ActivationStore.GetInstance().GetProductId() == string.Empty || ActivationStore.GetInstance().GetPurchaseToken() == string.Empty)
             {
-                ActivationStore.lq().lq(ActivationMode.OkToBuyNewProduct, string.Empty, string.Empty);
-                ActivationStore.lq().rm();
+                ActivationStore.GetInstance().SetActivation(ActivationMode.OkToBuyNewProduct, string.Empty, string.Empty);
+                ActivationStore.GetInstance().Save();
             }
         }
     }
@@ -236,31 +236,31 @@ internal sealed class PurchaseManager
     /// </summary>
     public void SavePurchaseState(string productId, string transactionId)
     {
-        Logger.bz(c.PurchaseStateSaved, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662087684), transactionId) });
+        Logger.Log(LogEvent.PurchaseStateSaved, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662087684), transactionId) });
 
-        lock (ActivationStore.lq())
+        lock (ActivationStore.GetInstance())
         {
-            ActivationStore.lq().lq(ActivationMode.PurchaseInProcess, productId, transactionId);
-            ActivationStore.lq().rm();
+            ActivationStore.GetInstance().SetActivation(ActivationMode.PurchaseInProcess, productId, transactionId);
+            ActivationStore.GetInstance().Save();
         }
 
         BackendClient.SubmitSessionPayload();
     }
 
     /// <summary>
-    /// Resets to OkToBuyNewProduct whatever result holds, then reports false to AppShell.bm.
+    /// Resets to OkToBuyNewProduct whatever result holds, then reports false to AppShell.OnPurchaseFinished.
     /// </summary>
     public void ReportResult(FensaTec.ResultType result, string message, string productId)
     {
-        Logger.bz(c.PurchaseResult, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662087402), result.ToString()), new NameValuePair(StringResolver.LookupString(-1662087419), message) });
+        Logger.Log(LogEvent.PurchaseResult, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087924), productId), new NameValuePair(StringResolver.LookupString(-1662087402), result.ToString()), new NameValuePair(StringResolver.LookupString(-1662087419), message) });
 
-        lock (ActivationStore.lq())
+        lock (ActivationStore.GetInstance())
         {
-            ActivationStore.lq().lq(ActivationMode.OkToBuyNewProduct, string.Empty, string.Empty);
-            ActivationStore.lq().rm();
+            ActivationStore.GetInstance().SetActivation(ActivationMode.OkToBuyNewProduct, string.Empty, string.Empty);
+            ActivationStore.GetInstance().Save();
         }
 
-        AppShell.bm(false, string.Empty);
+        AppShell.OnPurchaseFinished(false, string.Empty);
     }
 
     public void CloseScreen()
@@ -270,37 +270,37 @@ internal sealed class PurchaseManager
 
     /// <summary>
     /// Acts on the store only when transactionId matches the saved one. A mismatch still reaches
-    /// AppShell.bm(true, data).
+    /// AppShell.OnPurchaseFinished(true, data).
     /// </summary>
     public void ConsumeProduct(string transactionId, string data)
     {
-        Logger.bz(c.ProductConsumed, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087684), transactionId) });
+        Logger.Log(LogEvent.ProductConsumed, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087684), transactionId) });
 
-        lock (ActivationStore.lq())
+        lock (ActivationStore.GetInstance())
         {
-            if (ActivationStore.lq().lw() == transactionId)
+            if (ActivationStore.GetInstance().GetPurchaseToken() == transactionId)
             {
                 try
                 {
                     // If consuming throws, the record is still marked PurchaseComplete below.
-                    api.ConsumeProduct(ActivationStore.lq().lv());
+                    api.ConsumeProduct(ActivationStore.GetInstance().GetProductId());
                 }
                 catch (System.Exception ex)
                 {
-                    ActivationStore.lq().lr(true);
-                    ActivationStore.lq().rm();
-                    Logger.bz(c.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662087182)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087203)) });
-                    Logger.bz(ex.Message, ex);
+                    ActivationStore.GetInstance().SetExpired(true);
+                    ActivationStore.GetInstance().Save();
+                    Logger.Log(LogEvent.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662087182)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087203)) });
+                    Logger.Log(ex.Message, ex);
                 }
 
                 // PurchaseComplete is not PurchaseInProcess, so a new purchase may start after
                 // this.
-                ActivationStore.lq().lq(ActivationMode.PurchaseComplete, ActivationStore.lq().lv(), ActivationStore.lq().lw());
-                ActivationStore.lq().rm();
+                ActivationStore.GetInstance().SetActivation(ActivationMode.PurchaseComplete, ActivationStore.GetInstance().GetProductId(), ActivationStore.GetInstance().GetPurchaseToken());
+                ActivationStore.GetInstance().Save();
             }
         }
 
-        AppShell.bm(true, data);
+        AppShell.OnPurchaseFinished(true, data);
     }
 
     /// <summary>
@@ -308,8 +308,8 @@ internal sealed class PurchaseManager
     /// </summary>
     public void ReportFailure(string transactionId, FensaTec.ResultType result, string message)
     {
-        Logger.bz(c.PurchaseFailed, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087684), transactionId) });
-        AppShell.bm(false, string.Empty);
+        Logger.Log(LogEvent.PurchaseFailed, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662087684), transactionId) });
+        AppShell.OnPurchaseFinished(false, string.Empty);
     }
 }
 
@@ -330,9 +330,18 @@ internal static class PurchaseService
         }
         catch (System.Exception ex)
         {
-            Logger.bz(c.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662087243)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087254)), new NameValuePair(StringResolver.LookupString(-1662087284), appId.ToString()) });
-            Logger.bz(ex.Message, ex);
+            Logger.Log(LogEvent.Error, new NameValuePair[] { new NameValuePair(StringResolver.LookupString(-1662088870), StringResolver.LookupString(-1662087243)), new NameValuePair(StringResolver.LookupString(-1662088914), StringResolver.LookupString(-1662087254)), new NameValuePair(StringResolver.LookupString(-1662087284), appId.ToString()) });
+            Logger.Log(ex.Message, ex);
         }
+    }
+
+    /// <summary>
+    /// The portal confirms a transaction; PurchaseManager.ConsumeProduct acts on it when it is the
+    /// stored one.
+    /// </summary>
+    public static void ConfirmPurchase(System.Guid transactionId)
+    {
+        PurchaseManager.GetInstance().ConsumeProduct(transactionId.ToString(), string.Empty);
     }
 }
 
@@ -517,7 +526,7 @@ internal static class VisualTreeHelperEx
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> Descendants<T>(this System.Windows.DependencyObject element)
     {
-        return element.NextSiblings().Where(NextSiblingFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.Descendants().Where(DescendantFilter<T>).Cast<System.Windows.DependencyObject>();
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> Children<T>(this System.Windows.DependencyObject element)

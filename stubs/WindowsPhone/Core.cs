@@ -244,6 +244,12 @@ namespace System.Windows
 
         internal void RaiseTap(bool doubleTap)
         {
+            // A disabled control takes no input.
+            var control = this as Control;
+            if (control != null && !control.IsEnabled)
+            {
+                return;
+            }
             var handler = doubleTap ? DoubleTap : Tap;
             if (handler != null)
             {

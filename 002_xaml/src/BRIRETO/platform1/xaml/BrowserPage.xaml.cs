@@ -20,6 +20,8 @@ namespace BRIRETO.platform1.xaml {
     using System.Xml.Serialization;
     using System.Text;
     using FensaTec;
+    // The app's own PurchaseStatus (PurchaseManager's), not FensaTec's.
+    using PurchaseStatus = global::PurchaseStatus;
     using System.Threading;
     using System.IO.IsolatedStorage;
 
@@ -111,10 +113,10 @@ namespace BRIRETO.platform1.xaml {
         /// </summary>
         private static void OnPurchasedProductsReceived(ServerResponse response)
         {
-            if ((int)response.GetStatusCode() == 200)
+            if ((int)response.GetHttpStatusCode() == 200)
             {
                 Regex productsRegexMatcher = new Regex(StringResolver.LookupString(-1662089314));
-                Match productsMatch = productsRegexMatcher.Match(response.GetContent());
+                Match productsMatch = productsRegexMatcher.Match(response.GetResponseString());
                 if (productsMatch.Success)
                 {
                     if (productsMatch.Groups.Count > 1)
@@ -122,12 +124,12 @@ namespace BRIRETO.platform1.xaml {
                         string products = productsMatch.Groups[1].Value;
                         // Split keeps empty entries, so "a,,b" gives three items and an empty
                         // capture gives one empty item.
-                        PurchaseManager.GetInstance().SetPurchasedProducts(products.Split(new char[] { ',' }));
+                        PurchaseManager.GetInstance().RestorePurchases(products.Split(new char[] { ',' }));
                         return;
                     }
                 }
             }
-            PurchaseManager.GetInstance().SetPurchasedProducts(new string[0]);
+            PurchaseManager.GetInstance().RestorePurchases(new string[0]);
         }
 
         // ***********************
@@ -204,7 +206,7 @@ namespace BRIRETO.platform1.xaml {
             // Takes the last Border inside the browser's visual tree to attach the double tap
             // handler; this throws if the control has no Border yet, so it runs on Loaded rather
             // than in the constructor.
-            Border borderBrowserRootVisual = Enumerable.Last(VisualTreeHelperEx.GetDescendants<Border>(browser)) as Border;
+            Border borderBrowserRootVisual = Enumerable.Last(VisualTreeHelperEx.Descendants<Border>(browser)) as Border;
             borderBrowserRootVisual.DoubleTap += new EventHandler<GestureEventArgs>(rootVisual_DoubleTap);
         }
 
@@ -226,8 +228,8 @@ namespace BRIRETO.platform1.xaml {
             }
 
             // Listen For The Payment Completed Event
-            if (!PurchaseManager.GetInstance().IsListeningToAppBrowserResults())
-                PurchaseManager.GetInstance().AddListenerToAppBrowserResults(this);
+            if (!PurchaseManager.GetInstance().IsApiReady())
+                PurchaseManager.GetInstance().Initialize(this);
 
             // Load User Id from Storage
             if (ActivationStore.GetInstance().GetUserIdFromStorage() == string.Empty)
@@ -379,7 +381,7 @@ namespace BRIRETO.platform1.xaml {
 
             // Listen For Notifications
             PushChannel pushChannel = PushChannel.GetInstance();
-            pushChannel.AddChannelUriChangedHandler(new EventHandler<NotificationChannelUriEventArgs>(Notification_ChannelUriChanged));
+            pushChannel.AddChannelUriUpdated(new EventHandler<NotificationChannelUriEventArgs>(Notification_ChannelUriChanged));
             // The channel may already have an address from before subscribing, so it is handled
             // here once instead of waiting for a change event.
             if (PushChannel.GetInstance().GetChannelUri() != null)
@@ -394,7 +396,7 @@ namespace BRIRETO.platform1.xaml {
             Uri requestUri = new Uri(BackendClient.AppendAuthToken(BackendClient.GetBackendUri() + StringResolver.LookupString(-1662089738)));
             // The request carries the auth token; the reply is parsed in
             // OnPurchasedProductsReceived.
-            ServerResponse.Send(requestUri, StringResolver.LookupString(-1662089759), string.Empty, OnPurchasedProductsReceived);
+            ServerResponse.Create(requestUri, StringResolver.LookupString(-1662089759), string.Empty, OnPurchasedProductsReceived);
         }
 
         private void Notification_ChannelUriChanged(object sender, NotificationChannelUriEventArgs e)
@@ -526,7 +528,7 @@ namespace BRIRETO.platform1.xaml {
                 if (productId != null)
                 {
                     PurchaseStatus result;
-                    if (!PurchaseManager.GetInstance().PurchaseProduct(productId, out result))
+                    if (!PurchaseManager.GetInstance().TryPurchaseProduct(productId, out result))
                     {
                         switch (result)
                         {
