@@ -1,4 +1,5 @@
 using System.Linq;
+using BRIRETO.platform1;
 
 /// <summary>
 /// Process-wide singleton. api stays null until Initialize succeeds, so every member that calls api

@@ -16,6 +16,7 @@ namespace Tests.App
             Assert.Equal(ActivationMode.PurchaseInProcess, ActivationStore.GetInstance().GetActivationMode());
             Assert.Equal("product", ActivationStore.GetInstance().GetProductId());
             Assert.Equal("transaction", ActivationStore.GetInstance().GetPurchaseToken());
+            Assert.True(AppShell.IsPurchaseInProgress());
         }
     }
 }

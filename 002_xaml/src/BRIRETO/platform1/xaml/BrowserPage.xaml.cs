@@ -21,7 +21,7 @@ namespace BRIRETO.platform1.xaml {
     using System.Text;
     using FensaTec;
     // The app's own PurchaseStatus (PurchaseManager's), not FensaTec's.
-    using PurchaseStatus = global::PurchaseStatus;
+    using PurchaseStatus = BRIRETO.platform1.PurchaseStatus;
     using System.Threading;
     using System.IO.IsolatedStorage;
 
