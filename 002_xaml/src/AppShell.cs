@@ -42,9 +42,8 @@ public sealed class AppShell : Application
     }
 
     /// <summary>
-    /// PurchaseManager's call, from any thread, once a purchase has ended and the record has moved
-    /// on. A success reloads the live page on the UI thread, so the portal shows what was bought;
-    /// data is not shown.
+    /// PurchaseManager's call, from any thread, when a purchase ends. A success reloads the live
+    /// page on the UI thread, so the portal shows what was bought; data is not shown.
     /// </summary>
     internal static void OnPurchaseFinished(bool success, string data)
     {
