@@ -760,6 +760,7 @@ namespace FensaTec
                     {
 
                         SplashScreen splashScreen = new SplashScreen(this.PendingProduct);
+                        this.ActiveWindow = splashScreen;
                         splashScreen.Show();
                     }
 

@@ -185,6 +185,8 @@ namespace FensaTec.UI
                 return;
             }
 
+            // The cancel reopens the previous screen itself below, so OnClosing must not as well.
+            SetCloseRequested(true);
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
             if (GetEntryMode() == DialogKind.LOGIN_FROM_PURCHASE_SCREEN)
             {

@@ -146,6 +146,7 @@ namespace FensaTec.UI
         #region Cancel Button Actions
         private void cancelButton_Click(object sender, RoutedEventArgs e)
         {
+            FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
             FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
         }
         #endregion

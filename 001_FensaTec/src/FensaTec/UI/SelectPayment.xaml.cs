@@ -515,7 +515,7 @@ namespace FensaTec.UI {
                 if (e.Cancelled) {
                     ConnLogin();
                 } else {
-                    Close();
+                    FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
                     FensaTecAPI.GetSharedInstance().ShowPurchaseResult(FensaTecAPI.Client as PhoneApplicationPage, ResultType.INFO, GeneralResources.FensaTec_ERROR_Connection);
                 }                
             }

@@ -150,7 +150,7 @@ namespace FensaTec.UI
         private void ShowLoadedMessage()
         {
          
-            this.Close();
+            FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
 
             PaymentSelectionHolder.CreateInstance(this.GetMachine()).Show();
 

@@ -158,12 +158,12 @@ namespace FensaTec.UI
                     // Marked complete before any dialog is shown so that the close below does not
                     // reopen payment selection.
                     SetPurchaseComplete(true);
-                    // A CANCEL status still reports OK with the success text, the same as a real
-                    // success.
-                    if (objFensaTecTransactionStatus.GetStatus() == "CANCEL")
+                    // A CANCEL purchase state (the field returned by GetCurrency) reports the
+                    // cancelled purchase to the host as a failure.
+                    if (objFensaTecTransactionStatus.GetCurrency() == "CANCEL")
                     {
                         FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
-                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Purchase_Success_Text);
+                        FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_CANCELED);
                     }
                     else
                     {
