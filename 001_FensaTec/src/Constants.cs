@@ -66,4 +66,25 @@ internal static class Constants
     internal const string HEADER_Params_DeviceId = "X-MV-DeviceId";
 
     #endregion Request
+
+    #region Pages
+
+    /// <summary>
+    /// The terms page the TOS screen shows, and the headers its browser sends with it.
+    /// </summary>
+    internal static readonly string AgeUrl = SecureConfig.ApiEndpoint19;
+    internal static readonly string AdditionalHeaders = HEADER_Params_DeviceId + ": " + ServiceHelper.GetDeviceId() + "\r\n";
+
+    /// <summary>
+    /// Marks in the address a web payment lands on: paid through the operator (also into debt),
+    /// failed on the client, cancelled on PayPal; and the parameter that passes a value through
+    /// PayPal back to the app.
+    /// </summary>
+    internal const string OperatorPayRedirect = "operatorpay/success";
+    internal const string OperatorInDebtPayRedirect = "operatorpay/indebt";
+    internal const string ClientErrorPath = "clienterror";
+    internal const string PayPalCancelRedirect = "paypal/cancel";
+    internal const string passthroughparameterakceptedbyapp = "passthrough";
+
+    #endregion Pages
 }

@@ -29,3 +29,12 @@ internal interface IPurchaseCallbacks
     void OnResult(ResultType resultType, string message);
     void OnComplete();
 }
+
+/// <summary>
+/// A page screen: ShowProgressBar when its request starts, ResponseCallback with the outcome.
+/// </summary>
+internal interface IFensaTecUI
+{
+    void ResponseCallback(ResultType resultType, string responseString);
+    void ShowProgressBar();
+}

@@ -52,6 +52,12 @@ namespace WindowsPhone
                 var root = XDocument.Load(stream).Root;
                 Populate(component, root, component);
             }
+            // The elements are in their tree now: their bindings find the DataContext set above them.
+            var tree = component as DependencyObject;
+            if (tree != null)
+            {
+                DependencyObject.UpdateBindings(tree);
+            }
         }
 
         /// <summary>The class of the XAML at a path ("Folder/Page.xaml") in any loaded assembly, or null.</summary>

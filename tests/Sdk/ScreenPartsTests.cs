@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Windows.Controls;
+using FensaTec.Resources;
 using FensaTec.UI;
 using WindowsPhone;
 using Xunit;
@@ -17,6 +19,20 @@ namespace Tests.Sdk
 
             Assert.Equal("Loading", bar.LoadingTextBlock.Text);
             Assert.Same(bar.LoadingTextBlock, bar.FindName("LoadingTextBlock"));
+        }
+
+        [Fact]
+        public void TheKeypadHoldsFourDigitsAndRemovesTheLast()
+        {
+            var pad = new keypad();
+            var buttons = ((Panel)pad.LayoutRoot).Children.OfType<Button>().ToList();
+
+            foreach (var key in new[] { "1", "2", "3", "4", "5", GeneralResources.FensaTec_Char_Remove })
+            {
+                Device.Click(buttons.Single(b => (string)b.Content == key));
+            }
+
+            Assert.Equal("123", pad.TextBoxPin.Password);
         }
     }
 }

@@ -736,6 +736,21 @@ namespace FensaTec
             }
         }
 
+        /// <summary>
+        /// The product request of the page screens: the purchase status of the product asked for.
+        /// </summary>
+        internal static string GetURL()
+        {
+            return SecureConfig.ApiEndpoint06;
+        }
+
+        internal static Dictionary<string, string> GetParameters()
+        {
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add(StringLookup.Lookup(1289531180), FensaTecAPI.ProductId);
+            return parameters;
+        }
+
         private void GetFensaTecTransactionCompleted(object sender, UploadStringCompletedEventArgs e)
         {
             if (e.Error == null)

@@ -7,17 +7,17 @@ using Microsoft.Phone.Controls;
 using System.Windows.Navigation;
 namespace FensaTec.UI
 {
-    public partial class ChangePin : PhoneApplicationPage,IUserInteface
+    public partial class ChangePin : PhoneApplicationPage,IFensaTecUI
     {
-        UtilFunctions uFunctions;
+        IsolatedSettingsStore uFunctions;
         public ChangePin()
         {
             InitializeComponent();
-            uFunctions = UtilFunctions.GetInstance();
+            uFunctions = IsolatedSettingsStore.GetInstance();
         }
         #region Utility Functions
 
-        #region IUserInteface members
+        #region IFensaTecUI members
         /// <summary>
         /// The progress bar is hidden only on client or server errors. OK falls through to INFO and
         /// leaves it as it is.
@@ -59,7 +59,7 @@ namespace FensaTec.UI
         #region Event Handlers
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
-            UtilFunctions.SetSandboxIcon(sandboxLogo1);
+            Utils.ShowSandboxLogo(sandboxLogo1);
         }
 
         /// <summary>
@@ -70,8 +70,8 @@ namespace FensaTec.UI
         {
             base.OnNavigatedTo(e);
             ResetPleaseWait();
-            uFunctions.SaveSetting("pin1", this.TextBoxPin.Password);
-            uFunctions.SaveSetting("pin2", this.TextBoxPin2.Password);
+            uFunctions.SetValue("pin1", this.TextBoxPin.Password);
+            uFunctions.SetValue("pin2", this.TextBoxPin2.Password);
         }
         
 
@@ -85,7 +85,7 @@ namespace FensaTec.UI
                 return;
             }
             bool res = true;
-            res=UtilFunctions.CheckPinFormat(this.TextBoxPin.Password);
+            res=ServiceHelper.IsFourDigitPin(this.TextBoxPin.Password);
             // A bad format only shows a message. The request below is still skipped because `res`
             // is false.
             if (!res)

@@ -13,7 +13,7 @@ using System.Windows.Threading;
 
 namespace FensaTec.UI
 {
-    public partial class LoadingPage : PhoneApplicationPage, IUserInteface
+    public partial class LoadingPage : PhoneApplicationPage, IFensaTecUI
     {
         private DispatcherTimer timer;
         /// <summary>
@@ -27,7 +27,7 @@ namespace FensaTec.UI
             InitializeComponent();
         }
 
-        #region IUserInteface members
+        #region IFensaTecUI members
         /// <summary>
         /// InitProductData is called again on every response, before the result is checked. Only a
         /// server error closes this UI.

@@ -22,14 +22,14 @@ namespace FensaTec.UI
 
         #region Constructors
 
-        IsolatedStorageManager settingsManager;
+        IsolatedSettingsStore settingsManager;
         public PaymentChooser()
         {
 
             // Required to initialize variables
             InitializeComponent();
 
-            this.settingsManager = IsolatedStorageManager.GetInstance();
+            this.settingsManager = IsolatedSettingsStore.GetInstance();
         }
         #endregion Constructors
 
@@ -42,7 +42,7 @@ namespace FensaTec.UI
 
             // Stores the picker position so that a later visit to this page can restore the same
             // payment method.
-            this.settingsManager.SaveData(CommonConstants.PAYMENT_CHOOSER_MEMENTO, this.paymentMethodsPicker.SelectedIndex);
+            this.settingsManager.SetValue(CommonConstants.PAYMENT_CHOOSER_MEMENTO, this.paymentMethodsPicker.SelectedIndex);
         }
 
 
@@ -59,7 +59,7 @@ namespace FensaTec.UI
 
             // The notice shows until the acknowledge key exists in storage. LoadApplDetails below
             // can hide it again when the stored appl reports live mode.
-            if (!StorageManager.GetInstance().Exists(StorageKeys.SANDBOX_MODE_ACKNOWLEDGE_KEY))
+            if (!IsolatedSettingsStore.GetInstance().ContainsKey(StorageKeys.SANDBOX_MODE_ACKNOWLEDGE_KEY))
             {
                 this.sandbox.SetFensatecUI(this);
                 this.sandbox.Visibility = System.Windows.Visibility.Visible;
@@ -73,11 +73,11 @@ namespace FensaTec.UI
             // ItemsSource that the index points into.
             LoadApplDetails();
             Utils.ShowSandboxLogo(this.sandboxLogo);
-                if (this.settingsManager.Exists(CommonConstants.PAYMENT_CHOOSER_MEMENTO))
+                if (this.settingsManager.ContainsKey(CommonConstants.PAYMENT_CHOOSER_MEMENTO))
                 {
                     // The restored index is raised without a range check. An index past the
                     // current method list throws, and the catch below swallows it.
-                    this.paymentMethodsPicker.SelectedIndex = this.settingsManager.GetDataByKey<int>(CommonConstants.PAYMENT_CHOOSER_MEMENTO);
+                    this.paymentMethodsPicker.SelectedIndex = this.settingsManager.GetValue<int>(CommonConstants.PAYMENT_CHOOSER_MEMENTO);
                 }
             
             }
@@ -98,7 +98,7 @@ namespace FensaTec.UI
         {
             if (this.sandbox != null && appl != null)
             {
-                if (appl.ApiMode != null && appl.ApiMode.Trim().ToLower() != CommonConstants.LIVE && (!StorageManager.GetInstance().Exists(StorageKeys.SANDBOX_MODE_ACKNOWLEDGE_KEY)))
+                if (appl.ApiMode != null && appl.ApiMode.Trim().ToLower() != Environment.LIVE.ToString().ToLower() && (!IsolatedSettingsStore.GetInstance().ContainsKey(StorageKeys.SANDBOX_MODE_ACKNOWLEDGE_KEY)))
                 {
                     sandbox.Visibility = Visibility.Visible;
                     return;
@@ -138,9 +138,9 @@ namespace FensaTec.UI
             // with no selected item, which throws in SetPaymentModes.
             try
             {
-                if (StorageManager.GetInstance().Exists(StorageKeys.APPL_KEY))
+                if (IsolatedSettingsStore.GetInstance().ContainsKey(StorageKeys.APPL_KEY))
                 {
-                    Appl appl = StorageManager.GetInstance().GetDataByKey<Appl>(StorageKeys.APPL_KEY);
+                    Appl appl = IsolatedSettingsStore.GetInstance().GetValue<Appl>(StorageKeys.APPL_KEY);
 
                     this.SetSandboxLayout(appl);
 
@@ -212,13 +212,13 @@ namespace FensaTec.UI
             if ((this.paymentMethodsPicker.SelectedItem.ToString()).Equals(FensaTec.Resources.GeneralResources.LISTPICKER_MOL_TEXT))
             {
                 paymentMethod = appl.PaymentModes.SingleOrDefault(x => x.Key == (PaymentModes.MOL).ToString());
-                this.priceSpecifications.Text = paymentMethod.Value.CurrencyPrefix + paymentMethod.Value.Price.ToString(CommonConstants.CURRENCY_FORMAT) + paymentMethod.Value.CurrencySuffix;
+                this.priceSpecifications.Text = paymentMethod.Value.CurrencyPrefix + paymentMethod.Value.Price.ToString(StringLookup.Lookup(1289531372)) + paymentMethod.Value.CurrencySuffix;
             }
 
             if ((this.paymentMethodsPicker.SelectedItem.ToString()).Equals(FensaTec.Resources.GeneralResources.LISTPICKER_PAYPAL_TEXT))
             {
                 paymentMethod = appl.PaymentModes.SingleOrDefault(x => x.Key == (PaymentModes.PAYPAL).ToString());
-                this.priceSpecifications.Text = paymentMethod.Value.CurrencyPrefix + paymentMethod.Value.Price.ToString(CommonConstants.CURRENCY_FORMAT) + paymentMethod.Value.CurrencySuffix;
+                this.priceSpecifications.Text = paymentMethod.Value.CurrencyPrefix + paymentMethod.Value.Price.ToString(StringLookup.Lookup(1289531372)) + paymentMethod.Value.CurrencySuffix;
             }
 
             if ((this.paymentMethodsPicker.SelectedItem.ToString()).Equals(FensaTec.Resources.GeneralResources.LISTPICKER_CHERRY_CREDITS_TEXT))
@@ -239,14 +239,14 @@ namespace FensaTec.UI
         {
             // Consumable appls show the terms of service and hide the link. For all other types
             // the terms are hidden and the link shows until the PayPal-enabled key is stored.
-            if (appl.ApplicationType == CommonConstants.APPL_TYPE_CONSUMABLE)
+            if (appl.ApplicationType == StringLookup.Lookup(1289527837))
             {
                 this.termsOfServices.Visibility = System.Windows.Visibility.Visible;
                 this.hlLink.Visibility = Visibility.Collapsed;
             }
             else
             {
-                if (!StorageManager.GetInstance().Exists(StorageKeys.PAYPAL_ENABLED_KEY))
+                if (!IsolatedSettingsStore.GetInstance().ContainsKey(StorageKeys.PAYPAL_ENABLED_KEY))
                 {
                     this.hlLink.Visibility = Visibility.Visible;
                 }
@@ -266,11 +266,11 @@ namespace FensaTec.UI
         private void SetAppDuration(Appl appl)
         {
             // For a timed appl with no Duration, the duration text is left as it was.
-            if (appl.ApplicationType == CommonConstants.APPL_TYPE_TIMED)
+            if (appl.ApplicationType == StringLookup.Lookup(1289527816))
             {
                 if (appl.Duration != null)
                 {
-                    this.applDurationText.Text = appl.Duration + CommonConstants.LIC_DAY_TEXT;
+                    this.applDurationText.Text = appl.Duration + StringLookup.Lookup(1289531292);
                 }
             }
             else
@@ -291,22 +291,22 @@ namespace FensaTec.UI
 
             foreach (string pm in appl.PaymentMethods)
             {
-                if (pm == CommonConstants.PP_CRITERIA)
+                if (pm == StringLookup.Lookup(1289531385))
                 {
                     paymentMethodDisplay.Add(FensaTec.Resources.GeneralResources.LISTPICKER_PAYPAL_TEXT);
                 }
 
-                if (pm == CommonConstants.VC_CRITERIA)
+                if (pm == StringLookup.Lookup(1289531380))
                 {
                     paymentMethodDisplay.Add(FensaTec.Resources.GeneralResources.LISTPICKER_VC_TEXT);
                 }
 
-                if (pm == CommonConstants.MO_CRITERIA)
+                if (pm == StringLookup.Lookup(1289531343))
                 {
                     paymentMethodDisplay.Add(FensaTec.Resources.GeneralResources.LISTPICKER_MOL_TEXT);
                 }
 
-                if (pm == CommonConstants.CC_CRITERIA)
+                if (pm == StringLookup.Lookup(1289531353))
                 {
                     paymentMethodDisplay.Add(FensaTec.Resources.GeneralResources.LISTPICKER_CHERRY_CREDITS_TEXT);
                 }
@@ -328,7 +328,7 @@ namespace FensaTec.UI
         /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
         private void hyperlinkButton1_Click(object sender, RoutedEventArgs e)
         {
-            Navigator.GetInstance().OpenScreen(this, null, NavigationScreen.ALREADY_PURCHASED);
+            Navigator.GetInstance().GoToNextScreen(this, null, NavigationScreen.ALREADY_PURCHASED);
         }
 
         /// <summary>
@@ -379,7 +379,7 @@ namespace FensaTec.UI
             }
             else
             {
-                MessageBox.Show(FensaTec.Resources.GeneralResources.FensaTec_Payment_TOS_Warning_Text, MessageType.INFO.ToString(), MessageBoxButton.OK);
+                MessageBox.Show(FensaTec.Resources.GeneralResources.FensaTec_Payment_TOS_Warning_Text, ResultType.INFO.ToString(), MessageBoxButton.OK);
             }
         }
 

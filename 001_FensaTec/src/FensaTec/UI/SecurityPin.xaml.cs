@@ -16,13 +16,13 @@ namespace FensaTec.UI
     {
         #region Constructors
 
-        IsolatedStorageManager settingsManager;
+        IsolatedSettingsStore settingsManager;
 
         public SecurityPin()
         {
             InitializeComponent();
 
-            this.settingsManager = IsolatedStorageManager.GetInstance();
+            this.settingsManager = IsolatedSettingsStore.GetInstance();
         }
         #endregion Constructors
 
@@ -39,7 +39,7 @@ namespace FensaTec.UI
             {
                 case ResultType.CLIENT_ERROR:
                 case ResultType.SERVER_ERROR:
-                    Navigator.GetInstance().ShowMessage(MessageType.INFO, responseString);
+                    Navigator.GetInstance().ShowMessage(ResultType.INFO, responseString);
                     break;
 
                 case ResultType.OK:
@@ -83,7 +83,7 @@ namespace FensaTec.UI
             bool isValidPin = false;
             // An invalid PIN brings up two message boxes in turn, first from this branch and then
             // from the else branch below.
-            if (Utils.IsValidPin(this.editPin.Password))
+            if (ServiceHelper.IsFourDigitPin(this.editPin.Password))
             {
                 isValidPin = true;
             }
@@ -119,7 +119,7 @@ namespace FensaTec.UI
             // above is not passed on.
             if (this.NavigationContext.QueryString.ContainsKey(CommonConstants.SECURITY_CALLER_PAGE) && this.NavigationContext.QueryString[CommonConstants.SECURITY_CALLER_PAGE] == NavigationScreen.PURCHASE.ToString())
             {
-                Navigator.GetInstance().GoToScreen(this, null, NavigationScreen.CHANGE_PIN);
+                Navigator.GetInstance().GoToNextScreen(this, null, NavigationScreen.CHANGE_PIN);
             }
         }
 

@@ -10,7 +10,7 @@ using Microsoft.Phone.Shell;
 
 namespace FensaTec.UI
 {
-    public partial class TOS : PhoneApplicationPage, InterfaceResponse
+    public partial class TOS : PhoneApplicationPage, IFensaTecUI
     {
         public TOS()
         {
@@ -24,7 +24,7 @@ namespace FensaTec.UI
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
-            Utils.setSandbox(sandboxLogo1);
+            Utils.ShowSandboxLogo(sandboxLogo1);
         }
 
 

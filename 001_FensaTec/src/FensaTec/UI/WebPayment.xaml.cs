@@ -18,7 +18,7 @@ using System.Windows.Threading;
 
 namespace FensaTec.UI
 {
-    public partial class WebPayment : PhoneApplicationPage, InterfaceResponse
+    public partial class WebPayment : PhoneApplicationPage, IFensaTecUI
     {
         private bool _back;
 
@@ -44,26 +44,26 @@ namespace FensaTec.UI
                 if (e.Uri.AbsoluteUri.Contains(Constants.OperatorPayRedirect) || e.Uri.AbsoluteUri.Contains(Constants.OperatorInDebtPayRedirect))
                 {
                     webBrowser1.Opacity = 0;
-                    InterfaceResponseSingleton.GetInterfaceResponse().ResponseCallback(this, ResultType.OK, e.Uri.AbsoluteUri);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult(this, ResultType.OK, e.Uri.AbsoluteUri);
                 }
 
                 if (e.Uri.AbsoluteUri.Contains(Constants.ClientErrorPath))
                 {
                     webBrowser1.Opacity = 0;
-                    InterfaceResponseSingleton.GetInterfaceResponse().ResponseCallback(this, ResultType.CLIENT_ERROR, e.Uri.AbsoluteUri);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult(this, ResultType.CLIENT_ERROR, e.Uri.AbsoluteUri);
                 }
 
                 if (e.Uri.AbsoluteUri.Contains("about")) // user clicked back-button
                 {
                     webBrowser1.Opacity = 0;
-                    InterfaceResponseSingleton.GetInterfaceResponse().ResponseCallback(this, ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_150);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult(this, ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_150);
 
                 }
 
                 if (e.Uri.AbsoluteUri.Contains(Constants.PayPalCancelRedirect)) // user clicked back-button
                 {
                     webBrowser1.Opacity = 0;
-                    InterfaceResponseSingleton.GetInterfaceResponse().ResponseCallback(this, ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_PayPal_Cancelled);
+                    FensaTecAPI.GetSharedInstance().ShowPurchaseResult(this, ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_PayPal_Cancelled);
                 }
 
             }
@@ -83,7 +83,7 @@ namespace FensaTec.UI
         {
             try
             {
-                Utils.setSandbox(sandboxLogo1);
+                Utils.ShowSandboxLogo(sandboxLogo1);
 
                 if (!_back) // if the user presses back-button, skip loading and go directly to finishing the page
                 {
