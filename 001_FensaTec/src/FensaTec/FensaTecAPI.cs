@@ -604,7 +604,12 @@ namespace FensaTec
                         FensaTecAPI.GetSharedInstance().ParentUser.Status = parentalControl.Status.ToString().ToLower();
                     }
 
-                    DashboardHolder.GetInstance(null).Refresh();
+                    // Only a dashboard already on the window stack is refreshed; a start-up reply
+                    // must not push one that was never shown.
+                    if (FensaTecAPI.GetSharedInstance().windowStack.OfType<UserDashboard>().Any())
+                    {
+                        DashboardHolder.GetInstance(null).Refresh();
+                    }
 
                     return;
                 }

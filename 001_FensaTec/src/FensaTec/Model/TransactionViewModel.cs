@@ -80,9 +80,6 @@ namespace FensaTec.Model
         private void LoadNextPage()
         {
             PopulateNextPage();
-            // Cleared right after sending, before the reply, so another fetch may start while this
-            // page is still loading.
-            Busy = false;
         }
         #endregion
 
