@@ -50,7 +50,7 @@ namespace Tests.Sdk
             });
         }
 
-        /// <summary>Presses the back key and tells which window the phone shows right after it.</summary>
+        /// <summary>Presses the back key and tells which window the phone shows right after it, before queued replies run.</summary>
         private static ChildWindow PressBack()
         {
             ChildWindow shown = null;
