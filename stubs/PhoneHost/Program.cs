@@ -87,7 +87,6 @@ namespace PhoneHost
             {
                 Device.Attach();
                 Activator.CreateInstance(applicationClass);
-                Application.Current.RaiseStartup();
                 var service = PhoneApplicationService.Current;
                 var frame = Device.Frame;
                 if (frame == null)

@@ -26,13 +26,7 @@ namespace System.Windows.Controls
             set { isEnabled = value; }
         }
 
-        public bool IsTabStop { get; set; }
-
         public double FontSize { get; set; }
-
-        public Brush Foreground { get; set; }
-
-        public Brush Background { get; set; }
 
         protected object DefaultStyleKey { get; set; }
 
@@ -98,19 +92,6 @@ namespace System.Windows.Controls
     /// <summary>A popup window over the page: Show and Close run the phone's lifecycle, headless.</summary>
     public class ChildWindow : ContentControl
     {
-        public ChildWindow()
-        {
-            HasCloseButton = true;
-        }
-
-        public object Title { get; set; }
-
-        public bool HasCloseButton { get; set; }
-
-        public Brush OverlayBrush { get; set; }
-
-        public bool? DialogResult { get; set; }
-
         internal bool IsOpen { get; private set; }
 
         public event EventHandler<CancelEventArgs> Closing;
@@ -182,8 +163,6 @@ namespace System.Windows.Controls
 
         public NavigationContext NavigationContext { get; internal set; }
 
-        public string Title { get; set; }
-
         protected virtual void OnNavigatedTo(NavigationEventArgs e)
         {
         }
@@ -247,8 +226,6 @@ namespace System.Windows.Controls
 
         public UIElementCollection Children { get; private set; }
 
-        public Brush Background { get; set; }
-
         internal override IEnumerable<DependencyObject> LogicalChildren
         {
             get { return Children.Cast<DependencyObject>(); }
@@ -282,24 +259,9 @@ namespace System.Windows.Controls
             element.SetAttached("Grid.Row", value);
         }
 
-        public static int GetRow(UIElement element)
-        {
-            return (int)(element.GetAttached("Grid.Row") ?? 0);
-        }
-
         public static void SetColumn(UIElement element, int value)
         {
             element.SetAttached("Grid.Column", value);
-        }
-
-        public static int GetColumn(UIElement element)
-        {
-            return (int)(element.GetAttached("Grid.Column") ?? 0);
-        }
-
-        public static void SetRowSpan(UIElement element, int value)
-        {
-            element.SetAttached("Grid.RowSpan", value);
         }
 
         public static void SetColumnSpan(UIElement element, int value)
@@ -308,28 +270,12 @@ namespace System.Windows.Controls
         }
     }
 
-    public enum Orientation
-    {
-        Vertical,
-        Horizontal
-    }
-
     public class StackPanel : Panel
     {
-        public Orientation Orientation { get; set; }
     }
 
     public class Canvas : Panel
     {
-        public static void SetLeft(UIElement element, double length)
-        {
-            element.SetAttached("Canvas.Left", length);
-        }
-
-        public static void SetTop(UIElement element, double length)
-        {
-            element.SetAttached("Canvas.Top", length);
-        }
     }
 
     public class ScrollViewer : ContentControl
@@ -338,30 +284,6 @@ namespace System.Windows.Controls
 
     public class Border : FrameworkElement
     {
-        private UIElement child;
-
-        public UIElement Child
-        {
-            get { return child; }
-            set
-            {
-                child = value;
-                Adopt(this, value);
-            }
-        }
-
-        public Brush Background { get; set; }
-
-        internal override IEnumerable<DependencyObject> LogicalChildren
-        {
-            get
-            {
-                if (child != null)
-                {
-                    yield return child;
-                }
-            }
-        }
     }
 
     public class TextBlock : FrameworkElement
@@ -376,18 +298,8 @@ namespace System.Windows.Controls
 
         public TextWrapping TextWrapping { get; set; }
 
-        public TextAlignment TextAlignment { get; set; }
-
         public double FontSize { get; set; }
-
-        public Brush Foreground { get; set; }
     }
-
-    public class TextChangedEventArgs : RoutedEventArgs
-    {
-    }
-
-    public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
 
     public class TextBox : Control
     {
@@ -396,37 +308,12 @@ namespace System.Windows.Controls
         public string Text
         {
             get { return text; }
-            set
-            {
-                text = value ?? string.Empty;
-                var handler = TextChanged;
-                if (handler != null)
-                {
-                    handler(this, new TextChangedEventArgs());
-                }
-            }
+            set { text = value ?? string.Empty; }
         }
 
         public int MaxLength { get; set; }
 
-        public bool IsReadOnly { get; set; }
-
-        public TextWrapping TextWrapping { get; set; }
-
         public InputScope InputScope { get; set; }
-
-        public int SelectionStart { get; set; }
-
-        public event TextChangedEventHandler TextChanged;
-
-        public void Select(int start, int length)
-        {
-            SelectionStart = start;
-        }
-
-        public void SelectAll()
-        {
-        }
     }
 
     public sealed class PasswordBox : Control
@@ -436,54 +323,19 @@ namespace System.Windows.Controls
         public string Password
         {
             get { return password; }
-            set
-            {
-                password = value ?? string.Empty;
-                var handler = PasswordChanged;
-                if (handler != null)
-                {
-                    handler(this, new RoutedEventArgs { OriginalSource = this });
-                }
-            }
+            set { password = value ?? string.Empty; }
         }
 
         public int MaxLength { get; set; }
-
-        public InputScope InputScope { get; set; }
-
-        public event RoutedEventHandler PasswordChanged;
-
-        public void SelectAll()
-        {
-        }
     }
 
     public sealed class Image : FrameworkElement
     {
         public ImageSource Source { get; set; }
-
-        public Stretch Stretch { get; set; }
-    }
-
-    public enum Stretch
-    {
-        None,
-        Fill,
-        Uniform,
-        UniformToFill
     }
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
-        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
-        {
-            RemovedItems = removedItems;
-            AddedItems = addedItems;
-        }
-
-        public IList RemovedItems { get; private set; }
-
-        public IList AddedItems { get; private set; }
     }
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
@@ -509,8 +361,6 @@ namespace System.Windows.Controls
             get { return itemsSource != null ? itemsSource.Cast<object>().ToList() : items; }
         }
 
-        public DataTemplate ItemTemplate { get; set; }
-
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
         }
@@ -521,17 +371,12 @@ namespace System.Windows.Controls
         }
     }
 
-    public class DataTemplate : DependencyObject
-    {
-    }
-
     public class ListBox : Selector
     {
     }
 
     public class ListBoxItem : ContentControl
     {
-        public bool IsSelected { get; set; }
     }
 
     public class Button : ButtonBase
@@ -540,18 +385,10 @@ namespace System.Windows.Controls
 
     public class HyperlinkButton : ButtonBase
     {
-        public Uri NavigateUri { get; set; }
-
-        public string TargetName { get; set; }
     }
 
     public class CheckBox : ToggleButton
     {
-    }
-
-    public class RadioButton : ToggleButton
-    {
-        public string GroupName { get; set; }
     }
 }
 
@@ -570,7 +407,7 @@ namespace System.Windows.Controls.Primitives
             var handler = Click;
             if (handler != null)
             {
-                handler(this, new RoutedEventArgs { OriginalSource = this });
+                handler(this, new RoutedEventArgs());
             }
         }
     }
@@ -592,7 +429,7 @@ namespace System.Windows.Controls.Primitives
                 var handler = value == true ? Checked : Unchecked;
                 if (handler != null)
                 {
-                    handler(this, new RoutedEventArgs { OriginalSource = this });
+                    handler(this, new RoutedEventArgs());
                 }
             }
         }
@@ -649,21 +486,11 @@ namespace System.Windows.Controls.Primitives
             {
                 return;
             }
-            var removed = new List<object>();
-            if (SelectedItem != null)
-            {
-                removed.Add(SelectedItem);
-            }
             selectedIndex = index;
-            var added = new List<object>();
-            if (SelectedItem != null)
-            {
-                added.Add(SelectedItem);
-            }
             var handler = SelectionChanged;
             if (handler != null)
             {
-                handler(this, new SelectionChangedEventArgs(removed, added));
+                handler(this, new SelectionChangedEventArgs());
             }
         }
     }
@@ -673,6 +500,5 @@ namespace System.Windows.Shapes
 {
     public class Rectangle : FrameworkElement
     {
-        public Brush Fill { get; set; }
     }
 }

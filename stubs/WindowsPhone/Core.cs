@@ -28,16 +28,6 @@ namespace System.Windows
             get { yield break; }
         }
 
-        internal object GetAttached(string name)
-        {
-            object value = null;
-            if (attached != null)
-            {
-                attached.TryGetValue(name, out value);
-            }
-            return value;
-        }
-
         internal void SetAttached(string name, object value)
         {
             if (attached == null)
@@ -109,26 +99,10 @@ namespace System.Windows
         Stretch
     }
 
-    public enum VerticalAlignment
-    {
-        Top,
-        Center,
-        Bottom,
-        Stretch
-    }
-
     public enum TextWrapping
     {
         NoWrap,
         Wrap
-    }
-
-    public enum TextAlignment
-    {
-        Center,
-        Left,
-        Right,
-        Justify
     }
 
     public enum GridUnitType
@@ -140,10 +114,6 @@ namespace System.Windows
 
     public struct Thickness
     {
-        public Thickness(double uniform) : this(uniform, uniform, uniform, uniform)
-        {
-        }
-
         public Thickness(double left, double top, double right, double bottom) : this()
         {
             Left = left;
@@ -209,7 +179,6 @@ namespace System.Windows
 
     public class RoutedEventArgs : EventArgs
     {
-        public object OriginalSource { get; set; }
     }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
@@ -232,17 +201,13 @@ namespace System.Windows
 
         public event KeyEventHandler KeyDown;
 
-        public event KeyEventHandler KeyUp;
-
         public event RoutedEventHandler GotFocus;
 
         public event RoutedEventHandler LostFocus;
 
         public event MouseButtonEventHandler MouseLeftButtonUp;
 
-        public event MouseButtonEventHandler MouseLeftButtonDown;
-
-        internal void RaiseTap(bool doubleTap)
+        internal void RaiseTap()
         {
             // A disabled control takes no input.
             var control = this as Control;
@@ -250,24 +215,15 @@ namespace System.Windows
             {
                 return;
             }
-            var handler = doubleTap ? DoubleTap : Tap;
+            var handler = Tap;
             if (handler != null)
             {
                 handler(this, new GestureEventArgs());
             }
             var mouse = MouseLeftButtonUp;
-            if (!doubleTap && mouse != null)
+            if (mouse != null)
             {
                 mouse(this, new MouseButtonEventArgs());
-            }
-        }
-
-        internal void RaiseKeyDown(KeyEventArgs e)
-        {
-            var handler = KeyDown;
-            if (handler != null)
-            {
-                handler(this, e);
             }
         }
 
@@ -276,7 +232,7 @@ namespace System.Windows
             var handler = got ? GotFocus : LostFocus;
             if (handler != null)
             {
-                handler(this, new RoutedEventArgs { OriginalSource = this });
+                handler(this, new RoutedEventArgs());
             }
         }
     }
@@ -300,17 +256,9 @@ namespace System.Windows
             }
         }
 
-        public object Tag { get; set; }
-
-        public double Width { get; set; }
-
-        public double Height { get; set; }
-
         public Thickness Margin { get; set; }
 
         public HorizontalAlignment HorizontalAlignment { get; set; }
-
-        public VerticalAlignment VerticalAlignment { get; set; }
 
         public Style Style { get; set; }
 
@@ -364,7 +312,7 @@ namespace System.Windows
                 var handler = element.Loaded;
                 if (handler != null)
                 {
-                    handler(element, new RoutedEventArgs { OriginalSource = element });
+                    handler(element, new RoutedEventArgs());
                 }
             }
             foreach (var child in new List<DependencyObject>(root.LogicalChildren))
@@ -382,7 +330,7 @@ namespace System.Windows
                 var handler = element.Unloaded;
                 if (handler != null)
                 {
-                    handler(element, new RoutedEventArgs { OriginalSource = element });
+                    handler(element, new RoutedEventArgs());
                 }
             }
             foreach (var child in new List<DependencyObject>(root.LogicalChildren))
@@ -398,14 +346,6 @@ namespace System.Windows
         public string Name { get; set; }
 
         public string GroupName { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class TemplatePartAttribute : Attribute
-    {
-        public string Name { get; set; }
-
-        public Type Type { get; set; }
     }
 
     public class VisualStateManager : DependencyObject
@@ -444,10 +384,6 @@ namespace System.Windows
         {
             return WindowsPhone.Device.ShowMessageBox(messageBoxText, caption, button);
         }
-    }
-
-    public sealed class StartupEventArgs : EventArgs
-    {
     }
 
     public class ApplicationUnhandledExceptionEventArgs : EventArgs
@@ -496,33 +432,11 @@ namespace System.Windows
             }
         }
 
-        public event EventHandler<StartupEventArgs> Startup;
-
-        public event EventHandler Exit;
-
         public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
 
         public static void LoadComponent(object component, Uri resourceLocator)
         {
             global::WindowsPhone.XamlLoader.Load(component, resourceLocator);
-        }
-
-        internal void RaiseStartup()
-        {
-            var handler = Startup;
-            if (handler != null)
-            {
-                handler(this, new StartupEventArgs());
-            }
-        }
-
-        internal void RaiseExit()
-        {
-            var handler = Exit;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
         }
 
         /// <summary>Offers an exception to the app's handler; true when the app handled it.</summary>
@@ -544,16 +458,13 @@ namespace System.Windows.Markup
 {
     public sealed class XmlLanguage
     {
-        private XmlLanguage(string tag)
+        private XmlLanguage()
         {
-            IetfLanguageTag = tag;
         }
-
-        public string IetfLanguageTag { get; private set; }
 
         public static XmlLanguage GetLanguage(string ietfLanguageTag)
         {
-            return new XmlLanguage(ietfLanguageTag);
+            return new XmlLanguage();
         }
     }
 

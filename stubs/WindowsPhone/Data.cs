@@ -27,17 +27,9 @@ namespace System.Data.Linq.Mapping
         OnUpdate
     }
 
-    public enum UpdateCheck
-    {
-        Always,
-        Never,
-        WhenChanged
-    }
-
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class TableAttribute : Attribute
     {
-        public string Name { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
@@ -47,10 +39,6 @@ namespace System.Data.Linq.Mapping
         {
             CanBeNull = true;
         }
-
-        public string Name { get; set; }
-
-        public string Storage { get; set; }
 
         public string DbType { get; set; }
 
@@ -63,10 +51,6 @@ namespace System.Data.Linq.Mapping
         public bool CanBeNull { get; set; }
 
         public AutoSync AutoSync { get; set; }
-
-        public UpdateCheck UpdateCheck { get; set; }
-
-        public string Expression { get; set; }
     }
 }
 
@@ -79,16 +63,6 @@ namespace System.Data.Linq
         public Binary(byte[] value)
         {
             bytes = value == null ? new byte[0] : (byte[])value.Clone();
-        }
-
-        public int Length
-        {
-            get { return bytes.Length; }
-        }
-
-        public byte[] ToArray()
-        {
-            return (byte[])bytes.Clone();
         }
 
         public bool Equals(Binary other)
@@ -115,21 +89,13 @@ namespace System.Data.Linq
         {
             return !(a == b);
         }
-
-        public static implicit operator Binary(byte[] value)
-        {
-            return new Binary(value);
-        }
     }
 
     public class DuplicateKeyException : InvalidOperationException
     {
-        public DuplicateKeyException(object duplicate) : base("A row with the same key already exists.")
+        public DuplicateKeyException() : base("A row with the same key already exists.")
         {
-            Object = duplicate;
         }
-
-        public object Object { get; private set; }
     }
 
     /// <summary>The mapped columns of an entity type: its [Column] fields and properties.</summary>
@@ -314,11 +280,6 @@ namespace System.Data.Linq
             }
         }
 
-        public Table<TEntity> GetTable<TEntity>() where TEntity : class
-        {
-            return (Table<TEntity>)GetTable(typeof(TEntity));
-        }
-
         private object GetTable(Type type)
         {
             ITableChanges table;
@@ -363,24 +324,11 @@ namespace System.Data.Linq
             this.context = context;
         }
 
-        public DataContext Context
-        {
-            get { return context; }
-        }
-
         public void InsertOnSubmit(TEntity entity)
         {
             if (!inserts.Contains(entity))
             {
                 inserts.Add(entity);
-            }
-        }
-
-        public void InsertAllOnSubmit(IEnumerable<TEntity> entities)
-        {
-            foreach (var entity in entities.ToList())
-            {
-                InsertOnSubmit(entity);
             }
         }
 
@@ -395,29 +343,6 @@ namespace System.Data.Linq
                 throw new InvalidOperationException("Cannot remove an entity that has not been attached.");
             }
             deletes.Add(entity);
-        }
-
-        public void DeleteAllOnSubmit(IEnumerable<TEntity> entities)
-        {
-            foreach (var entity in entities.ToList())
-            {
-                DeleteOnSubmit(entity);
-            }
-        }
-
-        public void Attach(TEntity entity)
-        {
-            Attach(entity, false);
-        }
-
-        public void Attach(TEntity entity, bool asModified)
-        {
-            var key = map.KeyOf(entity);
-            if (loaded.ContainsKey(key))
-            {
-                throw new DuplicateKeyException(entity);
-            }
-            loaded[key] = entity;
         }
 
         private List<TEntity> Load()
@@ -475,7 +400,7 @@ namespace System.Data.Linq
                 var key = map.KeyOf(entity);
                 if (map.Key != null && rows.Any(r => Equals(map.KeyOf(r), key)))
                 {
-                    throw new DuplicateKeyException(entity);
+                    throw new DuplicateKeyException();
                 }
                 rows.Add(map.Copy(entity));
                 loaded[key] = entity;
@@ -520,7 +445,7 @@ namespace System.Data.Linq
 namespace System.IO.IsolatedStorage
 {
     /// <summary>The app's settings, kept in a file of this machine's isolated storage.</summary>
-    public sealed class IsolatedStorageSettings : IEnumerable<KeyValuePair<string, object>>
+    public sealed class IsolatedStorageSettings
     {
         private const string FileName = "__ApplicationSettings";
         private static IsolatedStorageSettings application;
@@ -569,21 +494,6 @@ namespace System.IO.IsolatedStorage
             }
         }
 
-        public int Count
-        {
-            get { return values.Count; }
-        }
-
-        public ICollection Keys
-        {
-            get { return values.Keys; }
-        }
-
-        public ICollection Values
-        {
-            get { return values.Values; }
-        }
-
         public object this[string key]
         {
             get { return values[key]; }
@@ -598,16 +508,6 @@ namespace System.IO.IsolatedStorage
         public bool Contains(string key)
         {
             return values.ContainsKey(key);
-        }
-
-        public bool Remove(string key)
-        {
-            return values.Remove(key);
-        }
-
-        public void Clear()
-        {
-            values.Clear();
         }
 
         public bool TryGetValue<T>(string key, out T value)
@@ -645,16 +545,6 @@ namespace System.IO.IsolatedStorage
                 new XDocument(root).Save(stream);
             }
         }
-
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator()
-        {
-            return values.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
     }
 }
 
@@ -666,16 +556,6 @@ namespace System.Net
         public static string UrlEncode(string url)
         {
             return WebUtility.UrlEncode(url);
-        }
-
-        public static string UrlDecode(string url)
-        {
-            return WebUtility.UrlDecode(url);
-        }
-
-        public static string HtmlEncode(string html)
-        {
-            return WebUtility.HtmlEncode(html);
         }
 
         public static string HtmlDecode(string html)

@@ -33,10 +33,7 @@ namespace WindowsPhone
         /// <summary>Raised for each thing the device shows (kind, text).</summary>
         public static event Action<string, string> Shown;
 
-        /// <summary>Answers to the next message boxes, in order; when empty, <see cref="MessageBoxAnswer"/> or OK.</summary>
-        public static readonly Queue<MessageBoxResult> MessageBoxAnswers = new Queue<MessageBoxResult>();
-
-        /// <summary>Answers a message box that no queued answer covers (text, caption, buttons).</summary>
+        /// <summary>Answers a message box (text, caption, buttons); when unset, OK.</summary>
         public static Func<string, string, MessageBoxButton, MessageBoxResult> MessageBoxAnswer;
 
         /// <summary>Answers to the next Guide message boxes (button index, or null when dismissed).</summary>
@@ -52,7 +49,7 @@ namespace WindowsPhone
 
         public static PhoneApplicationFrame Frame { get; internal set; }
 
-        public static Page CurrentPage
+        private static Page CurrentPage
         {
             get { return Frame == null ? null : Frame.Content as Page; }
         }
@@ -68,7 +65,7 @@ namespace WindowsPhone
             get { return windows.LastOrDefault(); }
         }
 
-        public static Control Focused { get; private set; }
+        private static Control focused;
 
         /// <summary>Makes the UI dispatcher this thread's synchronization context, as the phone's UI thread has.</summary>
         public static void Attach()
@@ -90,12 +87,11 @@ namespace WindowsPhone
             {
                 screen.Clear();
             }
-            MessageBoxAnswers.Clear();
             GuideAnswers.Clear();
             MessageBoxAnswer = null;
             GuideAnswer = null;
             Frame = null;
-            Focused = null;
+            focused = null;
             SystemTray.IsVisible = true;
             IsolatedStorageSettings.Unload();
         }
@@ -106,26 +102,10 @@ namespace WindowsPhone
             Report("app", "launching");
         }
 
-        public static void Deactivate()
-        {
-            PhoneApplicationService.Current.RaiseDeactivated();
-            Report("app", "deactivated");
-        }
-
-        public static void Activate()
-        {
-            PhoneApplicationService.Current.RaiseActivated();
-            Report("app", "activated");
-        }
-
-        /// <summary>The phone closes the app: the service's Closing, then the application's Exit.</summary>
+        /// <summary>The phone closes the app: the service's Closing.</summary>
         public static void Close()
         {
             PhoneApplicationService.Current.RaiseClosing();
-            if (Application.Current != null)
-            {
-                Application.Current.RaiseExit();
-            }
             Report("app", "closed");
         }
 
@@ -162,28 +142,12 @@ namespace WindowsPhone
                 buttonBase.OnClick();
                 return;
             }
-            ((ApplicationBarMenuItem)button).RaiseClick();
+            ((ApplicationBarIconButton)button).RaiseClick();
         }
 
         public static void Tap(UIElement element)
         {
-            element.RaiseTap(false);
-        }
-
-        public static void DoubleTap(UIElement element)
-        {
-            element.RaiseTap(true);
-        }
-
-        public static void PressKey(UIElement element, Key key, int platformKeyCode)
-        {
-            element.RaiseKeyDown(new KeyEventArgs(key, platformKeyCode));
-        }
-
-        /// <summary>A page's script calls window.external.notify(value).</summary>
-        public static void Notify(WebBrowser browser, string value)
-        {
-            browser.RaiseScriptNotify(value);
+            element.RaiseTap();
         }
 
         internal static bool SetFocus(Control control)
@@ -192,12 +156,12 @@ namespace WindowsPhone
             {
                 return false;
             }
-            if (Focused == control)
+            if (focused == control)
             {
                 return true;
             }
-            var previous = Focused;
-            Focused = control;
+            var previous = focused;
+            focused = control;
             if (previous != null)
             {
                 previous.RaiseFocus(false);
@@ -229,9 +193,9 @@ namespace WindowsPhone
         internal static void WindowClosed(ChildWindow window)
         {
             windows.Remove(window);
-            if (Focused != null && !windows.Any())
+            if (focused != null && !windows.Any())
             {
-                Focused = null;
+                focused = null;
             }
             Report("window", "close " + window.GetType().Name);
         }
@@ -245,11 +209,7 @@ namespace WindowsPhone
         {
             Report("message", string.IsNullOrEmpty(caption) ? text : caption + " | " + text);
             MessageBoxResult answer;
-            if (MessageBoxAnswers.Count > 0)
-            {
-                answer = MessageBoxAnswers.Dequeue();
-            }
-            else if (MessageBoxAnswer != null)
+            if (MessageBoxAnswer != null)
             {
                 answer = MessageBoxAnswer(text, caption, button);
             }

@@ -12,25 +12,14 @@ namespace System.Windows.Input
     public enum Key
     {
         None = 0,
-        Back = 1,
-        Enter = 3,
-        Space = 9,
-        Unknown = 255
+        Enter = 3
     }
 
     public class KeyEventArgs : RoutedEventArgs
     {
-        public KeyEventArgs(Key key, int platformKeyCode)
-        {
-            Key = key;
-            PlatformKeyCode = platformKeyCode;
-        }
-
         public Key Key { get; private set; }
 
         public int PlatformKeyCode { get; private set; }
-
-        public bool Handled { get; set; }
     }
 
     public delegate void KeyEventHandler(object sender, KeyEventArgs e);
@@ -42,7 +31,6 @@ namespace System.Windows.Input
 
     public class MouseButtonEventArgs : RoutedEventArgs
     {
-        public bool Handled { get; set; }
     }
 
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
@@ -50,13 +38,7 @@ namespace System.Windows.Input
     public enum InputScopeNameValue
     {
         Default,
-        Url,
-        EmailSmtpAddress,
-        Number,
-        TelephoneNumber,
-        Text,
-        Digits,
-        NumericPassword
+        EmailSmtpAddress
     }
 
     public sealed class InputScopeName
@@ -78,10 +60,6 @@ namespace System.Windows.Input
 namespace System.Windows.Media
 {
     public abstract class ImageSource : DependencyObject
-    {
-    }
-
-    public abstract class Brush : DependencyObject
     {
     }
 
@@ -109,10 +87,6 @@ namespace System.Windows.Media.Imaging
 {
     public class BitmapImage : ImageSource
     {
-        public BitmapImage()
-        {
-        }
-
         public BitmapImage(Uri uriSource)
         {
             UriSource = uriSource;
@@ -192,10 +166,6 @@ namespace System.Windows.Media.Animation
                     handler(this, EventArgs.Empty);
                 }
             }));
-        }
-
-        public void Stop()
-        {
         }
 
         internal override void ApplyEnd()

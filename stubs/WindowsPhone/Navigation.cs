@@ -23,18 +23,11 @@ namespace System.Windows.Navigation
 
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(object content, Uri uri) : this(content, uri, NavigationMode.New)
+        public NavigationEventArgs(Uri uri, NavigationMode mode)
         {
-        }
-
-        public NavigationEventArgs(object content, Uri uri, NavigationMode mode)
-        {
-            Content = content;
             Uri = uri;
             NavigationMode = mode;
         }
-
-        public object Content { get; private set; }
 
         public Uri Uri { get; private set; }
 
@@ -43,29 +36,23 @@ namespace System.Windows.Navigation
 
     public class NavigatingCancelEventArgs : CancelEventArgs
     {
-        public NavigatingCancelEventArgs(Uri uri, NavigationMode mode, bool isNavigationInitiator)
+        public NavigatingCancelEventArgs(Uri uri, bool isNavigationInitiator)
         {
             Uri = uri;
-            NavigationMode = mode;
             IsNavigationInitiator = isNavigationInitiator;
         }
 
         public Uri Uri { get; private set; }
-
-        public NavigationMode NavigationMode { get; private set; }
 
         public bool IsNavigationInitiator { get; private set; }
     }
 
     public class NavigationFailedEventArgs : EventArgs
     {
-        public NavigationFailedEventArgs(Uri uri, Exception exception)
+        public NavigationFailedEventArgs(Exception exception)
         {
-            Uri = uri;
             Exception = exception;
         }
-
-        public Uri Uri { get; private set; }
 
         public Exception Exception { get; private set; }
 
@@ -84,7 +71,6 @@ namespace System.Windows.Navigation
     {
         internal JournalEntry(Uri source, Page page)
         {
-            Source = source;
             Page = page;
         }
 
@@ -127,18 +113,11 @@ namespace System.Windows.Navigation
             this.frame = frame;
         }
 
-        public Uri Source { get; set; }
-
         public Uri CurrentSource { get; private set; }
 
         public bool CanGoBack
         {
             get { return backStack.Count > 0; }
-        }
-
-        public bool CanGoForward
-        {
-            get { return false; }
         }
 
         public IEnumerable<JournalEntry> BackStack
@@ -179,11 +158,6 @@ namespace System.Windows.Navigation
             }));
         }
 
-        public void GoForward()
-        {
-            throw new InvalidOperationException("There is no forward entry.");
-        }
-
         public JournalEntry RemoveBackEntry()
         {
             if (backStack.Count == 0)
@@ -198,7 +172,7 @@ namespace System.Windows.Navigation
         private void Go(Uri source, NavigationMode mode, JournalEntry entry)
         {
             var current = frame.Content as Page;
-            var navigating = new NavigatingCancelEventArgs(source, mode, true);
+            var navigating = new NavigatingCancelEventArgs(source, true);
             if (current != null)
             {
                 current.RaiseNavigatingFrom(navigating);
@@ -226,7 +200,7 @@ namespace System.Windows.Navigation
                 catch (Exception e)
                 {
                     var inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
-                    var failed = new NavigationFailedEventArgs(source, inner);
+                    var failed = new NavigationFailedEventArgs(inner);
                     if (NavigationFailed != null)
                     {
                         NavigationFailed(frame, failed);
@@ -241,7 +215,7 @@ namespace System.Windows.Navigation
 
             if (current != null)
             {
-                current.RaiseNavigatedFrom(new NavigationEventArgs(next, source, mode));
+                current.RaiseNavigatedFrom(new NavigationEventArgs(source, mode));
                 if (mode == NavigationMode.New)
                 {
                     backStack.AddFirst(new JournalEntry(CurrentSource, current));
@@ -256,10 +230,9 @@ namespace System.Windows.Navigation
             next.NavigationService = this;
             next.NavigationContext = new NavigationContext(source);
             CurrentSource = source;
-            Source = source;
             frame.Content = next;
             WindowsPhone.Device.PageShown(next, source, mode);
-            var navigated = new NavigationEventArgs(next, source, mode);
+            var navigated = new NavigationEventArgs(source, mode);
             next.RaiseNavigatedTo(navigated);
             if (Navigated != null)
             {

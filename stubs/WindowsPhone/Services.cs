@@ -19,37 +19,11 @@ namespace Microsoft.Phone.Info
     {
         public static object GetValue(string propertyName)
         {
-            object value;
-            if (!TryGetValue(propertyName, out value))
+            if (propertyName != "DeviceUniqueId")
             {
                 throw new ArgumentOutOfRangeException("propertyName", propertyName, "No such device property.");
             }
-            return value;
-        }
-
-        public static bool TryGetValue(string propertyName, out object propertyValue)
-        {
-            switch (propertyName)
-            {
-                case "DeviceUniqueId":
-                    propertyValue = MachineId();
-                    return true;
-                case "DeviceName":
-                    propertyValue = DeviceStatus.DeviceName;
-                    return true;
-                case "DeviceManufacturer":
-                    propertyValue = DeviceStatus.DeviceManufacturer;
-                    return true;
-                case "DeviceFirmwareVersion":
-                    propertyValue = DeviceStatus.DeviceFirmwareVersion;
-                    return true;
-                case "DeviceTotalMemory":
-                    propertyValue = DeviceStatus.DeviceTotalMemory;
-                    return true;
-                default:
-                    propertyValue = null;
-                    return false;
-            }
+            return MachineId();
         }
 
         /// <summary>A 20-byte id of this machine, as the phone's DeviceUniqueId is.</summary>
@@ -77,31 +51,6 @@ namespace Microsoft.Phone.Info
         {
             get { return System.Environment.MachineName; }
         }
-
-        public static string DeviceManufacturer
-        {
-            get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; }
-        }
-
-        public static string DeviceFirmwareVersion
-        {
-            get { return System.Environment.OSVersion.VersionString; }
-        }
-
-        public static string DeviceHardwareVersion
-        {
-            get { return System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString(); }
-        }
-
-        public static long DeviceTotalMemory
-        {
-            get { return GC.GetGCMemoryInfo().TotalAvailableMemoryBytes; }
-        }
-
-        public static long ApplicationCurrentMemoryUsage
-        {
-            get { return GC.GetTotalMemory(false); }
-        }
     }
 }
 
@@ -121,7 +70,7 @@ namespace Microsoft.Phone.Notification
     /// A push channel, headless: opening it gives it an address on this machine (there is no
     /// push service here); channels stay known by name for the rest of the run.
     /// </summary>
-    public class HttpNotificationChannel : IDisposable
+    public class HttpNotificationChannel
     {
         private static readonly Dictionary<string, HttpNotificationChannel> channels = new Dictionary<string, HttpNotificationChannel>();
 
@@ -180,18 +129,6 @@ namespace Microsoft.Phone.Notification
         {
             IsShellToastBound = true;
         }
-
-        public void Close()
-        {
-            lock (channels)
-            {
-                channels.Remove(ChannelName);
-            }
-        }
-
-        public void Dispose()
-        {
-        }
     }
 }
 
@@ -199,8 +136,7 @@ namespace Microsoft.Phone.Tasks
 {
     public enum MarketplaceContentType
     {
-        Applications,
-        Music
+        Applications
     }
 
     /// <summary>Opens the store's page for an app: on this device it is recorded on the screen.</summary>
@@ -222,8 +158,6 @@ namespace Microsoft.Xna.Framework.GamerServices
     public enum MessageBoxIcon
     {
         None,
-        Alert,
-        Error,
         Warning
     }
 
@@ -250,11 +184,6 @@ namespace Microsoft.Xna.Framework.GamerServices
             public bool IsCompleted { get; set; }
 
             public int? Answer { get; set; }
-        }
-
-        public static bool IsVisible
-        {
-            get { return Volatile.Read(ref visible) == 1; }
         }
 
         public static IAsyncResult BeginShowMessageBox(string title, string text, IEnumerable<string> buttons, int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state)

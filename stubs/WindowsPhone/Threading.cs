@@ -1,24 +1,20 @@
 // Stand-in for the Windows Phone SDK (System.Windows.Threading): the phone's one UI dispatcher,
-// headless. Work queued with BeginInvoke runs when the host or a test pumps it; timers run on
-// the dispatcher's clock, which a test may move on. Not the phone's code.
+// headless. Work queued with BeginInvoke and the timers that fall due run when the host or a
+// test pumps it. Not the phone's code.
 using System;
 using System.Collections.Generic;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 
 namespace System.Windows.Threading
 {
     public class DispatcherOperation
     {
-        internal DispatcherOperation(Delegate method, object[] args)
+        internal DispatcherOperation(Action action)
         {
-            Method = method;
-            Arguments = args;
+            Action = action;
         }
 
-        internal Delegate Method { get; private set; }
-
-        internal object[] Arguments { get; private set; }
+        internal Action Action { get; private set; }
     }
 
     public sealed class Dispatcher
@@ -27,7 +23,6 @@ namespace System.Windows.Threading
         private readonly Queue<DispatcherOperation> queue = new Queue<DispatcherOperation>();
         private readonly List<DispatcherTimer> timers = new List<DispatcherTimer>();
         private readonly AutoResetEvent signal = new AutoResetEvent(false);
-        private TimeSpan clockOffset = TimeSpan.Zero;
         private int outstanding;
 
         internal static readonly Dispatcher UI = new Dispatcher();
@@ -40,25 +35,9 @@ namespace System.Windows.Threading
         /// <summary>Stand-in: the context that posts onto this dispatcher (as WebClient's completions did on the phone).</summary>
         public SynchronizationContext SynchronizationContext { get; private set; }
 
-        /// <summary>Stand-in: the dispatcher's clock (real time, moved on by <see cref="Advance"/>).</summary>
-        public DateTime Now
-        {
-            get { lock (gate) { return DateTime.UtcNow + clockOffset; } }
-        }
-
-        public bool CheckAccess()
-        {
-            return true;
-        }
-
         public DispatcherOperation BeginInvoke(Action a)
         {
-            return BeginInvoke((Delegate)a);
-        }
-
-        public DispatcherOperation BeginInvoke(Delegate d, params object[] args)
-        {
-            var operation = new DispatcherOperation(d, args);
+            var operation = new DispatcherOperation(a);
             lock (gate)
             {
                 queue.Enqueue(operation);
@@ -98,20 +77,13 @@ namespace System.Windows.Threading
             signal.Set();
         }
 
-        /// <summary>Stand-in: the number of asynchronous operations (web requests, Guide boxes) still running.</summary>
-        public int PendingOperations
-        {
-            get { return Volatile.Read(ref outstanding); }
-        }
-
-        /// <summary>Stand-in: runs what is queued and the timers that are due; returns how many ran.</summary>
-        public int RunPending()
+        /// <summary>Runs what is queued and the timers that are due.</summary>
+        private void RunPending()
         {
             var previous = System.Threading.SynchronizationContext.Current;
             System.Threading.SynchronizationContext.SetSynchronizationContext(SynchronizationContext);
             try
             {
-                int count = 0;
                 while (true)
                 {
                     DispatcherOperation operation = null;
@@ -124,7 +96,7 @@ namespace System.Windows.Threading
                         }
                         else
                         {
-                            var now = DateTime.UtcNow + clockOffset;
+                            var now = DateTime.UtcNow;
                             foreach (var timer in timers)
                             {
                                 if (timer.Due <= now && (dueTimer == null || timer.Due < dueTimer.Due))
@@ -136,7 +108,7 @@ namespace System.Windows.Threading
                     }
                     if (operation != null)
                     {
-                        Invoke(operation.Method, operation.Arguments);
+                        operation.Action();
                     }
                     else if (dueTimer != null)
                     {
@@ -144,9 +116,8 @@ namespace System.Windows.Threading
                     }
                     else
                     {
-                        return count;
+                        return;
                     }
-                    count++;
                 }
             }
             finally
@@ -183,51 +154,14 @@ namespace System.Windows.Threading
             }
         }
 
-        /// <summary>Stand-in: waits up to the timeout for work to arrive (the host's idle wait).</summary>
-        public void WaitForWork(TimeSpan timeout)
-        {
-            signal.WaitOne(timeout);
-        }
-
-        /// <summary>Stand-in: moves the dispatcher's clock on and runs what fell due.</summary>
-        public void Advance(TimeSpan time)
-        {
-            lock (gate)
-            {
-                clockOffset += time;
-            }
-            RunPending();
-        }
-
-        /// <summary>Stand-in: forgets queued work, timers and the clock offset.</summary>
+        /// <summary>Stand-in: forgets queued work and timers.</summary>
         public void Reset()
         {
             lock (gate)
             {
                 queue.Clear();
                 timers.Clear();
-                clockOffset = TimeSpan.Zero;
                 outstanding = 0;
-            }
-        }
-
-        private static void Invoke(Delegate method, object[] args)
-        {
-            var action = method as Action;
-            try
-            {
-                if (action != null)
-                {
-                    action();
-                }
-                else
-                {
-                    method.DynamicInvoke(args);
-                }
-            }
-            catch (System.Reflection.TargetInvocationException e)
-            {
-                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
         }
     }
@@ -246,11 +180,6 @@ namespace System.Windows.Threading
             dispatcher.BeginInvoke(new Action(() => d(state)));
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            d(state);
-        }
-
         public override void OperationStarted()
         {
             dispatcher.OperationStarted();
@@ -259,11 +188,6 @@ namespace System.Windows.Threading
         public override void OperationCompleted()
         {
             dispatcher.OperationCompleted();
-        }
-
-        public override SynchronizationContext CreateCopy()
-        {
-            return this;
         }
     }
 
@@ -281,7 +205,7 @@ namespace System.Windows.Threading
 
         public void Start()
         {
-            Due = dispatcher.Now + Interval;
+            Due = DateTime.UtcNow + Interval;
             IsEnabled = true;
             dispatcher.AddTimer(this);
         }

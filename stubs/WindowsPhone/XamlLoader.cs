@@ -101,19 +101,8 @@ namespace WindowsPhone
                     SetAttribute(target, element, attribute, component);
                 }
             }
-            foreach (var node in element.Nodes())
+            foreach (var child in element.Elements())
             {
-                var text = node as XText;
-                if (text != null && !string.IsNullOrWhiteSpace(text.Value))
-                {
-                    SetText(target, text.Value.Trim());
-                    continue;
-                }
-                var child = node as XElement;
-                if (child == null)
-                {
-                    continue;
-                }
                 if (child.Name.LocalName.Contains('.'))
                 {
                     SetPropertyElement(target, child, component);
@@ -208,16 +197,6 @@ namespace WindowsPhone
             }
         }
 
-        private static void SetText(object target, string text)
-        {
-            var property = Property(target.GetType(), target is TextBlock || target is TextBox ? "Text" : "Content");
-            if (property == null)
-            {
-                throw new XamlParseException(target.GetType().Name + " takes no text");
-            }
-            property.SetValue(target, text);
-        }
-
         private static void SetPropertyElement(object target, XElement element, object component)
         {
             var name = element.Name.LocalName;
@@ -236,14 +215,7 @@ namespace WindowsPhone
                 }
                 return;
             }
-            if (children.Count == 1)
-            {
-                property.SetValue(target, children[0]);
-            }
-            else if (children.Count == 0 && !string.IsNullOrWhiteSpace(element.Value))
-            {
-                property.SetValue(target, Value(element.Value.Trim(), property.PropertyType));
-            }
+            property.SetValue(target, children.Single());
         }
 
         private static void AddChild(object parent, object child)
@@ -271,18 +243,6 @@ namespace WindowsPhone
             if (user != null)
             {
                 user.Content = (UIElement)child;
-                return;
-            }
-            var border = parent as Border;
-            if (border != null)
-            {
-                border.Child = (UIElement)child;
-                return;
-            }
-            var list = parent as IList;
-            if (list != null)
-            {
-                list.Add(child);
                 return;
             }
             throw new XamlParseException(parent.GetType().Name + " takes no child element");
@@ -355,33 +315,14 @@ namespace WindowsPhone
             {
                 return Extension(text.Trim('{', '}').Trim());
             }
-            var nullable = Nullable.GetUnderlyingType(type);
-            if (nullable != null)
-            {
-                type = nullable;
-            }
             if (type == typeof(string) || type == typeof(object))
             {
                 return text;
             }
-            if (type.IsEnum)
-            {
-                return Enum.Parse(type, text, true);
-            }
-            if (type == typeof(double))
-            {
-                return text == "Auto" ? double.NaN : double.Parse(text, CultureInfo.InvariantCulture);
-            }
-            if (type == typeof(int) || type == typeof(bool))
-            {
-                return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-            }
             if (type == typeof(Thickness))
             {
                 var parts = text.Split(',').Select(p => double.Parse(p, CultureInfo.InvariantCulture)).ToArray();
-                return parts.Length == 1 ? new Thickness(parts[0])
-                    : parts.Length == 2 ? new Thickness(parts[0], parts[1], parts[0], parts[1])
-                    : new Thickness(parts[0], parts[1], parts[2], parts[3]);
+                return new Thickness(parts[0], parts[1], parts[2], parts[3]);
             }
             if (type == typeof(GridLength))
             {
@@ -389,20 +330,8 @@ namespace WindowsPhone
                 {
                     return GridLength.Auto;
                 }
-                if (text.EndsWith("*", StringComparison.Ordinal))
-                {
-                    var factor = text.TrimEnd('*');
-                    return new GridLength(factor.Length == 0 ? 1 : double.Parse(factor, CultureInfo.InvariantCulture), GridUnitType.Star);
-                }
-                return new GridLength(double.Parse(text, CultureInfo.InvariantCulture), GridUnitType.Pixel);
-            }
-            if (type == typeof(Uri))
-            {
-                return new Uri(text, UriKind.RelativeOrAbsolute);
-            }
-            if (type == typeof(ImageSource))
-            {
-                return new BitmapImage(new Uri(text, UriKind.RelativeOrAbsolute));
+                var factor = text.TrimEnd('*');
+                return new GridLength(factor.Length == 0 ? 1 : double.Parse(factor, CultureInfo.InvariantCulture), text.EndsWith("*", StringComparison.Ordinal) ? GridUnitType.Star : GridUnitType.Pixel);
             }
             if (type == typeof(InputScope))
             {
@@ -410,21 +339,12 @@ namespace WindowsPhone
                 scope.Names.Add(new InputScopeName { NameValue = (InputScopeNameValue)Enum.Parse(typeof(InputScopeNameValue), text) });
                 return scope;
             }
-            if (type == typeof(Brush))
-            {
-                // Colours are not drawn on this headless device.
-                return Skip;
-            }
             return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
         }
 
         private static object Extension(string text)
         {
             var parts = text.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-            if (parts[0] == "x:Null")
-            {
-                return null;
-            }
             if (parts[0] == "StaticResource" && parts.Length == 2)
             {
                 var key = parts[1].Trim();
