@@ -58,7 +58,6 @@ namespace FensaTec.DBA
         internal void SubmitAuthority(PaymentSession session)
         {
             DeleteFensaTecDataByProductID(session);
-            database.SubmitChanges();
             database.PaymentSessions.InsertOnSubmit(session);
             database.SubmitChanges();
         }

@@ -3,13 +3,11 @@ using FensaTec.UI;
 
 internal sealed class PaymentSelectionHolder
 {
-    private static SelectPayment mSelectPayment = null;
-
     internal static SelectPayment CreateInstance(PaymentSession paymentSession)
     {
-        mSelectPayment = new SelectPayment(paymentSession);
-        FensaTecAPI.GetSharedInstance().ActiveWindow = mSelectPayment;
+        SelectPayment selectPayment = new SelectPayment(paymentSession);
+        FensaTecAPI.GetSharedInstance().ActiveWindow = selectPayment;
 
-        return mSelectPayment;
+        return selectPayment;
     }
 }

@@ -14,7 +14,6 @@ namespace VallaVex.ComponentModel
 
         public FromStringConverter(Type type)
         {
-            ArgumentValidator.AssertNotNull(type, "type");
             this.type = type;
         }
 
