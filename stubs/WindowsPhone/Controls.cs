@@ -398,6 +398,8 @@ namespace System.Windows.Controls.Primitives
     {
         public event RoutedEventHandler Click;
 
+        public System.Windows.Input.ICommand Command { get; set; }
+
         internal virtual void OnClick()
         {
             if (!IsEnabled)
@@ -408,6 +410,10 @@ namespace System.Windows.Controls.Primitives
             if (handler != null)
             {
                 handler(this, new RoutedEventArgs());
+            }
+            if (Command != null)
+            {
+                Command.Execute(null);
             }
         }
     }

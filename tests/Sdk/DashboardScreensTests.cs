@@ -1,11 +1,15 @@
+using System;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Threading;
+using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Markup;
 using FensaTec;
+using FensaTec.Model;
 using FensaTec.Resources;
 using FensaTec.UI;
 using Microsoft.Phone.Controls;
+using Newtonsoft.Json.Linq;
 using WindowsPhone;
 using Xunit;
 
@@ -83,7 +87,7 @@ namespace Tests.Sdk
         }
 
         [Fact]
-        public void SettingUpParentalControlChecksThePinsAndTheEmailAndStopsAtTheLimitScreen()
+        public void SettingUpParentalControlChecksThePinsAndTheEmailAndTheLimitScreenSendsTheSetup()
         {
             var dashboard = OpenDashboard(null);
 
@@ -104,9 +108,26 @@ namespace Tests.Sdk
             Assert.Contains("message: " + GeneralResources.FensaTec_Msg_InvalidEmailFormat, Device.Screen);
             Assert.Same(email, Device.TopWindow);
 
-            // ChangeTransactionLimit's view path is hidden: loading it throws.
             email.emailTextBox1.Text = email.emailTextBox2.Text = "parent@example.com";
-            Assert.Throws<XamlParseException>(() => Press(Ok));
+            Press(Ok);
+            var limit = Assert.IsType<ChangeTransactionLimit>(Device.TopWindow);
+            Assert.Equal(Visibility.Collapsed, limit.OldPinBox.Visibility);
+
+            Press(Ok);
+            AssertConnectionFailure(page, Device.Screen);
+            Assert.Equal("parent@example.com", ParentalControl.GetInstance().ParentEmail);
+
+            // The server accepts the setup, then gives the parental status back.
+            Reply(limit, "client_UploadStringCompleted2", new JObject { [StringLookup.Lookup(1289528434)] = new JObject() }.ToString());
+            var status = new JObject
+            {
+                [StringLookup.Lookup(1289520380)] = "parent@example.com",
+                [StringLookup.Lookup(1289529278)] = "true",
+                [StringLookup.Lookup(1289520279)] = "5000",
+                [StringLookup.Lookup(1289521762)] = "0"
+            };
+            Reply(limit, "client_UploadStringCompleted3", new JObject { [StringLookup.Lookup(1289528434)] = new JObject { [StringLookup.Lookup(1289521692)] = status, [StringLookup.Lookup(1289522138)] = string.Empty } }.ToString());
+            Assert.Equal("parent@example.com", FensaTecAPI.GetSharedInstance().ParentUser.Email);
         }
 
         [Fact]
@@ -138,14 +159,52 @@ namespace Tests.Sdk
             Assert.DoesNotContain("app: closed", Device.Screen);
         }
 
-        [Theory]
-        [InlineData("ReceiptListItem")]
-        [InlineData("HelpListItem")]
-        public void TheLimitAndForgotPinOptionsStopAtTheirHiddenViews(string option)
+        [Fact]
+        public void ForgotPinOpensFromTheOptionsAndItsFailedRequestReachesTheHost()
         {
             var dashboard = OpenDashboard("parent@example.com");
+            page.Callbacks.Clear();
 
-            Assert.Throws<XamlParseException>(() => Choose(dashboard, (ListBoxItem)dashboard.FindName(option)));
+            Choose(dashboard, dashboard.HelpListItem);
+
+            Assert.Contains("window: open ForgotPCPin", Device.Screen);
+            AssertConnectionFailure(page, Device.Screen);
+        }
+
+        [Fact]
+        public void TheHistorysButtonAsksForTheNextPage()
+        {
+            StartShown();
+            var dashboard = DashboardHolder.GetInstance(null);
+            OnPhone(() =>
+            {
+                dashboard.Show();
+                // Once the dashboard has asked for the first page, the PIN screen opens above it, so
+                // that the failure of that request (hidden address) closes the PIN screen.
+                Device.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    dashboard.ParentalOptions.SelectedItem = dashboard.ProfileListItem;
+                    Device.Tap(dashboard.ParentalOptions);
+                }));
+            });
+            var row = new JObject
+            {
+                [StringLookup.Lookup(1289521913)] = new JObject { [StringLookup.Lookup(1289521571)] = "0.99", [StringLookup.Lookup(1289521805)] = "$", [StringLookup.Lookup(1289521811)] = string.Empty },
+                [StringLookup.Lookup(1289521538)] = "0"
+            };
+            var firstPage = new JObject { [StringLookup.Lookup(1289521729)] = new JArray(Enumerable.Repeat(row, 10)), [StringLookup.Lookup(1289522138)] = string.Empty };
+            Reply(dashboard.GetViewModel(), "GetDataFromService", new JObject { [StringLookup.Lookup(1289528434)] = firstPage }.ToString());
+            var shown = Device.Screen.Count;
+
+            OnPhone(() => Device.Click(dashboard.MoreHistoryButton));
+
+            // The next page's request fails here: it closes the dashboard, or a phone without network says so.
+            var failure = NetworkInterface.GetIsNetworkAvailable() ? "window: close UserDashboard" : "message: " + GeneralResources.FensaTec_ERROR_Connection;
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                Device.RunUntilIdle();
+                return Device.Screen.Skip(shown).Contains(failure);
+            }, 5000));
         }
 
         [Fact]

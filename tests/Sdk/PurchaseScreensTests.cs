@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.NetworkInformation;
-using System.Reflection;
 using System.Windows.Controls;
 using FensaTec;
 using FensaTec.Resources;
@@ -75,26 +73,6 @@ namespace Tests.Sdk
             return new JObject { [StringLookup.Lookup(1289528434)] = data }.ToString();
         }
 
-        /// <summary>The server's reply reaches the handler its request named, as the WebClient's completion does.</summary>
-        private static void Reply(object receiver, string handler, string reply)
-        {
-            var args = Activator.CreateInstance(typeof(UploadStringCompletedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { reply, null, false, null }, null);
-            OnPhone(() => receiver.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(receiver, new object[] { null, args }));
-        }
-
-        /// <summary>A request fails here (the server's address is hidden): the host hears it, or a phone without network says so.</summary>
-        private void AssertConnectionFailure()
-        {
-            if (NetworkInterface.GetIsNetworkAvailable())
-            {
-                Assert.Contains(ResultType.INFO + " " + GeneralResources.FensaTec_ERROR_Connection, page.Callbacks);
-            }
-            else
-            {
-                Assert.Contains("message: " + GeneralResources.FensaTec_ERROR_Connection, Shown);
-            }
-        }
-
         /// <summary>Payment selection for a product not yet bought, as the purchase-status reply leaves the SDK.</summary>
         private SelectPayment OpenPaymentSelection()
         {
@@ -128,7 +106,7 @@ namespace Tests.Sdk
 
             OnPhone(() => Sdk.PurchaseProduct("sword"));
 
-            AssertConnectionFailure();
+            AssertConnectionFailure(page, Shown);
             Assert.Empty(Device.Windows);
         }
 
@@ -166,7 +144,7 @@ namespace Tests.Sdk
 
             if (accepted)
             {
-                AssertConnectionFailure();
+                AssertConnectionFailure(page, Shown);
             }
             else
             {

@@ -1,14 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 using FensaTec;
+using FensaTec.Resources;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Info;
+using Xunit;
 
 namespace Tests.Sdk
 {
@@ -70,6 +74,26 @@ namespace Tests.Sdk
             using (var sha = SHA1.Create())
             {
                 return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(code + deviceId + ApiKey))).Replace("-", "").ToLower();
+            }
+        }
+
+        /// <summary>The server's reply reaches the handler its request named, as the WebClient's completion does.</summary>
+        internal static void Reply(object receiver, string handler, string reply)
+        {
+            var args = Activator.CreateInstance(typeof(UploadStringCompletedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { reply, null, false, null }, null);
+            OnPhone(() => receiver.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(receiver, new object[] { null, args }));
+        }
+
+        /// <summary>A request fails here (the server's address is hidden): the host hears it, or a phone without network says so.</summary>
+        internal static void AssertConnectionFailure(HostPage page, IEnumerable<string> shown)
+        {
+            if (NetworkInterface.GetIsNetworkAvailable())
+            {
+                Assert.Contains(ResultType.INFO + " " + GeneralResources.FensaTec_ERROR_Connection, page.Callbacks);
+            }
+            else
+            {
+                Assert.Contains("message: " + GeneralResources.FensaTec_ERROR_Connection, shown);
             }
         }
 
