@@ -17,6 +17,7 @@ public sealed class AppShell : Application
     public AppShell()
     {
         PhoneApplicationService phoneService = new PhoneApplicationService();
+        phoneService.Launching += new EventHandler<LaunchingEventArgs>(Application_Launching);
         phoneService.Activated += new EventHandler<ActivatedEventArgs>(Application_Activated);
         phoneService.Closing += new EventHandler<ClosingEventArgs>(Application_Closing);
         ApplicationLifetimeObjects.Add(phoneService);
@@ -83,6 +84,14 @@ public sealed class AppShell : Application
             {
             }
         }
+    }
+
+    /// <summary>
+    /// The device id that the tracking requests send is set once, when the app starts.
+    /// </summary>
+    private void Application_Launching(object sender, LaunchingEventArgs e)
+    {
+        DeviceInfo.SetDeviceId(DeviceInfo.GetHexDeviceId());
     }
 
     private void Application_Activated(object sender, ActivatedEventArgs e)

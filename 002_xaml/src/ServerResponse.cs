@@ -5,7 +5,8 @@ using System.Text;
 
 /// <summary>
 /// One request to a server and its reply. The callback, if any, runs on a background thread once
-/// the reply or the failure is in; a request that got no reply has status 0 and an empty text.
+/// the reply or the failure is in; a request that got no reply has status 0 and an empty text,
+/// and an error status has its code and an empty text.
 /// </summary>
 internal sealed class ServerResponse
 {
@@ -78,8 +79,14 @@ internal sealed class ServerResponse
         }
         catch (WebException ex)
         {
-            // An error status still comes with its reply.
+            // An error status keeps its code, but not its reply's text.
             response = ex.Response as HttpWebResponse;
+            if (response != null)
+            {
+                m_statusCode = response.StatusCode;
+                response.Close();
+            }
+            response = null;
         }
 
         Complete(response);

@@ -2,8 +2,9 @@
 // device shows. It loads the app's assembly, reads the start page from its embedded
 // WMAppManifest.xml, creates its Application class, its PhoneApplicationService and its
 // PhoneApplicationFrame, raises Launching, navigates to the start page and pumps the UI
-// dispatcher. When idle it takes commands from standard input ("back"); message boxes and
-// Guide boxes take their answers from it too. Not the phone's code.
+// dispatcher. When idle it takes commands from standard input ("back", "deactivate",
+// "activate"); message boxes and Guide boxes take their answers from it too. Not the phone's
+// code.
 //
 //   dotnet run --project stubs/PhoneHost          the SDK's example (SdkExample)
 //   dotnet run --project stubs/PhoneHost -- app   the app (BRIRETO.platform1)
@@ -25,6 +26,8 @@ namespace PhoneHost
 {
     internal static class Program
     {
+        private const string Commands = "commands: back, deactivate, activate; end of input quits.";
+
         private static readonly BlockingCollection<string> input = new BlockingCollection<string>();
         private static bool closed;
 
@@ -55,7 +58,7 @@ namespace PhoneHost
                 return 2;
             }
 
-            Console.WriteLine("PhoneHost: starting " + name + " at " + startPage + "; commands: back; end of input quits.");
+            Console.WriteLine("PhoneHost: starting " + name + " at " + startPage + "; " + Commands);
             Device.Shown += (kind, text) =>
             {
                 Console.WriteLine(kind + ": " + text);
@@ -127,9 +130,17 @@ namespace PhoneHost
                     {
                         Device.PressBack();
                     }
+                    else if (line == "deactivate")
+                    {
+                        Device.Deactivate();
+                    }
+                    else if (line == "activate")
+                    {
+                        Device.Activate();
+                    }
                     else if (line != string.Empty)
                     {
-                        Console.WriteLine("PhoneHost: commands: back; end of input quits.");
+                        Console.WriteLine("PhoneHost: " + Commands);
                     }
                 }
                 catch (Exception e)

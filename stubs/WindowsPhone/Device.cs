@@ -78,7 +78,7 @@ namespace WindowsPhone
             return Dispatcher.UI.RunUntilIdle(TimeSpan.FromSeconds(seconds));
         }
 
-        /// <summary>Forgets all state of the device between runs: windows, pages, queued work, answers, settings loaded.</summary>
+        /// <summary>Forgets all state of the device between runs: windows, pages, queued work, answers, settings loaded, lifetime service.</summary>
         public static void Reset()
         {
             Dispatcher.UI.Reset();
@@ -94,12 +94,28 @@ namespace WindowsPhone
             focused = null;
             SystemTray.IsVisible = true;
             IsolatedStorageSettings.Unload();
+            // The next run's app has its own lifetime service, with none of this run's handlers.
+            new PhoneApplicationService();
         }
 
         public static void Launch()
         {
-            PhoneApplicationService.Current.RaiseLaunching();
             Report("app", "launching");
+            PhoneApplicationService.Current.RaiseLaunching();
+        }
+
+        /// <summary>The user leaves the app (the Start key): the service's Deactivated.</summary>
+        public static void Deactivate()
+        {
+            PhoneApplicationService.Current.RaiseDeactivated();
+            Report("app", "deactivated");
+        }
+
+        /// <summary>The user comes back to the app: the service's Activated.</summary>
+        public static void Activate()
+        {
+            PhoneApplicationService.Current.RaiseActivated();
+            Report("app", "activated");
         }
 
         /// <summary>The phone closes the app: the service's Closing.</summary>

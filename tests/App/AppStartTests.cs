@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows;
-using System.Xml.Linq;
 using BRIRETO.platform1;
 using WindowsPhone;
 using Xunit;
@@ -11,23 +9,17 @@ namespace Tests.App
 {
     public class AppStartTests : PhoneTest
     {
-        /// <summary>As the phone host starts the app: its Application class, then the manifest's start page.</summary>
+        /// <summary>As the phone host starts the app: its Application class, then the phone's Launching.</summary>
         [Fact]
-        public void StartReachesBrowserPageAndStopsAtItsFirstHiddenString()
+        public void StartStopsInLaunchingAtItsFirstHiddenString()
         {
-            Assembly app = typeof(AppShell).Assembly;
-            Type shell = app.GetTypes().Single(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract);
-            XDocument manifest = XDocument.Load(app.GetManifestResourceStream("WMAppManifest.xml"));
-            string page = (string)manifest.Descendants("DefaultTask").Single().Attribute("NavigationPage");
-
+            Type shell = typeof(AppShell).Assembly.GetTypes().Single(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract);
             Activator.CreateInstance(shell);
-            Device.Launch();
-            Device.Frame.Navigate(new Uri("/" + page, UriKind.Relative));
 
-            var stop = Assert.Throws<TypeInitializationException>(() => Device.RunUntilIdle());
-            Assert.Equal("LocalizedStrings", stop.TypeName);
-            Assert.Contains("BrowserPage..ctor", stop.StackTrace);
-            Assert.Contains("StringResolver.LookupString", stop.InnerException.StackTrace);
+            var stop = Assert.Throws<NullReferenceException>(() => Device.Launch());
+            Assert.Contains("AppShell.Application_Launching", stop.StackTrace);
+            Assert.Contains("DeviceInfo.GetHexDeviceId", stop.StackTrace);
+            Assert.Contains("StringResolver.LookupString", stop.StackTrace);
             Assert.Same(AppShell.GetInstance().RootFrame, Device.Frame);
             Assert.StartsWith("http://localhost:", AppConfig.Instance.BackendUri);
         }

@@ -250,5 +250,20 @@ namespace Tests.Sdk
             Assert.Same(hostBar, page.ApplicationBar);
             Assert.DoesNotContain("app: closed", Shown);
         }
+
+        [Fact]
+        public void AfterTheAppIsDeactivatedAndActivatedOneBackPressClosesOnlyTheTopWindow()
+        {
+            var payment = OpenPaymentSelection();
+            new PhoneApplicationFrame { Content = page };
+            OnPhone(() => Device.Click(payment.AlreadyPurchasedLink));
+            OnPhone(Device.Deactivate);
+            OnPhone(Device.Activate);
+
+            OnPhone(Device.PressBack);
+
+            Assert.IsType<SelectPayment>(Assert.Single(Device.Windows));
+            Assert.DoesNotContain("app: closed", Shown);
+        }
     }
 }
