@@ -1,10 +1,10 @@
 // Stand-in for the phone itself: it starts an app as the phone does and prints what the
 // device shows. It loads the app's assembly, reads the start page from its embedded
-// WMAppManifest.xml, creates its Application class, its PhoneApplicationService and its
-// PhoneApplicationFrame, raises Launching, navigates to the start page and pumps the UI
-// dispatcher. When idle it takes commands from standard input ("back", "deactivate",
-// "activate"); message boxes and Guide boxes take their answers from it too. Not the phone's
-// code.
+// WMAppManifest.xml, creates its Application class (which makes the app's
+// PhoneApplicationService and frame), raises Launching, navigates the app's frame to the start
+// page and pumps the UI dispatcher. When idle it takes commands from standard input ("back",
+// "deactivate", "activate"); message boxes and Guide boxes take their answers from it too.
+// Not the phone's code.
 //
 //   dotnet run --project stubs/PhoneHost          the SDK's example (SdkExample)
 //   dotnet run --project stubs/PhoneHost -- app   the app (BRIRETO.platform1)
@@ -18,8 +18,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows;
 using System.Xml.Linq;
-using Microsoft.Phone.Controls;
-using Microsoft.Phone.Shell;
 using WindowsPhone;
 
 namespace PhoneHost
@@ -35,28 +33,12 @@ namespace PhoneHost
         {
             var name = args.Length > 0 && args[0] == "app" ? "BRIRETO.platform1" : "SdkExample";
             var app = Assembly.Load(new AssemblyName(name));
-            string startPage = null;
+            string startPage;
             using (var stream = app.GetManifestResourceStream("WMAppManifest.xml"))
             {
-                if (stream != null)
-                {
-                    var task = XDocument.Load(stream).Descendants().FirstOrDefault(e => e.Name.LocalName == "DefaultTask");
-                    startPage = task == null ? null : (string)task.Attribute("NavigationPage");
-                }
+                startPage = (string)XDocument.Load(stream).Descendants().First(e => e.Name.LocalName == "DefaultTask").Attribute("NavigationPage");
             }
-            var applicationClass = app.GetTypes().FirstOrDefault(t => !t.IsAbstract && typeof(Application).IsAssignableFrom(t));
-            if (startPage == null)
-            {
-                Console.WriteLine("PhoneHost: " + name + " has no start page: no Properties/WMAppManifest.xml embedded as WMAppManifest.xml with a DefaultTask NavigationPage.");
-            }
-            if (applicationClass == null)
-            {
-                Console.WriteLine("PhoneHost: " + name + " has no Application class (a class deriving from System.Windows.Application).");
-            }
-            if (startPage == null || applicationClass == null)
-            {
-                return 2;
-            }
+            var applicationClass = app.GetTypes().First(t => !t.IsAbstract && typeof(Application).IsAssignableFrom(t));
 
             Console.WriteLine("PhoneHost: starting " + name + " at " + startPage + "; " + Commands);
             Device.Shown += (kind, text) =>
@@ -90,15 +72,8 @@ namespace PhoneHost
             {
                 Device.Attach();
                 Activator.CreateInstance(applicationClass);
-                var service = PhoneApplicationService.Current;
-                var frame = Device.Frame;
-                if (frame == null)
-                {
-                    frame = new PhoneApplicationFrame();
-                    Application.Current.RootVisual = frame;
-                }
                 Device.Launch();
-                frame.Navigate(new Uri("/" + startPage, UriKind.Relative));
+                Device.Frame.Navigate(new Uri("/" + startPage, UriKind.Relative));
             }
             catch (Exception e)
             {

@@ -26,8 +26,6 @@ namespace System.Windows.Controls
             set { isEnabled = value; }
         }
 
-        public double FontSize { get; set; }
-
         protected object DefaultStyleKey { get; set; }
 
         public bool Focus()

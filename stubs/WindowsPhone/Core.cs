@@ -93,15 +93,11 @@ namespace System.Windows
 
     public enum HorizontalAlignment
     {
-        Left,
-        Center,
-        Right,
-        Stretch
+        Right
     }
 
     public enum TextWrapping
     {
-        NoWrap,
         Wrap
     }
 
@@ -264,13 +260,6 @@ namespace System.Windows
 
         public XmlLanguage Language { get; set; }
 
-        public DependencyObject Parent
-        {
-            get { return LogicalParent; }
-        }
-
-        public ResourceDictionary Resources { get; set; }
-
         public event RoutedEventHandler Loaded;
 
         public event RoutedEventHandler Unloaded;
@@ -359,11 +348,8 @@ namespace System.Windows
 
     public enum MessageBoxResult
     {
-        None = 0,
         OK = 1,
-        Cancel = 2,
-        Yes = 6,
-        No = 7
+        Cancel = 2
     }
 
     public enum MessageBoxButton

@@ -20,11 +20,7 @@ namespace System.Data.Linq.Mapping
 {
     public enum AutoSync
     {
-        Default,
-        Always,
-        Never,
-        OnInsert,
-        OnUpdate
+        OnInsert
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -56,46 +52,9 @@ namespace System.Data.Linq.Mapping
 
 namespace System.Data.Linq
 {
-    public sealed class Binary : IEquatable<Binary>
+    /// <summary>A row version's type; nothing here creates one.</summary>
+    public sealed class Binary
     {
-        private readonly byte[] bytes;
-
-        public Binary(byte[] value)
-        {
-            bytes = value == null ? new byte[0] : (byte[])value.Clone();
-        }
-
-        public bool Equals(Binary other)
-        {
-            return !ReferenceEquals(other, null) && bytes.SequenceEqual(other.bytes);
-        }
-
-        public override bool Equals(object obj)
-        {
-            return Equals(obj as Binary);
-        }
-
-        public override int GetHashCode()
-        {
-            return bytes.Aggregate(17, (hash, b) => hash * 31 + b);
-        }
-
-        public static bool operator ==(Binary a, Binary b)
-        {
-            return ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && a.Equals(b));
-        }
-
-        public static bool operator !=(Binary a, Binary b)
-        {
-            return !(a == b);
-        }
-    }
-
-    public class DuplicateKeyException : InvalidOperationException
-    {
-        public DuplicateKeyException() : base("A row with the same key already exists.")
-        {
-        }
     }
 
     /// <summary>The mapped columns of an entity type: its [Column] fields and properties.</summary>
@@ -263,10 +222,6 @@ namespace System.Data.Linq
         {
             lock (database.Gate)
             {
-                if (database.Exists)
-                {
-                    throw new InvalidOperationException("The database already exists.");
-                }
                 database.Exists = true;
             }
         }
@@ -338,10 +293,6 @@ namespace System.Data.Linq
             {
                 return;
             }
-            if (!loaded.Values.Contains(entity))
-            {
-                throw new InvalidOperationException("Cannot remove an entity that has not been attached.");
-            }
             deletes.Add(entity);
         }
 
@@ -389,21 +340,8 @@ namespace System.Data.Linq
             }
             foreach (var entity in inserts)
             {
-                foreach (var column in map.Columns)
-                {
-                    if (column.Value.IsDbGenerated && column.Value.IsPrimaryKey && EntityMap.Get(column.Key, entity) is int)
-                    {
-                        var next = rows.Count == 0 ? 1 : rows.Max(r => (int)EntityMap.Get(column.Key, r)) + 1;
-                        EntityMap.Set(column.Key, entity, next);
-                    }
-                }
-                var key = map.KeyOf(entity);
-                if (map.Key != null && rows.Any(r => Equals(map.KeyOf(r), key)))
-                {
-                    throw new DuplicateKeyException();
-                }
                 rows.Add(map.Copy(entity));
-                loaded[key] = entity;
+                loaded[map.KeyOf(entity)] = entity;
             }
             inserts.Clear();
         }

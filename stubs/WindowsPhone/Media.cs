@@ -11,7 +11,6 @@ namespace System.Windows.Input
 {
     public enum Key
     {
-        None = 0,
         Enter = 3
     }
 
@@ -37,7 +36,6 @@ namespace System.Windows.Input
 
     public enum InputScopeNameValue
     {
-        Default,
         EmailSmtpAddress
     }
 

@@ -15,10 +15,7 @@ namespace System.Windows.Navigation
     public enum NavigationMode
     {
         New,
-        Back,
-        Forward,
-        Refresh,
-        Reset
+        Back
     }
 
     public class NavigationEventArgs : EventArgs

@@ -157,7 +157,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public enum MessageBoxIcon
     {
-        None,
         Warning
     }
 

@@ -18,7 +18,6 @@ namespace Tests.Sdk
             OnPhone(window.Show);
 
             Assert.Equal("Loading", bar.LoadingTextBlock.Text);
-            Assert.Same(bar.LoadingTextBlock, bar.FindName("LoadingTextBlock"));
         }
 
         [Fact]

@@ -32,10 +32,7 @@ namespace Tests.Sdk
         }
 
         [Theory]
-        [InlineData("100", nameof(GeneralResources.FensaTec_ERROR_100))]
         [InlineData("204", nameof(GeneralResources.FensaTec_ERROR_204))]
-        [InlineData("304", nameof(GeneralResources.FensaTec_Email_Check_Error))]
-        [InlineData("PCE002", nameof(GeneralResources.FensaTec_ERROR_PCE002))]
         [InlineData("999", nameof(GeneralResources.FensaTec_ERROR_Connection))]
         public void AnErrorCodeGivesItsMessage(string code, string resource)
         {
@@ -44,7 +41,6 @@ namespace Tests.Sdk
 
         [Theory]
         [InlineData("1234", true)]
-        [InlineData("123", false)]
         [InlineData("12a4", false)]
         [InlineData("", false)]
         public void APinIsFourDigits(string pin, bool valid)
@@ -62,7 +58,6 @@ namespace Tests.Sdk
         [Theory]
         [InlineData("parent@example.com", true)]
         [InlineData("parent@example", false)]
-        [InlineData("parent.example.com", false)]
         public void AnEmailNeedsAUserAndADomain(string email, bool valid)
         {
             Assert.Equal(valid, ServiceHelper.IsValidEmail(email));

@@ -210,8 +210,9 @@ namespace FensaTec.UI
         }
 
         /// <summary>
-        /// A close that did not come from a successful sign-in reopens the previous screen for the
-        /// balance, login and redeem modes; purchase-screen mode reopens nothing here.
+        /// A close that came neither from a successful sign-in nor from the app bar's cancel (which
+        /// reopens the previous screen itself) reopens the previous screen for the balance, login
+        /// and redeem modes; purchase-screen mode reopens nothing here.
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
