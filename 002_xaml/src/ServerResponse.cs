@@ -80,11 +80,11 @@ internal sealed class ServerResponse
         catch (WebException ex)
         {
             // An error status keeps its code, but not its reply's text.
-            response = ex.Response as HttpWebResponse;
-            if (response != null)
+            HttpWebResponse error = ex.Response as HttpWebResponse;
+            if (error != null)
             {
-                m_statusCode = response.StatusCode;
-                response.Close();
+                m_statusCode = error.StatusCode;
+                error.Close();
             }
             response = null;
         }
