@@ -80,6 +80,7 @@ internal sealed class ApiClient
     
     private void OnUploadCompleted(object sender, UploadStringCompletedEventArgs e)
     {
+        this.webClient.UploadStringCompleted -= new UploadStringCompletedEventHandler(this.OnUploadCompleted);
     }
     
     private void OnUploadProgressChanged(object sender, UploadProgressChangedEventArgs e)

@@ -153,7 +153,7 @@ internal sealed class ResponseParser
                 session.SetReference((string)value[StringLookup.Lookup(1289522130)]);
                 session.SetMerchant((string)value[StringLookup.Lookup(1289521922)]);
                 session.SetStatus((string)value[StringLookup.Lookup(1289521967)]);
-                session.SetAmount(System.Convert.ToDouble((string)value[StringLookup.Lookup(1289521913)]));
+                session.SetAmount(System.Convert.ToDouble((string)value[StringLookup.Lookup(1289521913)], new System.Globalization.CultureInfo(StringLookup.Lookup(1289521909))));
                 session.SetNote((string)value[StringLookup.Lookup(1289521976)]);
                 session.SetAccount(account);
 
@@ -204,7 +204,7 @@ internal sealed class ResponseParser
             { 
                 UID = (string)data[StringLookup.Lookup(1289529464)],
                 Token = (string)data[StringLookup.Lookup(1289531259)],
-                Balance = System.Convert.ToDouble((string)data[StringLookup.Lookup(1289521678)]),
+                Balance = System.Convert.ToDouble((string)data[StringLookup.Lookup(1289521678)], new System.Globalization.CultureInfo(StringLookup.Lookup(1289521909))),
                 Status = (string)data[StringLookup.Lookup(1289529278)]
             };
         }

@@ -41,7 +41,10 @@ internal sealed class ServiceHelper
         {
             var asyWebClient = new ApiClient2();
             asyWebClient.PostSignedAsync(url, dic);
-            asyWebClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webResponseCompletedEvent);
+            if (webResponseCompletedEvent != null)
+            {
+                asyWebClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webResponseCompletedEvent);
+            }
             if (webUploadProgressChangedEvent != null)
             {
                 asyWebClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webUploadProgressChangedEvent);
@@ -213,6 +216,7 @@ internal sealed class ServiceHelper
             }
             catch (Exception)
             {
+                return false;
             }
         }
         else

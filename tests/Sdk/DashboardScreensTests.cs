@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Reflection;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -205,6 +206,35 @@ namespace Tests.Sdk
                 Device.RunUntilIdle();
                 return Device.Screen.Skip(shown).Contains(failure);
             }, 5000));
+        }
+
+        [Fact]
+        public void WhileTheNextPageIsLoadingTheHistoryStaysBusy()
+        {
+            StartShown();
+            TransactionViewModel history = null;
+            OnPhone(() => history = new TransactionViewModel());
+            var busy = false;
+
+            OnPhone(() =>
+            {
+                typeof(TransactionViewModel).GetMethod("LoadNextPage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(history, null);
+                busy = history.Busy;
+            });
+
+            Assert.True(busy);
+        }
+
+        [Fact]
+        public void AnEnvironmentReplyWithNoSessionsLeavesTheEnvironmentUnknown()
+        {
+            StartShown();
+            var dashboard = DashboardHolder.GetInstance(null);
+            var data = new JObject { [StringLookup.Lookup(1289521973)] = "LIVE", [StringLookup.Lookup(1289521874)] = new JObject() };
+
+            Reply(dashboard, "GetInfoCompleted", new JObject { [StringLookup.Lookup(1289528434)] = data }.ToString());
+
+            Assert.Null(FensaTecAPI.Environment);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Windows.Controls;
 using FensaTec;
 using FensaTec.Resources;
@@ -139,11 +140,17 @@ namespace Tests.Sdk
             {
                 payment.TosCheckBox.IsChecked = accepted;
                 Device.Click(Bar(2));
+                // A second tap before the reply sends nothing more.
+                Device.Click(Bar(2));
             });
 
             if (accepted)
             {
                 AssertConnectionFailure(page, Shown);
+                if (NetworkInterface.GetIsNetworkAvailable())
+                {
+                    Assert.Single(page.Callbacks);
+                }
             }
             else
             {
@@ -250,14 +257,23 @@ namespace Tests.Sdk
             Assert.DoesNotContain("app: closed", Shown);
         }
 
-        [Fact]
-        public void AfterTheAppIsDeactivatedAndActivatedOneBackPressClosesOnlyTheTopWindow()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AfterTheAppIsDeactivatedAndActivatedOrTheSdkIsStartedAgainOneBackPressClosesOnlyTheTopWindow(bool startedAgain)
         {
             var payment = OpenPaymentSelection();
             new PhoneApplicationFrame { Content = page };
             OnPhone(() => Device.Click(payment.AlreadyPurchasedLink));
-            OnPhone(Device.Deactivate);
-            OnPhone(Device.Activate);
+            if (startedAgain)
+            {
+                OnPhone(() => FensaTecAPI.GetInstance(page, ApiKey, "test-app"));
+            }
+            else
+            {
+                OnPhone(Device.Deactivate);
+                OnPhone(Device.Activate);
+            }
 
             OnPhone(Device.PressBack);
 

@@ -1,5 +1,8 @@
+using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Controls;
+using System.Windows.Navigation;
 using FensaTec.Resources;
 using FensaTec.UI;
 using WindowsPhone;
@@ -18,6 +21,18 @@ namespace Tests.Sdk
             OnPhone(window.Show);
 
             Assert.Equal("Loading", bar.LoadingTextBlock.Text);
+        }
+
+        [Fact]
+        public void ThePinPageKeepsNoPinInPlainTextInTheSettings()
+        {
+            var page = new ChangePin();
+            page.TextBoxPin.Password = page.TextBoxPin2.Password = "1234";
+
+            typeof(ChangePin).GetMethod("OnNavigatedTo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { new NavigationEventArgs(null, NavigationMode.Back) });
+
+            Assert.DoesNotContain("1234", (string)IsolatedStorageSettings.ApplicationSettings["pin1"]);
+            Assert.DoesNotContain("1234", (string)IsolatedStorageSettings.ApplicationSettings["pin2"]);
         }
 
         [Fact]

@@ -77,11 +77,16 @@ namespace Tests.Sdk
             }
         }
 
+        /// <summary>A WebClient's completion with the server's reply, or a cancelled one.</summary>
+        internal static UploadStringCompletedEventArgs Completion(string reply, bool cancelled = false)
+        {
+            return (UploadStringCompletedEventArgs)Activator.CreateInstance(typeof(UploadStringCompletedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { reply, null, cancelled, null }, null);
+        }
+
         /// <summary>The server's reply reaches the handler its request named, as the WebClient's completion does.</summary>
         internal static void Reply(object receiver, string handler, string reply)
         {
-            var args = Activator.CreateInstance(typeof(UploadStringCompletedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { reply, null, false, null }, null);
-            OnPhone(() => receiver.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(receiver, new object[] { null, args }));
+            OnPhone(() => receiver.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(receiver, new object[] { null, Completion(reply) }));
         }
 
         /// <summary>A request fails here (the server's address is hidden): the host hears it, or a phone without network says so.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -61,6 +62,34 @@ namespace Tests.Sdk
         public void AnEmailNeedsAUserAndADomain(string email, bool valid)
         {
             Assert.Equal(valid, ServiceHelper.IsValidEmail(email));
+        }
+
+        [Fact]
+        public void AReplyThatGivesNoResultIsNoSuccess()
+        {
+            OnPhone(() => Start());
+
+            Assert.False(ServiceHelper.HandleUploadCompleted(Completion("<html>not found</html>")));
+            Assert.False(ServiceHelper.HandleUploadCompleted(Completion(null, cancelled: true)));
+        }
+
+        [Fact]
+        public void PricesAndBalancesKeepTheirDecimalPointWhateverThePhonesCulture()
+        {
+            var product = new Newtonsoft.Json.Linq.JObject { [StringLookup.Lookup(1289521913)] = "0.99" };
+            var sessions = new Newtonsoft.Json.Linq.JObject { [StringLookup.Lookup(1289521874)] = new Newtonsoft.Json.Linq.JObject { ["sword"] = product } };
+            var user = new Newtonsoft.Json.Linq.JObject { [StringLookup.Lookup(1289521678)] = "12.5" };
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(0.99, ResponseParser.ParseSessions(new Newtonsoft.Json.Linq.JObject { [StringLookup.Lookup(1289528434)] = sessions }.ToString()).Single().GetAmount());
+                Assert.Equal(12.5, ResponseParser.ParseUser(new Newtonsoft.Json.Linq.JObject { [StringLookup.Lookup(1289528434)] = user }.ToString()).Balance);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

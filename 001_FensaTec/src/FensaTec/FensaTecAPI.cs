@@ -184,6 +184,9 @@ namespace FensaTec
                 {
                     if (Client != null)
                     {
+                        ((PhoneApplicationPage)Client).BackKeyPress -= FensaTecAPI_BackKeyPress;
+                        PhoneApplicationService.Current.Deactivated -= FensaTecAPI_Deactivated;
+                        PhoneApplicationService.Current.Activated -= FensaTecAPI_Activated;
                         Client = null;
                     }
                     Client = client;

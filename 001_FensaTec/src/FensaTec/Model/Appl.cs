@@ -174,7 +174,7 @@ namespace FensaTec.Model
                 case DataSource.DB:
                     return RetrieveSelectedApplObjectsFromDB(table,url);
                 case DataSource.Server:
-                    return RetrieveSelectedApplObjectFromServer(table);
+                    return RetrieveSelectedApplObjectFromServer(url);
             }
             return null;
         }

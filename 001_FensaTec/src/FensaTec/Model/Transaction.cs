@@ -148,20 +148,20 @@ namespace FensaTec.Model
 
         /// <summary>
         /// Formats the local base UTC offset without daylight saving. TimeSpan.ToString puts "-"
-        /// only before negative values, so the other branch prefixes "+" and keeps two characters,
-        /// e.g. "05:30:00" becomes "+05:30".
+        /// only before negative values, so the other branch prefixes "+"; both keep hours and
+        /// minutes, e.g. "05:30:00" becomes "+05:30" and "-03:30:00" becomes "-03:30".
         /// </summary>
         private static string GetGMT()
         {
             StringBuilder gmtTime = new StringBuilder();
             String strDateTimeDifference = TimeZoneInfo.Local.BaseUtcOffset.ToString();
                 
-            if (strDateTimeDifference.Contains("+"))
-                gmtTime.Append(strDateTimeDifference.Replace(":00", string.Empty).Trim().Remove(5));
+            if (strDateTimeDifference.Contains("-"))
+                gmtTime.Append(strDateTimeDifference.Trim().Remove(6));
             else
             {
                 gmtTime.Append("+");
-                gmtTime.Append(strDateTimeDifference.Replace(":00", string.Empty).Trim().Substring(0, 2));
+                gmtTime.Append(strDateTimeDifference.Trim().Remove(5));
             }
 
             return gmtTime.ToString();

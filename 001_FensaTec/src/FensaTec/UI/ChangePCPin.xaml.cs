@@ -225,8 +225,9 @@ namespace FensaTec.UI
                 return;
             }
            
-            // Closed before the next screen is shown; the previous screen is also reopened by hand
-            // here, not through OnClosing.
+            // Closed before the next screen is shown; the previous screen is reopened by hand
+            // here, so it is marked completed first and OnClosing does not reopen it too.
+            SetCompleted(true);
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
             if (this.oldPinPasswordBox.Visibility == System.Windows.Visibility.Visible)
             {

@@ -64,14 +64,14 @@ namespace FensaTec.UI
 
         /// <summary>
         /// The bar is reset on every arrival so an earlier wait does not stay on screen. The
-        /// current contents of both PIN boxes are then stored under "pin1" and "pin2".
+        /// current contents of both PIN boxes are then stored, encrypted, under "pin1" and "pin2".
         /// </summary>
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
             base.OnNavigatedTo(e);
             ResetPleaseWait();
-            uFunctions.SetValue("pin1", this.TextBoxPin.Password);
-            uFunctions.SetValue("pin2", this.TextBoxPin2.Password);
+            uFunctions.SetValue("pin1", ServiceHelper.EncryptString(this.TextBoxPin.Password));
+            uFunctions.SetValue("pin2", ServiceHelper.EncryptString(this.TextBoxPin2.Password));
         }
         
 

@@ -356,22 +356,22 @@ namespace FensaTec.UI
             {
 
                 // Each check is separate. A selection that matches no resource text does nothing.
-                if ((FensaTec.Resources.GeneralResources.LISTPICKER_VC_TEXT).Equals(this.paymentMethodsPicker.SelectedItem.ToString()))
+                if ((FensaTec.Resources.GeneralResources.LISTPICKER_VC_TEXT).Equals(this.paymentMethodsPicker.SelectedItem))
                 {
                     Navigator.GetInstance().GoToNextScreen(this, PaymentModes.VC);
                 }
 
-                if ((FensaTec.Resources.GeneralResources.LISTPICKER_PAYPAL_TEXT).Equals(this.paymentMethodsPicker.SelectedItem.ToString()))
+                if ((FensaTec.Resources.GeneralResources.LISTPICKER_PAYPAL_TEXT).Equals(this.paymentMethodsPicker.SelectedItem))
                 {
                     Navigator.GetInstance().GoToNextScreen(this, PaymentModes.PAYPAL);
                 }
 
-                if ((FensaTec.Resources.GeneralResources.LISTPICKER_MOL_TEXT).Equals(this.paymentMethodsPicker.SelectedItem.ToString()))
+                if ((FensaTec.Resources.GeneralResources.LISTPICKER_MOL_TEXT).Equals(this.paymentMethodsPicker.SelectedItem))
                 {
                     Navigator.GetInstance().GoToNextScreen(this, PaymentModes.MOL);
                 }
 
-                if ((FensaTec.Resources.GeneralResources.LISTPICKER_CHERRY_CREDITS_TEXT).Equals(this.paymentMethodsPicker.SelectedItem.ToString()))
+                if ((FensaTec.Resources.GeneralResources.LISTPICKER_CHERRY_CREDITS_TEXT).Equals(this.paymentMethodsPicker.SelectedItem))
                 {
                     Navigator.GetInstance().GoToNextScreen(this, PaymentModes.CHERRY_CREDITS);
                 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
@@ -174,9 +175,9 @@ namespace FensaTec.UI {
         }
 
         private void ProceedApplicationBarButton_Click(object sender, EventArgs e) {
-            // Proceed is ignored while a request is in flight. Upload progress makes the indicator
-            // visible and each completion handler hides it again, which blocks duplicate payment
-            // requests.
+            // Proceed is ignored while a request is in flight. Each request makes the indicator
+            // visible when it is sent and its completion handler hides it again, which blocks
+            // duplicate payment requests.
             if (LoadingIndicator.Visibility == Visibility.Collapsed) {
                 ProcessPayment();
             }
@@ -390,6 +391,7 @@ namespace FensaTec.UI {
             // endpoint differs. The dictionary is stored in a field and replaced on each call.
             ServiceParamsDictionary = new Dictionary<string, string>() { { StringLookup.Lookup(1289531180), GetTransactionId() } };
 
+            ShowLoadingIndicator();
             ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint15, ServiceParamsDictionary, WebRequestURLCompleted, ProgressBarActivate);
         }
 
@@ -399,6 +401,7 @@ namespace FensaTec.UI {
         private void MolPayment() {
             ServiceParamsDictionary = new Dictionary<string, string>() { { StringLookup.Lookup(1289531180), GetTransactionId() } };
 
+            ShowLoadingIndicator();
             ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint11, ServiceParamsDictionary, WebRequestURLCompleted, ProgressBarActivate);
         }
 
@@ -408,6 +411,7 @@ namespace FensaTec.UI {
         private void PayPalPayment() {
             ServiceParamsDictionary = new Dictionary<string, string>() { { StringLookup.Lookup(1289531180), GetTransactionId() } };
 
+            ShowLoadingIndicator();
             ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint08, ServiceParamsDictionary, WebRequestURLCompleted, ProgressBarActivate);
         }
         #endregion
@@ -425,6 +429,16 @@ namespace FensaTec.UI {
             } else {
                 FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
                 GoogleLoginWindowProvider.ShowGoogleLogin(this, DialogKind.LOGIN).Show();
+            }
+        }
+
+        /// <summary>
+        /// Shows the progress bar when a request is sent. Without network none is sent (the SDK
+        /// says so), so Proceed stays open.
+        /// </summary>
+        private void ShowLoadingIndicator() {
+            if (NetworkInterface.GetIsNetworkAvailable()) {
+                LoadingIndicator.Visibility = Visibility.Visible;
             }
         }
 
@@ -491,6 +505,7 @@ namespace FensaTec.UI {
             // The login request sends one fixed key and value pair and nothing from the user.
             Dictionary<string, string> loginParams = new Dictionary<string, string>() { { StringLookup.Lookup(1289531156), StringLookup.Lookup(1289531246) } };
 
+            ShowLoadingIndicator();
             ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint03, loginParams, LoginCompleted, ProgressBarActivate);
         }
 
@@ -536,6 +551,7 @@ namespace FensaTec.UI {
                 { StringLookup.Lookup(1289531259), FensaTecAPI.GetSharedInstance().CurrentUser.Token},
                 { StringLookup.Lookup(1289531255), FensaTecAPI.CurrentProduct.GetAmount().ToString()}
             };
+            ShowLoadingIndicator();
             ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint07, purchaseParams, VCPurchaseCompleted, ProgressBarActivate);
         }
         #endregion

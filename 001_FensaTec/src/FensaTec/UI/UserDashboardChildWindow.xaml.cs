@@ -179,9 +179,12 @@ namespace FensaTec.UI
                 {
 
                     List<PaymentSession> essentials = ResponseParser.ParseSessions(e.Result);
-                    // The environment comes from the account of the first parsed session. First
-                    // throws if the list is empty.
-                    FensaTecAPI.Environment = essentials.First().GetAccount();
+                    // The environment comes from the account of the first parsed session; a reply
+                    // with no sessions leaves it unknown.
+                    if (essentials != null && essentials.Count > 0)
+                    {
+                        FensaTecAPI.Environment = essentials.First().GetAccount();
+                    }
 
                     if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
                     {

@@ -53,7 +53,7 @@ namespace FensaTec.UI
                     FensaTecAPI.GetSharedInstance().ShowPurchaseResult(this, ResultType.CLIENT_ERROR, e.Uri.AbsoluteUri);
                 }
 
-                if (e.Uri.AbsoluteUri.Contains("about")) // user clicked back-button
+                if (e.Uri.AbsoluteUri.StartsWith("about:")) // user clicked back-button
                 {
                     webBrowser1.Opacity = 0;
                     FensaTecAPI.GetSharedInstance().ShowPurchaseResult(this, ResultType.CLIENT_ERROR, GeneralResources.FensaTec_ERROR_150);
