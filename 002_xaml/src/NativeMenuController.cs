@@ -69,7 +69,8 @@ sealed class NativeMenuController
             throw new InvalidOperationException(StringResolver.LookupString(-1662083994));
         }
 
-        if (m_highlightedButton != null)
+        // A highlighted button that was disabled since keeps its disabled image.
+        if (m_highlightedButton != null && m_Buttons[m_highlightedButton].State == MenuButtonState.Highlighted)
         {
             SetButtonImage(m_highlightedButton, MenuButtonState.Normal);
         }

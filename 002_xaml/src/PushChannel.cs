@@ -102,10 +102,11 @@ sealed class PushChannel
     }
     private void Channel_ChannelUriUpdated(object sender, NotificationChannelUriEventArgs e)
     {
-        if (_channelUriUpdated != null)
+        EventHandler<NotificationChannelUriEventArgs> handler = _channelUriUpdated;
+        if (handler != null)
         {
             // Register for notifications using the new channel
-            _channelUriUpdated(sender, e);
+            handler(sender, e);
         }
     }
     public Uri GetChannelUri()

@@ -532,27 +532,27 @@ internal static class VisualTreeHelperEx
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> Children<T>(this System.Windows.DependencyObject element)
     {
-        return element.TreeWalk().Where(TreeWalkFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.Children().Where(ChildFilter<T>).Cast<System.Windows.DependencyObject>();
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> Siblings<T>(this System.Windows.DependencyObject element)
     {
-        return element.Descendants().Where(DescendantFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.Siblings().Where(SiblingFilter<T>).Cast<System.Windows.DependencyObject>();
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> PreviousSiblings<T>(this System.Windows.DependencyObject element)
     {
-        return element.Children().Where(ChildFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.PreviousSiblings().Where(PreviousSiblingFilter<T>).Cast<System.Windows.DependencyObject>();
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> NextSiblings<T>(this System.Windows.DependencyObject element)
     {
-        return element.Siblings().Where(SiblingFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.NextSiblings().Where(NextSiblingFilter<T>).Cast<System.Windows.DependencyObject>();
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> TreeWalk<T>(this System.Windows.DependencyObject element)
     {
-        return element.PreviousSiblings().Where(PreviousSiblingFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.TreeWalk().Where(TreeWalkFilter<T>).Cast<System.Windows.DependencyObject>();
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> ParentChain<T>(this System.Windows.DependencyObject element)

@@ -32,51 +32,51 @@ static class VisualTreeEnumerators
     {
         // Each overload below applies one VisualTreeHelperEx walk to every element in the input.
         // An empty input yields an empty sequence.
-        return Flatten(items, item => VisualTreeHelperEx.Ancestors(item));
+        return Flatten(items, item => VisualTreeHelperEx.Children(item));
     }
 
     public static IEnumerable<DependencyObject> ChildrenOfType(this IEnumerable<DependencyObject> items)
     {
-        return Flatten(items, item => VisualTreeHelperEx.Descendants(item));
+        return Flatten(items, item => VisualTreeHelperEx.Children(item));
     }
 
     public static IEnumerable<DependencyObject> Ancestors(this IEnumerable<DependencyObject> items)
     {
-        return Flatten(items, item => VisualTreeHelperEx.Children(item));
+        return Flatten(items, item => VisualTreeHelperEx.Ancestors(item));
     }
 
     public static IEnumerable<DependencyObject> AncestorsOfType(this IEnumerable<DependencyObject> items)
     {
-        return Flatten(items, item => VisualTreeHelperEx.Siblings(item));
+        return Flatten(items, item => VisualTreeHelperEx.Ancestors(item));
     }
 
     public static IEnumerable<DependencyObject> SiblingsOfType(this IEnumerable<DependencyObject> items)
     {
-        return Flatten(items, item => VisualTreeHelperEx.PreviousSiblings(item));
+        return Flatten(items, item => VisualTreeHelperEx.Siblings(item));
     }
 
     public static IEnumerable<DependencyObject> LogicalChildren(this IEnumerable<DependencyObject> items)
     {
-        return Flatten(items, item => VisualTreeHelperEx.ParentChain(item));
+        return Flatten(items, item => VisualTreeHelperEx.Children(item));
     }
 
     /// <summary>
-    /// The generic overloads use the same walks as the untyped ones above, filtered to T through
+    /// The generic overloads take the walk their names give, filtered to T through
     /// Flatten&lt;T&gt;.
     /// </summary>
     public static IEnumerable<DependencyObject> ChildrenOfType<T>(this IEnumerable<DependencyObject> items) where T : DependencyObject
     {
-        return Flatten<T>(items, item => VisualTreeHelperEx.Ancestors(item));
+        return Flatten<T>(items, item => VisualTreeHelperEx.Children(item));
     }
 
     public static IEnumerable<DependencyObject> Ancestors<T>(this IEnumerable<DependencyObject> items) where T : DependencyObject
     {
-        return Flatten<T>(items, item => VisualTreeHelperEx.Descendants(item));
+        return Flatten<T>(items, item => VisualTreeHelperEx.Ancestors(item));
     }
 
     public static IEnumerable<DependencyObject> AncestorsOfType<T>(this IEnumerable<DependencyObject> items) where T : DependencyObject
     {
-        return Flatten<T>(items, item => VisualTreeHelperEx.Children(item));
+        return Flatten<T>(items, item => VisualTreeHelperEx.Ancestors(item));
     }
 
     public static IEnumerable<DependencyObject> SiblingsOfType<T>(this IEnumerable<DependencyObject> items) where T : DependencyObject
@@ -86,11 +86,11 @@ static class VisualTreeEnumerators
 
     public static IEnumerable<DependencyObject> LogicalChildren<T>(this IEnumerable<DependencyObject> items) where T : DependencyObject
     {
-        return Flatten<T>(items, item => VisualTreeHelperEx.PreviousSiblings(item));
+        return Flatten<T>(items, item => VisualTreeHelperEx.Children(item));
     }
 
     public static IEnumerable<DependencyObject> LogicalChildrenOfType<T>(this IEnumerable<DependencyObject> items) where T : DependencyObject
     {
-        return Flatten<T>(items, item => VisualTreeHelperEx.ParentChain(item));
+        return Flatten<T>(items, item => VisualTreeHelperEx.Children(item));
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
@@ -59,6 +61,16 @@ namespace Tests.App
 
             Assert.Empty(opened);
             Assert.Equal(Visibility.Collapsed, menu.Visibility);
+        }
+
+        /// <summary>The portal page's script message, handled as BrowserPage's ScriptNotify handler does.</summary>
+        [Fact]
+        public void AScriptMessagePairWithoutAValueIsSkipped()
+        {
+            // The page's constructor stops at its first hidden string, so the handler runs on a page that was never built.
+            var page = (BrowserPage)RuntimeHelpers.GetUninitializedObject(typeof(BrowserPage));
+
+            typeof(BrowserPage).GetMethod("RefreshButtonsFromScriptNotify", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { "badge&" });
         }
 
         private static string Image(NativeMenuButton button)

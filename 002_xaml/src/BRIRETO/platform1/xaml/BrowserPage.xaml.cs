@@ -659,9 +659,11 @@ namespace BRIRETO.platform1.xaml {
             foreach (string param in queryParams)
             {
                 string[] paramComponents = param.Split(new char[] { '=' });
+                // A pair without "=" (an empty message or a trailing "&" among them) is skipped; a
+                // count that is not a number throws in Convert.ToInt32.
+                if (paramComponents.Length < 2)
+                    continue;
                 string paramName = paramComponents[0];
-                // A pair without "=" throws here, and a count that is not a number throws in
-                // Convert.ToInt32.
                 string paramValue = paramComponents[1];
 
                 if (paramName == StringResolver.LookupString(-1662090033))
@@ -723,6 +725,9 @@ namespace BRIRETO.platform1.xaml {
             ProgressTimerState timerState = new ProgressTimerState();
             timerState.TargetUrl = indicatorText;
             timerState.Owner = this;
+            // A timer of an earlier navigation that has not fired yet is stopped first.
+            if (heartBeatTimer != null)
+                heartBeatTimer.Dispose();
             // One shot one second after start, so quick loads never show the indicator.
             heartBeatTimer = new Timer(timerState.OnTick, null, 1000, Timeout.Infinite);
         }
