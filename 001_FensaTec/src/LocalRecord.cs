@@ -32,9 +32,9 @@ internal sealed class LocalRecord : INotifyPropertyChanged, INotifyPropertyChang
         {
             if (_key != value)
             {
-                NotifyPropertyChanging("Key");
+                NotifyPropertyChanging("RecordKey");
                 _key = value;
-                NotifyPropertyChanged("Key");
+                NotifyPropertyChanged("RecordKey");
             }
         }
     }

@@ -496,6 +496,7 @@ namespace FensaTec
                 if (windowStack.Count > 0)
                 {
                     window = windowStack.Pop();
+                    window.Close();
                 }
             }
             else

@@ -367,10 +367,13 @@ namespace FensaTec.UI
 
         /// <summary>
         /// Refreshes three things independently: the environment, parental control through its own
-        /// callback, and the link button straight away from CurrentUser.
+        /// callback, and the link button straight away from CurrentUser. A hand-off that left this
+        /// window open (the PIN dialog of turning parental control off) is over by now, so a plain
+        /// close restores payment selection again.
         /// </summary>
         public void Refresh()
         {
+            SetNavigating(false);
             loadEnvironment();
 
 
