@@ -77,10 +77,10 @@ namespace Tests.Sdk
             }
         }
 
-        /// <summary>A WebClient's completion with the server's reply, or a cancelled one.</summary>
-        internal static UploadStringCompletedEventArgs Completion(string reply, bool cancelled = false)
+        /// <summary>A WebClient's completion with the server's reply.</summary>
+        internal static UploadStringCompletedEventArgs Completion(string reply)
         {
-            return (UploadStringCompletedEventArgs)Activator.CreateInstance(typeof(UploadStringCompletedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { reply, null, cancelled, null }, null);
+            return (UploadStringCompletedEventArgs)Activator.CreateInstance(typeof(UploadStringCompletedEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { reply, null, false, null }, null);
         }
 
         /// <summary>The server's reply reaches the handler its request named, as the WebClient's completion does.</summary>

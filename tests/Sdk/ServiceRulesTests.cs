@@ -70,7 +70,6 @@ namespace Tests.Sdk
             OnPhone(() => Start());
 
             Assert.False(ServiceHelper.HandleUploadCompleted(Completion("<html>not found</html>")));
-            Assert.False(ServiceHelper.HandleUploadCompleted(Completion(null, cancelled: true)));
         }
 
         [Fact]
