@@ -2,8 +2,8 @@ using FensaTec;
 
 internal interface IStatusChecker
 {
-    bool IsReady();
-    bool IsEnabled();
+    bool IsListExpanded();
+    bool CollapseList();
 }
 
 /// <summary>
@@ -11,8 +11,8 @@ internal interface IStatusChecker
 /// </summary>
 internal interface IFocusTracker
 {
-    bool IsNavigationBlocked();
-    void CloseFensatecBusy();
+    bool HasFocusedInput();
+    void ClearInputFocus();
 }
 
 internal interface IRefreshable

@@ -410,10 +410,10 @@ namespace FensaTec
         {
             try
             {
-                if (((IStatusChecker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).IsReady())
+                if (((IStatusChecker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).IsListExpanded())
                 {
                     e.Cancel = true;
-                    ((IStatusChecker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).IsEnabled();
+                    ((IStatusChecker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).CollapseList();
                     return;
                 }
             }
@@ -431,10 +431,10 @@ namespace FensaTec
             {
                 if (FensaTecAPI.GetSharedInstance().windowStack != null && FensaTecAPI.GetSharedInstance().windowStack.Count > 0)
                 {
-                    if (((IFocusTracker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).IsNavigationBlocked())
+                    if (((IFocusTracker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).HasFocusedInput())
                     {
                         e.Cancel = true;
-                        ((IFocusTracker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).CloseFensatecBusy();
+                        ((IFocusTracker)FensaTecAPI.GetSharedInstance().windowStack.Peek()).ClearInputFocus();
 
                         return;
 

@@ -70,7 +70,7 @@ namespace FensaTec.UI
 
         /// <summary>
         /// Set when any of the three PIN boxes gets focus and cleared when the confirm box loses
-        /// focus or CloseFensatecBusy runs; while set, the cancel button only drops focus (hiding
+        /// focus or ClearInputFocus runs; while set, the cancel button only drops focus (hiding
         /// the keyboard) and does not leave.
         /// </summary>
         private bool focusLocked;
@@ -219,9 +219,9 @@ namespace FensaTec.UI
         {
             // A first press while a PIN box holds focus only releases focus; a second press
             // actually leaves.
-            if (IsNavigationBlocked())
+            if (HasFocusedInput())
             {
-                CloseFensatecBusy();
+                ClearInputFocus();
                 return;
             }
            
@@ -260,7 +260,7 @@ namespace FensaTec.UI
 
             // Clears the focus lock first, so after a failed check the cancel button leaves at
             // once.
-            CloseFensatecBusy();
+            ClearInputFocus();
             bool validationResult = GetValidation();
             if (validationResult)
             {
@@ -412,12 +412,12 @@ namespace FensaTec.UI
         }
 
         /// <summary>
-        /// Determines whether navigation is currently blocked.
+        /// Determines whether an input box holds the focus.
         /// </summary>
         /// <returns>
         /// 	<c>true</c> if the focus is locked; otherwise, <c>false</c>.
         /// </returns>
-        public bool IsNavigationBlocked()
+        public bool HasFocusedInput()
         {
             return IsFocusLocked();
         }
@@ -425,7 +425,7 @@ namespace FensaTec.UI
         /// <summary>
         /// Moves the focus to the window and releases the focus lock.
         /// </summary>
-        public void CloseFensatecBusy()
+        public void ClearInputFocus()
         {
             // Focus is moved to the window before the lock is cleared, so the password box loses
             // focus and the keyboard closes.

@@ -66,7 +66,7 @@ namespace FensaTec.UI
         private bool isClosingPopup = false;
         /// <summary>
         /// Set when the PIN box or either e-mail box gets focus and cleared when the second e-mail
-        /// box loses focus or CloseFensatecBusy runs; while set, cancel only releases focus.
+        /// box loses focus or ClearInputFocus runs; while set, cancel only releases focus.
         /// </summary>
         private bool isBusy = false;
 
@@ -216,9 +216,9 @@ namespace FensaTec.UI
         private void cancelButton_Click(object sender, EventArgs e)
         {
             // The first press only drops focus and the keyboard; a second press leaves.
-            if (IsNavigationBlocked())
+            if (HasFocusedInput())
             {
-                CloseFensatecBusy();
+                ClearInputFocus();
                 return;
             }
             ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = null;
@@ -243,7 +243,7 @@ namespace FensaTec.UI
         private void DoRecoveryEmailSet()
         {
             // Clears the lock first, so after a failed check cancel leaves at once.
-            CloseFensatecBusy();
+            ClearInputFocus();
             if (GetValidation())
             {
                 User myUser = FensaTecAPI.GetSharedInstance().ParentUser;
@@ -383,12 +383,12 @@ namespace FensaTec.UI
         }
 
         /// <summary>
-        /// Determines whether navigation is currently blocked.
+        /// Determines whether an input box holds the focus.
         /// </summary>
         /// <returns>
         /// 	<c>true</c> if the focus is locked; otherwise, <c>false</c>.
         /// </returns>
-        public bool IsNavigationBlocked()
+        public bool HasFocusedInput()
         {
             return IsFocusLocked();
         }
@@ -396,7 +396,7 @@ namespace FensaTec.UI
         /// <summary>
         /// Moves the focus to the window and releases the focus lock.
         /// </summary>
-        public void CloseFensatecBusy()
+        public void ClearInputFocus()
         {
             // Focus moves to the window before the lock clears, so the text box loses focus and
             // the keyboard closes.

@@ -438,10 +438,10 @@ namespace FensaTec.UI
                 return;
             }
             // If our com picker is open, then we will close it
-            if (IsReady())
+            if (IsListExpanded())
             {
                 // We force closed the ComPicker
-                IsEnabled();
+                CollapseList();
                 // A second case where Back only closes the open picker list, leaving the screen
                 // open.
                 return;
@@ -645,16 +645,6 @@ namespace FensaTec.UI
             SetPinFocused(false);
         }
 
-        bool IFocusTracker.IsNavigationBlocked()
-        {
-            return HasFocusedInput();
-        }
-
-        void IFocusTracker.CloseFensatecBusy()
-        {
-            ClearInputFocus();
-        }
-
         private void oldPinPasswordBox_GotFocus(object sender, RoutedEventArgs e)
         {
             SetPinFocused(true);
@@ -668,7 +658,7 @@ namespace FensaTec.UI
         /// <summary>
         /// Returns true while the picker is expanded, meaning any mode other than Normal.
         /// </summary>
-        public bool IsReady()
+        public bool IsListExpanded()
         {
             return AmountPicker.ListPickerMode != Controls.ListPickerMode.Normal;
         }
@@ -676,7 +666,7 @@ namespace FensaTec.UI
         /// <summary>
         /// Forces the ListPicker to Normal position
         /// </summary>
-        public bool IsEnabled()
+        public bool CollapseList()
         {
             // Always returns true; the method exists to push the picker back to Normal so its list
             // closes.

@@ -695,12 +695,12 @@ namespace FensaTec.UI
             SetEmailFocused(false);
         }
 
-        bool IFocusTracker.IsNavigationBlocked()
+        bool IFocusTracker.HasFocusedInput()
         {
             return IsKeyboardOpen();
         }
 
-        void IFocusTracker.CloseFensatecBusy()
+        void IFocusTracker.ClearInputFocus()
         {
             RestoreEmailFocus();
         }

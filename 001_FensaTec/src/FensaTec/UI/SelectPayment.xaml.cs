@@ -619,14 +619,14 @@ namespace FensaTec.UI {
         }
 
         /// <summary>
-        /// IsReady reports whether the picker is expanded, and IsEnabled collapses it; IsEnabled
-        /// always returns true.
+        /// IsListExpanded reports whether the picker is expanded, and CollapseList collapses it;
+        /// CollapseList always returns true.
         /// </summary>
-        bool IStatusChecker.IsReady() {
+        bool IStatusChecker.IsListExpanded() {
             return IsPickerExpanded();
         }
 
-        bool IStatusChecker.IsEnabled() {
+        bool IStatusChecker.CollapseList() {
             return ResetPickerMode();
         }
     }

@@ -280,12 +280,12 @@ namespace FensaTec.UI
             SetPinFocused(false);
         }
 
-        bool IFocusTracker.IsNavigationBlocked()
+        bool IFocusTracker.HasFocusedInput()
         {
             return IsInputFocused();
         }
 
-        void IFocusTracker.CloseFensatecBusy()
+        void IFocusTracker.ClearInputFocus()
         {
             ReleaseInputFocus();
         }

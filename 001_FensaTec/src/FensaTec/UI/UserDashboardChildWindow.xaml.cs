@@ -463,16 +463,16 @@ namespace FensaTec.UI
         /// <summary>
         /// Returns true when any transaction is selected, that is when SelectedIndex is 0 or more.
         /// </summary>
-        public bool IsReady()
+        public bool IsListExpanded()
         {
             return TransactionList.SelectedIndex > -1;
         }
 
         /// <summary>
-        /// Collapses the selected transaction and clears the selection. This assumes IsReady
+        /// Collapses the selected transaction and clears the selection. This assumes IsListExpanded
         /// returned true first, because SelectedItem is cast without a null check.
         /// </summary>
-        public bool IsEnabled()
+        public bool CollapseList()
         {
             Transaction expandedTransaction
                             = TransactionList.SelectedItem as Transaction;

@@ -315,12 +315,12 @@ namespace FensaTec.UI
             SetCloseSuppressed(false);
 		}
 
-        bool IFocusTracker.IsNavigationBlocked()
+        bool IFocusTracker.HasFocusedInput()
         {
             return IsCloseSuppressed();
         }
 
-        void IFocusTracker.CloseFensatecBusy()
+        void IFocusTracker.ClearInputFocus()
         {
             Focus();
         }
