@@ -8,13 +8,13 @@ internal sealed class WebViewLauncher
 {
     private static WebViewWindow mWebViewWin = null;
 
-    internal static WebViewWindow ShowWebView(ChildWindow poster, string strUri, string strMethod)
+    internal static WebViewWindow ShowWebView(ChildWindow parent, string tokenId, string url)
     {
         if (null != mWebViewWin)
         {
             mWebViewWin = null;
         }
-        mWebViewWin = new WebViewWindow(poster, strUri, strMethod);
+        mWebViewWin = new WebViewWindow(parent, tokenId, url);
         FensaTecAPI.GetSharedInstance().ActiveWindow = mWebViewWin;
         (FensaTecAPI.Client as PhoneApplicationPage).ApplicationBar = null;
         SystemTray.IsVisible = false;

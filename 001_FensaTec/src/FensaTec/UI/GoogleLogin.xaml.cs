@@ -24,11 +24,11 @@ namespace FensaTec.UI
         /// Login dialog; the entry mode picks which screen is shown on cancel or close and whether
         /// a successful sign-in links a purchase or reads the balance.
         /// </summary>
-        internal GoogleLogin(ChildWindow PVShownWindow, DialogKind PVPurchaseType)
+        internal GoogleLogin(ChildWindow parentWindow, DialogKind entryMode)
         {
             InitializeComponent();
-            this.purchaseType = PVPurchaseType;
-            this.parentPage = PVShownWindow;
+            this.entryMode = entryMode;
+            this.parentPage = parentWindow;
             if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
                 this.sandboxLogo.Visibility = System.Windows.Visibility.Visible;
@@ -42,33 +42,33 @@ namespace FensaTec.UI
         #endregion
 
         #region Member Variables
-        private String popupMessage = null;
-        private DialogKind purchaseType;
+        private String email = null;
+        private DialogKind entryMode;
         private ChildWindow parentPage;
-        private bool isPressOk = false;
-        bool isKeyboardOn = false;
-        private ApplicationBar PVLoginPageAppBar;
+        private bool closeRequested = false;
+        bool emailFocused = false;
+        private ApplicationBar loginPageAppBar;
         #endregion
 
         #region Member Variable Getters and Setters
         internal string GetEmail()
         {
-            return this.popupMessage;
+            return this.email;
         }
 
         internal void SetEmail(string email)
         {
-            this.popupMessage = email;
+            this.email = email;
         }
 
         internal DialogKind GetEntryMode()
         {
-            return this.purchaseType;
+            return this.entryMode;
         }
 
         internal void SetEntryMode(DialogKind mode)
         {
-            this.purchaseType = mode;
+            this.entryMode = mode;
         }
 
         internal ChildWindow GetParentWindow()
@@ -83,22 +83,22 @@ namespace FensaTec.UI
 
         public bool IsEmailFocused()
         {
-            return this.isKeyboardOn;
+            return this.emailFocused;
         }
 
         public void SetEmailFocused(bool focused)
         {
-            this.isKeyboardOn = focused;
+            this.emailFocused = focused;
         }
 
         public bool IsCloseRequested()
         {
-            return this.isPressOk;
+            return this.closeRequested;
         }
 
         public void SetCloseRequested(bool requested)
         {
-            this.isPressOk = requested;
+            this.closeRequested = requested;
         }
         #endregion
 
@@ -112,7 +112,7 @@ namespace FensaTec.UI
             // set this app bar in main page
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this))
             {
-                ((PhoneApplicationPage)(FensaTecAPI.Client)).ApplicationBar = PVLoginPageAppBar;
+                ((PhoneApplicationPage)(FensaTecAPI.Client)).ApplicationBar = loginPageAppBar;
                 SystemTray.IsVisible = false;
             }
 
@@ -143,9 +143,9 @@ namespace FensaTec.UI
         private void CreateApplicationBar()
         {
             //create the application bar for this page
-            PVLoginPageAppBar = new ApplicationBar();
-            PVLoginPageAppBar.IsMenuEnabled = false;
-            PVLoginPageAppBar.IsVisible = true;
+            loginPageAppBar = new ApplicationBar();
+            loginPageAppBar.IsMenuEnabled = false;
+            loginPageAppBar.IsVisible = true;
 
             ApplicationBarIconButton appBarLoginButton = new ApplicationBarIconButton
             {
@@ -164,8 +164,8 @@ namespace FensaTec.UI
             appBarLoginButton.Click += new EventHandler(appBarLoginButton_Click);
             appBarCancelButton.Click += new EventHandler(appBarCancelButton_Click);
             
-            PVLoginPageAppBar.Buttons.Add(appBarCancelButton);
-            PVLoginPageAppBar.Buttons.Add(appBarLoginButton);
+            loginPageAppBar.Buttons.Add(appBarCancelButton);
+            loginPageAppBar.Buttons.Add(appBarLoginButton);
             
         }
 
@@ -216,7 +216,7 @@ namespace FensaTec.UI
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
-            if (!isPressOk)
+            if (!closeRequested)
             {
                 if (GetEntryMode() == DialogKind.LOGIN_FROM_CONSUMER_BALANCE)
                 {
@@ -229,7 +229,7 @@ namespace FensaTec.UI
             }
             // The flag is reset on every close so a reopened dialog starts out treating a close as
             // a cancel.
-            isPressOk = false;
+            closeRequested = false;
             base.OnClosing(e);
         }
 
@@ -295,7 +295,7 @@ namespace FensaTec.UI
                 {
                     // Set before the chain of requests so that a close during it does not reopen
                     // the previous screen.
-                    isPressOk = true;
+                    closeRequested = true;
                     CheckRegistrationStatus();
                     return;
                 }
@@ -462,8 +462,7 @@ namespace FensaTec.UI
         private void LinkPurchase()
         {
             Dictionary<string, string> postData = new Dictionary<string, string>();
-            String action = SecureConfig.ApiEndpoint21;
-            ServiceHelper.UploadWithRetry(action, postData, LinkPurchaseCompleted, client_UploadProgressChanged);
+            ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint21, postData, LinkPurchaseCompleted, client_UploadProgressChanged);
         }
 
         private void LinkPurchaseCompleted(object sender, UploadStringCompletedEventArgs args)
@@ -738,14 +737,14 @@ namespace FensaTec.UI
                     ServiceHelper.SaveSession(args.Result);
 
                     //Clear Token
-                    User emailSetting = FensaTecAPI.GetSharedInstance().CurrentUser;
+                    User currentUser = FensaTecAPI.GetSharedInstance().CurrentUser;
                     // The token is cleared after one successful balance request so it is not sent
                     // again.
-                    emailSetting.Token = null;
+                    currentUser.Token = null;
 
                     // With a known UID the purchase is shown as linked; otherwise the session
                     // status decides between success and the link-purchase prompt.
-                    if (emailSetting.UID != String.Empty && emailSetting.UID != null)
+                    if (currentUser.UID != String.Empty && currentUser.UID != null)
                     {
                         FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
                         FensaTecAPI.GetSharedInstance().ShowPurchaseResult((PhoneApplicationPage)FensaTecAPI.Client, ResultType.OK, GeneralResources.FensaTec_Link_Purchase_Result_Text);

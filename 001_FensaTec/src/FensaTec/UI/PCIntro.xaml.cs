@@ -39,11 +39,11 @@ namespace FensaTec.UI {
         }
 
         public bool IsConfirmed() {
-            return dialogResult;
+            return confirmed;
         }
 
         public void SetConfirmed(bool d) {
-            dialogResult = d;
+            confirmed = d;
         }
 
         /// <summary>
@@ -58,16 +58,16 @@ namespace FensaTec.UI {
             // The bar goes onto the host page only while this dialog is on the window stack;
             // otherwise the page keeps whatever bar it already had.
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this)) {
-                (FensaTecAPI.Client as PhoneApplicationPage).ApplicationBar = dsApplicationBar;
+                (FensaTecAPI.Client as PhoneApplicationPage).ApplicationBar = applicationBar;
             }
             base.OnOpened();
         }
 
         private void SetApplicationBar() {
             
-            dsApplicationBar = new ApplicationBar();
-            dsApplicationBar.IsMenuEnabled = false;
-            dsApplicationBar.IsVisible = true;
+            applicationBar = new ApplicationBar();
+            applicationBar.IsMenuEnabled = false;
+            applicationBar.IsVisible = true;
 
             nextAppBarButton = new ApplicationBarIconButton() { IconUri = new Uri("/FensaTec;component/Resources/icons/check.png", UriKind.Relative), IsEnabled = true, Text = GeneralResources.Fensatec_Button_SetPin };
             backAppBarButton = new ApplicationBarIconButton() { IconUri = new Uri("/FensaTec;component/Resources/icons/cancel.png", UriKind.Relative), IsEnabled = true, Text = GeneralResources.FensaTec_Button_Cancel };            
@@ -75,8 +75,8 @@ namespace FensaTec.UI {
             nextAppBarButton.Click += NextApplicationBarButton_Click;
             backAppBarButton.Click += BackApplicationBarButton_Click;
 
-            dsApplicationBar.Buttons.Add(backAppBarButton);
-            dsApplicationBar.Buttons.Add(nextAppBarButton);
+            applicationBar.Buttons.Add(backAppBarButton);
+            applicationBar.Buttons.Add(nextAppBarButton);
         }
 
         private void BackApplicationBarButton_Click(object sender, EventArgs e) {
@@ -108,11 +108,11 @@ namespace FensaTec.UI {
             base.OnClosing(e);
         }
 
-        private ApplicationBar dsApplicationBar;
+        private ApplicationBar applicationBar;
         private ApplicationBarIconButton nextAppBarButton;
         private ApplicationBarIconButton backAppBarButton;
         private string pin;
-        private bool dialogResult;
+        private bool confirmed;
        
     }
 }

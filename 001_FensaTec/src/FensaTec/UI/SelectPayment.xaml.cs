@@ -24,8 +24,8 @@ namespace FensaTec.UI {
         private Dictionary<string, string> ServiceParamsDictionary;
         private PaymentSession paymentInfo;
         private string selectedMode;
-        private string chargeMode;
-        private ApplicationBar dsApplicationBar;
+        private string selectedStatus;
+        private ApplicationBar applicationBar;
         private string optInReference;
         private string transactionId;
 
@@ -98,11 +98,11 @@ namespace FensaTec.UI {
         }
 
         internal string GetSelectedStatus() {
-            return chargeMode;
+            return selectedStatus;
         }
 
         internal void SetSelectedStatus(string s) {
-            chargeMode = s;
+            selectedStatus = s;
 
             UpdateStatusView();
         }
@@ -114,7 +114,7 @@ namespace FensaTec.UI {
             User currentUser = FensaTecAPI.GetSharedInstance().CurrentUser;
 
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this)) {
-                (FensaTecAPI.Client as PhoneApplicationPage).ApplicationBar = dsApplicationBar;
+                (FensaTecAPI.Client as PhoneApplicationPage).ApplicationBar = applicationBar;
 
                 SystemTray.IsVisible = false;
 
@@ -135,9 +135,9 @@ namespace FensaTec.UI {
         }
 
         private void SetApplicationBar() {
-            dsApplicationBar = new ApplicationBar();
-            dsApplicationBar.IsMenuEnabled = false;
-            dsApplicationBar.IsVisible = true;
+            applicationBar = new ApplicationBar();
+            applicationBar.IsMenuEnabled = false;
+            applicationBar.IsVisible = true;
 
             ApplicationBarIconButton proceedAppBarButton = new ApplicationBarIconButton() { IconUri = new Uri("/Fensatec;component/Resources/icons/check.png", UriKind.Relative), IsEnabled = true, Text = GeneralResources.Fensatec_Button_PROCEED };
             ApplicationBarIconButton settingsAppBarButton = new ApplicationBarIconButton() { IconUri = new Uri("/Fensatec;component/Resources/icons/settings.png", UriKind.Relative), IsEnabled = true, Text = GeneralResources.Fensatec_Button_SETTINGS };
@@ -147,9 +147,9 @@ namespace FensaTec.UI {
             settingsAppBarButton.Click += SettingsApplicationBarButton_Click;
             backAppBarButton.Click += BackApplicationBarButtom_Click;
 
-            dsApplicationBar.Buttons.Add(backAppBarButton);
-            dsApplicationBar.Buttons.Add(settingsAppBarButton);            
-            dsApplicationBar.Buttons.Add(proceedAppBarButton);
+            applicationBar.Buttons.Add(backAppBarButton);
+            applicationBar.Buttons.Add(settingsAppBarButton);            
+            applicationBar.Buttons.Add(proceedAppBarButton);
         }
 
         protected override void OnClosing(CancelEventArgs e) {

@@ -21,15 +21,15 @@ namespace FensaTec.UI
         #region Variables
 
         private string resultMessage;
-        private PaymentSession screenDesign;
+        private PaymentSession paymentSession;
         /// <summary>
         /// Runs on every construction: the message box or the dispatcher callback below reads the
-        /// session through GetMachine, so it has to be stored before either is started.
+        /// session through GetPaymentSession, so it has to be stored before either is started.
         /// </summary>
-        internal SplashScreen(PaymentSession screenDesign)
+        internal SplashScreen(PaymentSession paymentSession)
         {
             this.InitializeComponent();
-            SetMachine(screenDesign);
+            SetPaymentSession(paymentSession);
 
            
             ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = null;
@@ -40,7 +40,7 @@ namespace FensaTec.UI
                 {
 
                     // Guide.BeginShowMessageBox throws GuideAlreadyVisibleException if another
-                    // Guide box is up. The catch swallows it, and then neither ShowLoadedMessage
+                    // Guide box is up. The catch swallows it, and then neither ShowPaymentSelection
                     // nor ClosingFensaTec runs, so the splash stays open.
                     try
                     {
@@ -49,7 +49,7 @@ namespace FensaTec.UI
                         Guide.BeginShowMessageBox(GeneralResources.FensaTec_Notice_Heading, GeneralResources.FensaTec_Sandbox_Notice_Text, new string[] { 
                             GeneralResources.FensaTec_Notice_OK_ButtonText, 
                             GeneralResources.FensaTec_Notice_Text }, 
-                            1, MessageBoxIcon.Warning, new AsyncCallback(OverlapMessageBoxHandled), null);
+                            1, MessageBoxIcon.Warning, new AsyncCallback(SandboxNoticeHandled), null);
                 
                    }
                      catch (GuideAlreadyVisibleException) // Not expecting this, but here if it is needed
@@ -66,7 +66,7 @@ namespace FensaTec.UI
                     Deployment.Current.Dispatcher.BeginInvoke(() =>
                     {
                      
-                        ShowLoadedMessage();
+                        ShowPaymentSelection();
           
                     });      
                 }
@@ -83,19 +83,19 @@ namespace FensaTec.UI
             this.resultMessage = resultMessage;
         }
 
-        internal PaymentSession GetMachine()
+        internal PaymentSession GetPaymentSession()
         {
-            return screenDesign;
+            return paymentSession;
         }
 
-        internal void SetMachine(PaymentSession screenDesign)
+        internal void SetPaymentSession(PaymentSession paymentSession)
         {
-            this.screenDesign = screenDesign;
+            this.paymentSession = paymentSession;
         }
 
   
         // Handler for completion of the Guide.BeginShowMessageBox
-        private void OverlapMessageBoxHandled(IAsyncResult result)
+        private void SandboxNoticeHandled(IAsyncResult result)
         {
 
             // The result is null when the box is dismissed without a button, for example with
@@ -111,7 +111,7 @@ namespace FensaTec.UI
                     Deployment.Current.Dispatcher.BeginInvoke(() =>
                     {
 
-                        ShowLoadedMessage();
+                        ShowPaymentSelection();
 
                     });
 
@@ -147,12 +147,12 @@ namespace FensaTec.UI
         /// Closes the splash first so the payment selection window does not open on top of it. The
         /// parental-control fetch then runs in the background and only updates ParentUser.
         /// </summary>
-        private void ShowLoadedMessage()
+        private void ShowPaymentSelection()
         {
          
             FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
 
-            PaymentSelectionHolder.CreateInstance(this.GetMachine()).Show();
+            PaymentSelectionHolder.CreateInstance(this.GetPaymentSession()).Show();
 
             // Sent with no form fields. The reply fills in the parent email and status used by the
             // dashboard settings.

@@ -25,10 +25,10 @@ namespace FensaTec.UI
         /// Sets the pending flag only when the dashboard was opened from SelectPayment, so closing
         /// it normally can reopen payment selection.
         /// </summary>
-        private string User_DashBoard_Active;
+        private string message;
         private bool isSelectPaymentOpen;
         private bool navigating;
-        private ChildWindow notBeingUsed;
+        private ChildWindow parentWindow;
         private TransactionViewModel transactions;
         internal UserDashboard()
         {
@@ -37,36 +37,36 @@ namespace FensaTec.UI
 
         }
 
-        internal UserDashboard(ChildWindow promotingView)
+        internal UserDashboard(ChildWindow parentWindow)
         {
 
             InitializeComponent();
-            this.SetParentWindow(promotingView);
+            this.SetParentWindow(parentWindow);
 
         }
 
         internal string GetMessage()
         {
 
-            return User_DashBoard_Active;
+            return message;
 
         }
 
-        internal void SetMessage(string User_DashBoard_Active)
+        internal void SetMessage(string message)
         {
 
-            this.User_DashBoard_Active = User_DashBoard_Active;
+            this.message = message;
 
         }
 
         internal ChildWindow GetParentWindow()
         {
-            return notBeingUsed;
+            return parentWindow;
         }
 
-        internal void SetParentWindow(ChildWindow notBeingUsed)
+        internal void SetParentWindow(ChildWindow parentWindow)
         {
-            this.notBeingUsed = notBeingUsed;
+            this.parentWindow = parentWindow;
         }
 
         internal TransactionViewModel GetViewModel()
@@ -79,12 +79,12 @@ namespace FensaTec.UI
             this.transactions = transactions;
         }
 
-        public bool IsMachineScreenPending()
+        public bool IsPaymentScreenPending()
         {
             return isSelectPaymentOpen;
         }
 
-        public void SetMachineScreenPending(bool isSelectPaymentOpen)
+        public void SetPaymentScreenPending(bool isSelectPaymentOpen)
         {
             this.isSelectPaymentOpen = isSelectPaymentOpen;
         }
@@ -151,7 +151,7 @@ namespace FensaTec.UI
             // closing it normally can reopen payment selection.
             if (this.GetParentWindow() != null && this.GetParentWindow().GetType() == typeof(SelectPayment))
             {
-                SetMachineScreenPending(true);
+                SetPaymentScreenPending(true);
             }
             // Cleared on each open so a flag left over from a previous hand-off cannot stop
             // payment selection from being restored.
@@ -178,12 +178,12 @@ namespace FensaTec.UI
                 if (success)
                 {
 
-                    List<PaymentSession> essentials = ResponseParser.ParseSessions(e.Result);
+                    List<PaymentSession> sessions = ResponseParser.ParseSessions(e.Result);
                     // The environment comes from the account of the first parsed session; a reply
                     // with no sessions leaves it unknown.
-                    if (essentials != null && essentials.Count > 0)
+                    if (sessions != null && sessions.Count > 0)
                     {
-                        FensaTecAPI.Environment = essentials.First().GetAccount();
+                        FensaTecAPI.Environment = sessions.First().GetAccount();
                     }
 
                     if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
@@ -431,9 +431,9 @@ namespace FensaTec.UI
         /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
-            if (!IsNavigating() && IsMachineScreenPending())
+            if (!IsNavigating() && IsPaymentScreenPending())
             {
-                SetMachineScreenPending(false);
+                SetPaymentScreenPending(false);
                 PaymentSelectionHolder.CreateInstance(FensaTecAPI.GetSharedInstance().PendingProduct).Show();
             }
             SetNavigating(false);

@@ -21,20 +21,20 @@ namespace FensaTec.UI
         /// "tokenId".
         /// </summary>
         Dictionary<string, string> stdParams;
-        private string fensaTecText;
+        private string title;
         private ChildWindow moParentView;
         private Uri moUri;
-        bool mbLogin;
-        bool mbAllowFensaTecCallBack;
+        bool mbPurchaseComplete;
+        bool mbCloseSuppressed;
 
         /// <summary>
         /// Url must be absolute; new Uri throws on a relative or malformed string before the window
         /// is usable.
         /// </summary>
-        public WebViewWindow(ChildWindow Iparent, string tokenId, string url)
+        public WebViewWindow(ChildWindow parent, string tokenId, string url)
         {
             InitializeComponent();
-            moParentView = Iparent;
+            moParentView = parent;
             moUri = new Uri(url);
             stdParams = new Dictionary<string, string>();
             stdParams["tokenId"] = tokenId;	
@@ -53,12 +53,12 @@ namespace FensaTec.UI
 
         internal string GetTitle()
         {
-            return fensaTecText;
+            return title;
         }
 
         internal void SetTitle(string value)
         {
-            fensaTecText = value;
+            title = value;
         }
 
         internal ChildWindow GetOwner()
@@ -83,17 +83,17 @@ namespace FensaTec.UI
 
         public bool IsPurchaseComplete()
         {
-            return mbLogin;
+            return mbPurchaseComplete;
         }
 
         public void SetPurchaseComplete(bool value)
         {
-            mbLogin = value;
+            mbPurchaseComplete = value;
         }
 
         public bool IsCloseSuppressed()
         {
-            return mbAllowFensaTecCallBack;
+            return mbCloseSuppressed;
         }
    
         /// <summary>
@@ -102,7 +102,7 @@ namespace FensaTec.UI
         /// </summary>
         protected override void OnOpened()
         {
-            TitleText.Text = fensaTecText;
+            TitleText.Text = title;
             HostText.Text = moUri.Host;
             Browser.Navigate(moUri);
             Browser.Navigating += new EventHandler<NavigatingEventArgs>(webBrowser1_Navigating);
@@ -115,7 +115,7 @@ namespace FensaTec.UI
         /// </summary>
         protected override void OnClosed(EventArgs e)
         {
-            if (AllowFensaTecCallBack())
+            if (IsCloseSuppressed())
             {
                  Focus();
                  SetCloseSuppressed(false);
@@ -296,14 +296,9 @@ namespace FensaTec.UI
         }
         #endregion
 
-        public bool AllowFensaTecCallBack()
-        {
-            return mbAllowFensaTecCallBack;
-        }
-
         public void SetCloseSuppressed(bool value)
         {
-            mbAllowFensaTecCallBack = value;
+            mbCloseSuppressed = value;
         }
 
         /// <summary>
