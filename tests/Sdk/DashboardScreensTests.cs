@@ -119,7 +119,7 @@ namespace Tests.Sdk
             Assert.Equal("parent@example.com", ParentalControl.GetInstance().ParentEmail);
 
             // The server accepts the setup, then gives the parental status back.
-            Reply(limit, "client_UploadStringCompleted2", new JObject { [StringLookup.Lookup(1289528434)] = new JObject() }.ToString());
+            Reply(limit, "LimitChangeCompleted", new JObject { [StringLookup.Lookup(1289528434)] = new JObject() }.ToString());
             var status = new JObject
             {
                 [StringLookup.Lookup(1289520380)] = "parent@example.com",
@@ -127,7 +127,7 @@ namespace Tests.Sdk
                 [StringLookup.Lookup(1289520279)] = "5000",
                 [StringLookup.Lookup(1289521762)] = "0"
             };
-            Reply(limit, "client_UploadStringCompleted3", new JObject { [StringLookup.Lookup(1289528434)] = new JObject { [StringLookup.Lookup(1289521692)] = status, [StringLookup.Lookup(1289522138)] = string.Empty } }.ToString());
+            Reply(limit, "ParentalStatusCompleted", new JObject { [StringLookup.Lookup(1289528434)] = new JObject { [StringLookup.Lookup(1289521692)] = status, [StringLookup.Lookup(1289522138)] = string.Empty } }.ToString());
             Assert.Equal("parent@example.com", FensaTecAPI.GetSharedInstance().ParentUser.Email);
         }
 

@@ -270,7 +270,7 @@ namespace FensaTec.UI
                 if (myUser.Email != null && myUser.Email != String.Empty)
                 {
                     clientValues = new Dictionary<string, string>();
-                    clientValues["Current_Pin"] = oldPinPasswordBox.Password;
+                    clientValues[AppConstants.PARAMETER_PIN_KEY] = oldPinPasswordBox.Password;
                     clientValues["New_PCpin"] = newPinPasswordBox.Password;
                     clientValues["displaySuppressions"] = "0";
 

@@ -26,7 +26,7 @@ namespace FensaTec.UI
     internal sealed partial class ChangeRecoveryEmail : ChildWindow, IFocusTracker
     {
         /// <summary>
-        /// Kept so a cancelled upload can be resent from client_UploadStringCompleted2 with the
+        /// Kept so a cancelled upload can be resent from RecoveryEmailCompleted with the
         /// same PIN and e-mail.
         /// </summary>
         private Dictionary<string, string> clientValues;
@@ -63,12 +63,12 @@ namespace FensaTec.UI
         /// Tells OnClosing the dialog left on purpose, so it must not reopen the previous screen;
         /// OnClosing resets it to false every time.
         /// </summary>
-        private bool isClosingPopup = false;
+        private bool completed = false;
         /// <summary>
         /// Set when the PIN box or either e-mail box gets focus and cleared when the second e-mail
         /// box loses focus or ClearInputFocus runs; while set, cancel only releases focus.
         /// </summary>
-        private bool isBusy = false;
+        private bool focusLocked = false;
 
         internal string GetPendingEmail()
         {
@@ -82,22 +82,22 @@ namespace FensaTec.UI
 
         public bool IsFocusLocked()
         {
-            return isBusy;
+            return focusLocked;
         }
 
         public void SetFocusLocked(bool value)
         {
-            isBusy = value;
+            focusLocked = value;
         }
 
         public bool IsCompleted()
         {
-            return isClosingPopup;
+            return completed;
         }
 
         public void SetCompleted(bool value)
         {
-            isClosingPopup = value;
+            completed = value;
         }
 
         /// <summary>
@@ -255,11 +255,11 @@ namespace FensaTec.UI
                 {
 
                     clientValues = new Dictionary<string, string>();
-                    clientValues["Current_Pin"] = oldPinPasswordBox.Password;
+                    clientValues[AppConstants.PARAMETER_PIN_KEY] = oldPinPasswordBox.Password;
                     clientValues["Recovery_Email"] = emailTextBox1.Text;
                     clientValues["displaySuppressions"] = "0";
                     ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28,
-                                             clientValues, new UploadStringCompletedEventHandler(client_UploadStringCompleted2),
+                                             clientValues, new UploadStringCompletedEventHandler(RecoveryEmailCompleted),
                                              new UploadProgressChangedEventHandler(client_UploadProgressChanged));
                 }
                 else
@@ -328,7 +328,7 @@ namespace FensaTec.UI
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="System.Net.UploadStringCompletedEventArgs"/> instance containing the event data.</param>
-        private void client_UploadStringCompleted2(object sender, System.Net.UploadStringCompletedEventArgs e)
+        private void RecoveryEmailCompleted(object sender, System.Net.UploadStringCompletedEventArgs e)
         {
             // Set before the error check, so every reply, even a cancelled one that is resent,
             // marks the dialog as finished; a later close does not reopen the previous screen.
@@ -356,7 +356,7 @@ namespace FensaTec.UI
                 if (e.Cancelled)
                 {
                     ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28,
-                                                clientValues, new UploadStringCompletedEventHandler(client_UploadStringCompleted2),
+                                                clientValues, new UploadStringCompletedEventHandler(RecoveryEmailCompleted),
                                                 new UploadProgressChangedEventHandler(client_UploadProgressChanged));
                 }
                 else

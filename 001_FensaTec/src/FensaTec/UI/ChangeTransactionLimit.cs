@@ -92,12 +92,12 @@ namespace FensaTec.UI
         /// <summary>
         /// Indicates whether the password box has focus.
         /// </summary>
-        private bool isHardwareKeyboardInUse;
+        private bool pinFocused;
 
         /// <summary>
         /// Indicates whether a limit change has been submitted.
         /// </summary>
-        private bool inStateOrTransition;
+        private bool submitting;
 
         /// <summary>
         /// The form data.
@@ -107,7 +107,7 @@ namespace FensaTec.UI
         /// <summary>
         /// The monthly spending limits.
         /// </summary>
-        private string[] LimitPicker = new string[]
+        private string[] monthlyLimits = new string[]
         {
             "None",
             StringLookup.Lookup(1289520288),
@@ -180,7 +180,7 @@ namespace FensaTec.UI
         /// <value>Gets whether a limit change has been submitted.</value>
         public bool IsSubmitting()
         {
-            return inStateOrTransition;
+            return submitting;
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace FensaTec.UI
         /// <param name="value">Whether a limit change has been submitted.</param>
         public void SetSubmitting(bool value)
         {
-            inStateOrTransition = value;
+            submitting = value;
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace FensaTec.UI
         /// <value>Gets whether the password box has focus.</value>
         public bool IsPinFocused()
         {
-            return isHardwareKeyboardInUse;
+            return pinFocused;
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace FensaTec.UI
         /// <param name="value">Whether the password box has focus.</param>
         public void SetPinFocused(bool value)
         {
-            isHardwareKeyboardInUse = value;
+            pinFocused = value;
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace FensaTec.UI
         {
             // The source list is rebuilt on every open, so any earlier selection in the picker is
             // not kept between openings.
-            this.AmountPicker.ItemsSource = ToStringList(this.LimitPicker);
+            this.AmountPicker.ItemsSource = ToStringList(this.monthlyLimits);
 
             // A parent user with a non-empty email is treated as already set up and must confirm
             // with the parent password; otherwise the screen acts as a step in the setup flow and
@@ -244,7 +244,7 @@ namespace FensaTec.UI
             // Only a Child Window on the window stack sets the ApplicationBar.            
             if (FensaTecAPI.GetSharedInstance().windowStack.Contains(this))
             {
-                ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = (IApplicationBar)changeTransactionLimitBar;
+                ((PhoneApplicationPage)FensaTecAPI.Client).ApplicationBar = changeTransactionLimitBar;
             }            
                         
             // The password box is cleared on each open so that a password typed on an earlier
@@ -388,7 +388,7 @@ namespace FensaTec.UI
 
                     // The parent password is sent only when it is not empty; the limit goes in
                     // cents as a string.
-                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28, requestParams, client_UploadStringCompleted2, client_UploadProgressChanged);
+                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28, requestParams, LimitChangeCompleted, client_UploadProgressChanged);
                 }
                 else
                 {
@@ -412,7 +412,7 @@ namespace FensaTec.UI
                     { "LanguageCode"    , "en-US" }
                 };
 
-                ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28, requestParams, client_UploadStringCompleted2, client_UploadProgressChanged);
+                ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28, requestParams, LimitChangeCompleted, client_UploadProgressChanged);
             }
         }
 
@@ -472,7 +472,7 @@ namespace FensaTec.UI
         /// <summary>
         /// Handles the response to the limit change, including automatic retries.
         /// </summary>
-        void client_UploadStringCompleted2(object sender, UploadStringCompletedEventArgs e)
+        void LimitChangeCompleted(object sender, UploadStringCompletedEventArgs e)
         {
             // Make Progress Indicator invisible
             ProgressBar.Visibility = System.Windows.Visibility.Collapsed;
@@ -487,9 +487,9 @@ namespace FensaTec.UI
                     FensaTecAPI.GetSharedInstance().CloseFensaTecScreen(null);
 
                     // After a successful change the screen closes and the parental control status
-                    // is fetched again, so the dashboard shown in client_UploadStringCompleted3
+                    // is fetched again, so the dashboard shown in ParentalStatusCompleted
                     // reflects the new state.
-                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint27, new Dictionary<string, string>(), client_UploadStringCompleted3, client_UploadProgressChanged);
+                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint27, new Dictionary<string, string>(), ParentalStatusCompleted, client_UploadProgressChanged);
                 }
                 else
                 {   // Close up FensaTec and go back to app screen
@@ -505,7 +505,7 @@ namespace FensaTec.UI
                 if (e.Cancelled)
                 {
                     // When Cancelled is True, Result is always null
-                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28, requestParams, client_UploadStringCompleted2, client_UploadProgressChanged);
+                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28, requestParams, LimitChangeCompleted, client_UploadProgressChanged);
                 }
                 else
                 {
@@ -521,7 +521,7 @@ namespace FensaTec.UI
         /// Handles the reloaded parental control status. On success it copies the email and status
         /// into the parent user and opens the dashboard.
         /// </summary>
-        void client_UploadStringCompleted3(object sender, UploadStringCompletedEventArgs e)
+        void ParentalStatusCompleted(object sender, UploadStringCompletedEventArgs e)
         {
             if (e.Error == null)
             {
@@ -548,7 +548,7 @@ namespace FensaTec.UI
                 if (e.Cancelled)
                 {
                     // When Cancelled is True, Result is always null
-                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint27, new Dictionary<string, string>(), client_UploadStringCompleted3, null);
+                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint27, new Dictionary<string, string>(), ParentalStatusCompleted, null);
                 }
                 else
                 {

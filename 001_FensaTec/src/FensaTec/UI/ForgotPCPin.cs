@@ -81,7 +81,7 @@ namespace FensaTec.UI
             }
 
             // Request the parent email used
-            ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint23, new Dictionary<string, string>(), client_UploadStringCompleted2, client_UploadProgressChanged);
+            ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint23, new Dictionary<string, string>(), ParentEmailCompleted, client_UploadProgressChanged);
 
         }
         #endregion
@@ -138,7 +138,7 @@ namespace FensaTec.UI
         /// Handles the email lookup. On success the text comes from the shared parent user, which
         /// is expected to be updated when HandleUploadCompleted processes the response.
         /// </summary>
-        void client_UploadStringCompleted2(object sender, UploadStringCompletedEventArgs e)
+        void ParentEmailCompleted(object sender, UploadStringCompletedEventArgs e)
         {
             // Make Progress Indicator invisible
             ProgressBar.Visibility = System.Windows.Visibility.Collapsed;
@@ -165,7 +165,7 @@ namespace FensaTec.UI
                 if (e.Cancelled)
                 {
                     // When Cancelled is True, Result is always null
-                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint23, new Dictionary<string, string>(), client_UploadStringCompleted2, client_UploadProgressChanged);
+                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint23, new Dictionary<string, string>(), ParentEmailCompleted, client_UploadProgressChanged);
                 }
                 else
                 {

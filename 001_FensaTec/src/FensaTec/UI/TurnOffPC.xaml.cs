@@ -60,12 +60,12 @@ namespace FensaTec.UI
         /// </summary>
         public bool IsPinFocused()
         {
-            return IgnoreBackButton;
+            return pinFocused;
         }
 
         public void SetPinFocused(bool focused)
         {
-            IgnoreBackButton = focused;
+            pinFocused = focused;
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace FensaTec.UI
 
                  ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28,
                  postActionParams,
-                 new UploadStringCompletedEventHandler(client_UploadStringCompleted2),
+                 new UploadStringCompletedEventHandler(TurnOffCompleted),
                  new UploadProgressChangedEventHandler(client_UploadProgressChanged));
 
              }
@@ -198,7 +198,7 @@ namespace FensaTec.UI
         /// On success parental control is taken as off. ParentUser is replaced with a new User
         /// before the dashboard opens, so setSettings sees no email and leaves the checkbox clear.
         /// </summary>
-        void client_UploadStringCompleted2(object sender, UploadStringCompletedEventArgs e)
+        void TurnOffCompleted(object sender, UploadStringCompletedEventArgs e)
         {
 
             // Hidden before the result is checked, so every outcome removes the progress bar,
@@ -231,7 +231,7 @@ namespace FensaTec.UI
                 {
                    ServiceHelper.UploadWithRetry(SecureConfig.ApiEndpoint28,
                    postActionParams,
-                   new UploadStringCompletedEventHandler(client_UploadStringCompleted2),
+                   new UploadStringCompletedEventHandler(TurnOffCompleted),
                    new UploadProgressChangedEventHandler(client_UploadProgressChanged));
 
                 }
@@ -310,7 +310,7 @@ namespace FensaTec.UI
         private ApplicationBar theAppBar; // IsMenuEnabled="False" IsVisible="True"
         private ApplicationBarIconButton okayBtn;
         private ApplicationBarIconButton cancelBtn;
-        private bool IgnoreBackButton;
+        private bool pinFocused;
         private string note;
 
         #endregion
