@@ -4,7 +4,7 @@ internal sealed class NumberFormatter
 {
     internal static string FormatPercent(double amount)
     {
-        return string.Format(StringLookup.Lookup(1289529458), StringLookup.Lookup(1289529414), (double)((double)amount / (double)100));
+        return string.Format(StringLookup.Lookup(1289529458), StringLookup.Lookup(1289529414), amount / 100);
     }
 
     internal static string FormatCurrency(double amount)

@@ -268,7 +268,7 @@ internal sealed class ResponseParser
                         transaction.CurrencyPrefix = (string)items[index][StringLookup.Lookup(1289521913)][StringLookup.Lookup(1289521805)];
                         transaction.CurrencySuffix = (string)items[index][StringLookup.Lookup(1289521913)][StringLookup.Lookup(1289521811)];
                         transaction.PaymentMethod = (string)items[index][StringLookup.Lookup(1289521598)];
-                        transaction.PurchaseDate = ServiceHelper.FromUnixTime((double)int.Parse((string)items[index][StringLookup.Lookup(1289521538)]));
+                        transaction.PurchaseDate = ServiceHelper.FromUnixTime(int.Parse((string)items[index][StringLookup.Lookup(1289521538)]));
                         
                         transactions.Add(transaction);
                     }

@@ -25,45 +25,45 @@ internal sealed class ServiceHelper
     {
         try
         {
-            var asyWebClient = new ApiClient2();
-            asyWebClient.PostSignedAsync(url, dic);
+            var webClient = new ApiClient2();
+            webClient.PostSignedAsync(url, dic);
             if (webResponseCompletedEvent != null)
             {
-                asyWebClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webResponseCompletedEvent);
+                webClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webResponseCompletedEvent);
             }
 
             if (webUploadProgressChangedEvent != null)
             {
-                asyWebClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webUploadProgressChangedEvent);
+                webClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webUploadProgressChangedEvent);
             }
         }
         catch (WebException)
         {
-            var asyWebClient = new ApiClient2();
-            asyWebClient.PostSignedAsync(url, dic);
+            var webClient = new ApiClient2();
+            webClient.PostSignedAsync(url, dic);
             if (webResponseCompletedEvent != null)
             {
-                asyWebClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webResponseCompletedEvent);
+                webClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webResponseCompletedEvent);
             }
             if (webUploadProgressChangedEvent != null)
             {
-                asyWebClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webUploadProgressChangedEvent);
+                webClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webUploadProgressChangedEvent);
             }
         }
     }
 
     internal static void UploadString(string url, Dictionary<string, string> dic, UploadStringCompletedEventHandler webResponseCompletedEvent, UploadProgressChangedEventHandler webUploadProgressChangedEvent)
     {
-        var asyWebClient = new ApiClient2();
-        asyWebClient.PostWithDefaultsAsync(url, dic);
+        var webClient = new ApiClient2();
+        webClient.PostWithDefaultsAsync(url, dic);
         if (webResponseCompletedEvent != null)
         {
-            asyWebClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webResponseCompletedEvent);
+            webClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webResponseCompletedEvent);
         }
 
         if (webUploadProgressChangedEvent != null)
         {
-            asyWebClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webUploadProgressChangedEvent);
+            webClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webUploadProgressChangedEvent);
         }
     }
 
@@ -71,12 +71,12 @@ internal sealed class ServiceHelper
     {
         try
         {
-            string jsonStringTmp = ResponseParser.GetResponseKey(jsonString);
-            if (jsonStringTmp == StringLookup.Lookup(1289528422))
+            string responseKey = ResponseParser.GetResponseKey(jsonString);
+            if (responseKey == StringLookup.Lookup(1289528422))
             {
                 return ResponseParser.ParseError(jsonString);
             }
-            else if (jsonStringTmp == StringLookup.Lookup(1289528434))
+            else if (responseKey == StringLookup.Lookup(1289528434))
             {
                 return JObject.Parse(jsonString);
             }
@@ -206,8 +206,7 @@ internal sealed class ServiceHelper
 
                 if (jsonResult is Error)
                 {
-                    bool blIsInvalidPin = IsInvalidPin(((Error)jsonResult).ErrorCode);
-                    if (!blIsInvalidPin)
+                    if (!IsInvalidPin(((Error)jsonResult).ErrorCode))
                     {
                         MessageBox.Show(GetErrorMessage(((Error)jsonResult).ErrorCode));
                         return false;

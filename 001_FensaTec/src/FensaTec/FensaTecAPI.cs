@@ -27,9 +27,9 @@ namespace FensaTec
         private static string _application_id = string.Empty;
         private static string _product_id = string.Empty;
 
-        private static PaymentSession _activation_data;
+        private static PaymentSession _current_product;
 
-        private static string _defaultAssetName;
+        private static string _environment;
 
         private static IApplicationBar _applicationBar;
 
@@ -64,9 +64,8 @@ namespace FensaTec
 
         private void timer_Tick(object sender, EventArgs e)
         {
-            var datetimer = (System.Windows.Threading.DispatcherTimer)sender;
             isPurchaseModelVisible = false;
-            datetimer.Stop();
+            ((System.Windows.Threading.DispatcherTimer)sender).Stop();
         }
 
         #endregion Constructor
@@ -105,14 +104,14 @@ namespace FensaTec
 
         internal static PaymentSession CurrentProduct
         {
-            get { return _activation_data; }
-            set { _activation_data = value; }
+            get { return _current_product; }
+            set { _current_product = value; }
         }
 
         internal static string Environment
         {
-            get { return _defaultAssetName; }
-            set { _defaultAssetName = value; }
+            get { return _environment; }
+            set { _environment = value; }
         }
 
         internal static IApplicationBar ApplicationBar
@@ -159,7 +158,7 @@ namespace FensaTec
 
         #region Completion
 
-        private static volatile object lock1 = new object();
+        private static volatile object instanceLock = new object();
 
         #endregion  Completion
 
@@ -217,7 +216,7 @@ namespace FensaTec
 
                 if (firstStart)
                 {
-                    lock (lock1)
+                    lock (instanceLock)
                     {
                         if (_instance == null)
                             _instance = new FensaTecAPI();
@@ -239,7 +238,7 @@ namespace FensaTec
         {
             if (_instance == null)
             {
-                lock (lock1)
+                lock (instanceLock)
                 {
                     if (_instance == null)
                         _instance = new FensaTecAPI();
@@ -544,24 +543,24 @@ namespace FensaTec
                     SystemTray.IsVisible = true;
                 }
 
-                PurchaseStatus proces = PurchaseStatus.NON_PURCHASED;
+                PurchaseStatus purchaseStatus = PurchaseStatus.NON_PURCHASED;
 
                 switch (type)
                 {
                     case ResultType.SERVER_ERROR:
-                        proces = PurchaseStatus.NON_PURCHASED;
+                        purchaseStatus = PurchaseStatus.NON_PURCHASED;
                         break;
                     case ResultType.OK:
-                        proces = PurchaseStatus.PURCHASED;
+                        purchaseStatus = PurchaseStatus.PURCHASED;
                         break;
                     case ResultType.CLIENT_ERROR:
-                        proces = PurchaseStatus.NON_PURCHASED;
+                        purchaseStatus = PurchaseStatus.NON_PURCHASED;
                         break;
                 }
 
                 if (page != null && _fensatec_client != null)
                 {
-                    if (proces == PurchaseStatus.PURCHASED)
+                    if (purchaseStatus == PurchaseStatus.PURCHASED)
                     {
                         Client.PurchaseSuccessCallback(page.NavigationService, FensaTecAPI.ProductId, FensaTecAPI.successData);
                         FensaTecAPI.successData = string.Empty;

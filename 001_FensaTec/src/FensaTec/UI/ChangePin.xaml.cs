@@ -9,11 +9,11 @@ namespace FensaTec.UI
 {
     public partial class ChangePin : PhoneApplicationPage,IFensaTecUI
     {
-        IsolatedSettingsStore uFunctions;
+        IsolatedSettingsStore settingsManager;
         public ChangePin()
         {
             InitializeComponent();
-            uFunctions = IsolatedSettingsStore.GetInstance();
+            settingsManager = IsolatedSettingsStore.GetInstance();
         }
         #region Utility Functions
 
@@ -70,8 +70,8 @@ namespace FensaTec.UI
         {
             base.OnNavigatedTo(e);
             ResetPleaseWait();
-            uFunctions.SetValue("pin1", ServiceHelper.EncryptString(this.TextBoxPin.Password));
-            uFunctions.SetValue("pin2", ServiceHelper.EncryptString(this.TextBoxPin2.Password));
+            settingsManager.SetValue("pin1", ServiceHelper.EncryptString(this.TextBoxPin.Password));
+            settingsManager.SetValue("pin2", ServiceHelper.EncryptString(this.TextBoxPin2.Password));
         }
         
 
@@ -99,7 +99,7 @@ namespace FensaTec.UI
                 if (res)
                 {
                     Dictionary<string, string> dictReqPayLoad = new Dictionary<string, string>();
-                    dictReqPayLoad["pswd"] = this.TextBoxPin.Password;
+                    dictReqPayLoad[CommonConstants.AUTHN_CONNECTOR_PASSWORD] = this.TextBoxPin.Password;
                     // The RequestType query value picks which request is posted. If the key is
                     // missing or holds any other value, nothing is sent.
                     if (this.NavigationContext.QueryString.ContainsKey("RequestType"))

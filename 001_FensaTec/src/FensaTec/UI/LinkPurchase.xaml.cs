@@ -12,7 +12,7 @@ namespace FensaTec.UI
     {
         #region Member Variables
         private ApplicationBar linkPurchasePageAppBar;
-        private string message;
+        private string linkedEmail;
         private ChildWindow parentPage;
         #endregion
 
@@ -23,14 +23,14 @@ namespace FensaTec.UI
         internal LinkPurchase()
         {
             InitializeComponent();
-            ImplementControlEventHandlers();
+            ShowSandboxLogo();
         }
 
         internal LinkPurchase(ChildWindow parent)
         {
             InitializeComponent();
             this.parentPage = parent;
-            ImplementControlEventHandlers();
+            ShowSandboxLogo();
 
             CreateLinkPurchaseAppBar();
         }
@@ -39,12 +39,12 @@ namespace FensaTec.UI
         #region Member Variable Getters and Setters
         internal string GetLinkedEmail()
         {
-            return this.message;
+            return this.linkedEmail;
         }
 
-        internal void SetLinkedEmail(string message)
+        internal void SetLinkedEmail(string linkedEmail)
         {
-            this.message = message;
+            this.linkedEmail = linkedEmail;
         }
 
         internal ChildWindow GetParentWindow()
@@ -59,7 +59,7 @@ namespace FensaTec.UI
         #endregion
 
         #region Page Event Handlers
-        private void ImplementControlEventHandlers()
+        private void ShowSandboxLogo()
         {
             if (FensaTecAPI.Environment == Environment.SANDBOX.ToString())
             {
