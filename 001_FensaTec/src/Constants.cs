@@ -72,7 +72,7 @@ internal static class Constants
     /// <summary>
     /// The terms page the TOS screen shows, and the headers its browser sends with it.
     /// </summary>
-    internal static readonly string AgeUrl = SecureConfig.ApiEndpoint19;
+    internal static readonly string TermsUrl = SecureConfig.ApiEndpoint19;
     internal static readonly string AdditionalHeaders = HEADER_Params_DeviceId + ": " + ServiceHelper.GetDeviceId() + "\r\n";
 
     /// <summary>
@@ -84,7 +84,7 @@ internal static class Constants
     internal const string OperatorInDebtPayRedirect = "operatorpay/indebt";
     internal const string ClientErrorPath = "clienterror";
     internal const string PayPalCancelRedirect = "paypal/cancel";
-    internal const string passthroughparameterakceptedbyapp = "passthrough";
+    internal const string PassthroughParameter = "passthrough";
 
     #endregion Pages
 }

@@ -19,7 +19,7 @@ namespace FensaTec.UI
 
         private void webBrowser1_Loaded(object sender, RoutedEventArgs e)
         {
-            this.webBrowser1.Navigate(new System.Uri(Constants.AgeUrl, System.UriKind.Absolute), null, Constants.AdditionalHeaders);
+            this.webBrowser1.Navigate(new System.Uri(Constants.TermsUrl, System.UriKind.Absolute), null, Constants.AdditionalHeaders);
         }
 
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)

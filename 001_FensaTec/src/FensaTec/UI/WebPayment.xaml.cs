@@ -99,7 +99,7 @@ namespace FensaTec.UI
                         if (this.NavigationContext.QueryString.ContainsKey("MPAYPAL"))
                         {
                             string passthrough = this.NavigationContext.QueryString["MPAYPAL"];
-                            uri += "&" + Constants.passthroughparameterakceptedbyapp + "=" + System.Net.HttpUtility.UrlEncode(passthrough);
+                            uri += "&" + Constants.PassthroughParameter + "=" + System.Net.HttpUtility.UrlEncode(passthrough);
                             webBrowser1.IsScriptEnabled = false;
                             this.webpaymenthtmlpageheaderText.Text = GeneralResources.FensaTec_WebPay_PayPal_Heading;
                         }
