@@ -10,7 +10,7 @@ internal sealed partial class BrowserDetector
     /// </summary>
     private static Dictionary<Regex, BrowserKind> s_patterns;
     private BrowserKind m_kind;
-    private string m_userAgent;
+    private string m_lastAddress;
 
     /// <summary>
     /// Entry order matters: Detect takes the first matching entry, so a broad pattern placed early
@@ -42,14 +42,14 @@ internal sealed partial class BrowserDetector
         s_patterns[new Regex(StringResolver.LookupString(-1662084719))] = BrowserKind.Other;
     }
 
-    public string GetUserAgent()
+    public string GetLastAddress()
     {
-        return m_userAgent;
+        return m_lastAddress;
     }
 
-    private void SetUserAgent(string userAgent)
+    private void SetLastAddress(string address)
     {
-        m_userAgent = userAgent;
+        m_lastAddress = address;
     }
 
     /// <summary>
@@ -66,15 +66,15 @@ internal sealed partial class BrowserDetector
     }
 
     /// <summary>
-    /// Resets to Unknown first, so a user agent matching no pattern never keeps a previous result.
+    /// Resets to Unknown first, so an address matching no pattern never keeps a previous result.
     /// </summary>
-    public void Detect(string userAgent)
+    public void Detect(string address)
     {
-        SetUserAgent(userAgent);
+        SetLastAddress(address);
         m_kind = BrowserKind.Unknown;
         foreach (KeyValuePair<Regex, BrowserKind> pattern in s_patterns)
         {
-            if (!pattern.Key.Match(userAgent).Success)
+            if (!pattern.Key.Match(address).Success)
             {
                 continue;
             }
@@ -88,7 +88,7 @@ internal sealed partial class BrowserDetector
     /// <summary>
     /// Call after Detect; before that the kind is its default value.
     /// </summary>
-    public string BuildUserAgent()
+    public string GetResumeAddress()
     {
         switch (m_kind)
         {

@@ -32,31 +32,31 @@ sealed class NativeMenuController
     }
 
     // Associate an action name with a button, and add the button to the managed set of buttons.
-    public void RegisterButton(NativeMenuButton button, string actionName)
+    public void RegisterButton(NativeMenuButton button, string path)
     {
         if (m_Buttons.ContainsKey(button))
         {
             throw new InvalidOperationException(StringResolver.LookupString(-1662083674));
         }
-        ButtonEntry imgs = new ButtonEntry();
-        imgs.Button = button;
+        ButtonEntry entry = new ButtonEntry();
+        entry.Button = button;
 
-        imgs.Text = actionName;
-        imgs.State = MenuButtonState.Normal;
-        imgs.imageUris = new string[typeof(MenuButtonState).GetFields().Length];
+        entry.Path = path;
+        entry.State = MenuButtonState.Normal;
+        entry.imageUris = new string[typeof(MenuButtonState).GetFields().Length];
 
-        imgs.index = m_Buttons.Count;
-        m_Buttons[button] = imgs;
+        entry.index = m_Buttons.Count;
+        m_Buttons[button] = entry;
         // hook tap event for reporting changes back to the game.
         button.Tap += button_Tap;
     }
 
     public void SetButtonContent(NativeMenuButton button, string menuText, string normalImage, string highlightedImage, string disabledImage)
     {
-        ButtonEntry imgs = m_Buttons[button];
-        imgs.imageUris[(int)MenuButtonState.Normal] = normalImage;
-        imgs.imageUris[(int)MenuButtonState.Highlighted] = highlightedImage;
-        imgs.imageUris[(int)MenuButtonState.Disabled] = disabledImage;
+        ButtonEntry entry = m_Buttons[button];
+        entry.imageUris[(int)MenuButtonState.Normal] = normalImage;
+        entry.imageUris[(int)MenuButtonState.Highlighted] = highlightedImage;
+        entry.imageUris[(int)MenuButtonState.Disabled] = disabledImage;
         button.MenuText = menuText;
         SetButtonImage(button, m_Buttons[button].State);
     }
@@ -78,11 +78,11 @@ sealed class NativeMenuController
         SetButtonImage(m_highlightedButton, MenuButtonState.Highlighted);
     }
 
-    public void SelectButtonByIndex(int order)
+    public void SelectButtonByIndex(int index)
     {
         foreach (ButtonEntry button in m_Buttons.Values)
         {
-            if (button.index == order)
+            if (button.index == index)
             {
                 SelectButton(button.Button);
                 break;
@@ -98,14 +98,14 @@ sealed class NativeMenuController
     }
 
     // Switch a button between its normal and disabled image
-    public void SetButtonHighlighted(NativeMenuButton button, bool isVisible)
+    public void SetButtonEnabled(NativeMenuButton button, bool isEnabled)
     {
         if (!m_Buttons.ContainsKey(button))
         {
             throw new InvalidOperationException(StringResolver.LookupString(-1662083994));
         }
 
-        SetButtonImage(button, isVisible ? MenuButtonState.Normal : MenuButtonState.Disabled);
+        SetButtonImage(button, isEnabled ? MenuButtonState.Normal : MenuButtonState.Disabled);
     }
 
     private void SetButtonImage(NativeMenuButton button, MenuButtonState state)
@@ -126,23 +126,23 @@ sealed class NativeMenuController
         {
             case MenuButtonState.Normal:
             case MenuButtonState.Highlighted:
-                m_buttonTapHandler(this, m_Buttons[button].Text);                 
+                m_buttonTapHandler(this, m_Buttons[button].Path);                 
                 break;
         }
     }
 
     public void SetAllButtonsEnabled(bool isEnabled)
     {
-        foreach (ButtonEntry trailer in m_Buttons.Values)
+        foreach (ButtonEntry entry in m_Buttons.Values)
         {
-            ((System.Windows.Controls.Control)trailer.Button).IsEnabled = isEnabled;
+            entry.Button.IsEnabled = isEnabled;
         }
     }
 
     private sealed class ButtonEntry
     {
         public NativeMenuButton Button;
-        public string Text;
+        public string Path;
         public MenuButtonState State;
         public string[] imageUris;
         public int index;

@@ -30,7 +30,7 @@ namespace Tests.App
         [Fact]
         public void ATapOpensTheButtonsPathUnlessTheButtonIsDisabled()
         {
-            controller.SetButtonHighlighted(first, false);
+            controller.SetButtonEnabled(first, false);
             Device.Tap(first);
             Device.Tap(second);
             controller.SelectButtonByIndex(1);

@@ -46,7 +46,7 @@ namespace BRIRETO.platform1.xaml
             {
                 Owner.Dispatcher.BeginInvoke(() =>
                 {
-                    Owner.phoneIndicator.Text = TargetUrl;
+                    Owner.phoneIndicator.Text = IndicatorText;
                     Owner.phoneIndicator.IsVisible = true;
                 });
             }

@@ -28,7 +28,7 @@ namespace BRIRETO.platform1.xaml {
     public partial class BrowserPage : PhoneApplicationPage, IFensaTec
     {
         // ***********************
-        // STATIC MemberS
+        // STATIC MEMBERS
         // ***********************
         private static bool needNetworkRetry = false;
         /// <summary>
@@ -38,7 +38,7 @@ namespace BRIRETO.platform1.xaml {
         private static BrowserPage ThisBrowserPageInstance;
 
         // ***********************
-        // INSTANCE MemberS
+        // INSTANCE MEMBERS
         // ***********************
         private int browserFailuresCount;
         /// <summary>
@@ -48,7 +48,7 @@ namespace BRIRETO.platform1.xaml {
         private NativeMenuController buttonsManager;
         private Storyboard animationStoryboard;
         private ProgressIndicator phoneIndicator;
-        private Timer heartBeatTimer;
+        private Timer progressTimer;
         private Timer networkRetryTimer;
         /// <summary>
         /// Start of the current network wait; CheckNetworkRetry gives up waiting 10 seconds after
@@ -59,10 +59,10 @@ namespace BRIRETO.platform1.xaml {
         /// True while the page is disabled for lack of network; it also blocks back navigation away
         /// from the page.
         /// </summary>
-        private bool playOverlayShown;
+        private bool networkUnavailable;
 
         // ***********************
-        // STATIC FUNCTioNS
+        // STATIC FUNCTIONS
         // ***********************
         private static BrowserPage getInstance()
         {
@@ -94,7 +94,7 @@ namespace BRIRETO.platform1.xaml {
             lock (typeof(BrowserPage))
             {
                 if (getInstance() != null)
-                    getInstance().PurchaseSucceededDialog_OnCompleted();
+                    getInstance().ReloadPage();
             }
         }
 
@@ -113,7 +113,7 @@ namespace BRIRETO.platform1.xaml {
         /// </summary>
         private static void OnPurchasedProductsReceived(ServerResponse response)
         {
-            if ((int)response.GetHttpStatusCode() == 200)
+            if (response.GetHttpStatusCode() == HttpStatusCode.OK)
             {
                 Regex productsRegexMatcher = new Regex(StringResolver.LookupString(-1662089314));
                 Match productsMatch = productsRegexMatcher.Match(response.GetResponseString());
@@ -133,11 +133,11 @@ namespace BRIRETO.platform1.xaml {
         }
 
         // ***********************
-        // INSTANCE FUNCTioNS
+        // INSTANCE FUNCTIONS
         // ***********************
         public BrowserPage()
         {
-            // Fades the browser in from transparent; ShowPlayButtonsDefault resets opacity to 0
+            // Fades the browser in from transparent; HideBrowser resets opacity to 0
             // before each navigation so the fade runs again on load.
             DoubleAnimation animationFade;
 
@@ -148,14 +148,14 @@ namespace BRIRETO.platform1.xaml {
             browserFailuresCount = 0;
             // The Phone Progress Indicator
             phoneIndicator = new ProgressIndicator();
-            // Indeterminate with no text; StartHeartBeatTimer supplies the text when the indicator
+            // Indeterminate with no text; StartProgressTimer supplies the text when the indicator
             // is shown.
             phoneIndicator.IsIndeterminate = true;
             phoneIndicator.Text = string.Empty;
             SystemTray.SetProgressIndicator(this, phoneIndicator);
             // HideLoadingIndicator only hides the indicator when a timer exists, so this null
             // means nothing to hide yet.
-            heartBeatTimer = null;
+            progressTimer = null;
             // ButtonsManager
             buttonsManager = new NativeMenuController(browserHost, onButtonClick);
             // Menu background image
@@ -240,7 +240,7 @@ namespace BRIRETO.platform1.xaml {
                 return;
             }
 
-            if (BrowserDetector.GetInstance().GetUserAgent() == null)
+            if (BrowserDetector.GetInstance().GetLastAddress() == null)
             {
                 BackendClient.CheckSessionState(OnSessionChecked);
                 return;
@@ -258,7 +258,7 @@ namespace BRIRETO.platform1.xaml {
                 }
                 else
                 {
-                    PurchaseSucceededDialog_OnCompleted();
+                    ReloadPage();
                 }
             }
         }
@@ -268,10 +268,10 @@ namespace BRIRETO.platform1.xaml {
         /// </summary>
         private void HandleNetworkConnectionAvailability(bool isAvailable)
         {
-            if (playOverlayShown == !isAvailable)
+            if (networkUnavailable == !isAvailable)
                 return;
 
-            playOverlayShown = !isAvailable;
+            networkUnavailable = !isAvailable;
             browser.IsEnabled = isAvailable;
             buttonsManager.SetAllButtonsEnabled(isAvailable);
 
@@ -279,7 +279,7 @@ namespace BRIRETO.platform1.xaml {
             {
                 // While offline the browser and menu are disabled and the progress indicator shows
                 // the offline text.
-                StartHeartBeatTimer(LocalizedStrings.GetString(StringResolver.LookupString(-1662089957)));
+                StartProgressTimer(LocalizedStrings.GetString(StringResolver.LookupString(-1662089957)));
                 return;
             }
 
@@ -306,7 +306,7 @@ namespace BRIRETO.platform1.xaml {
             if (NetworkInterface.GetIsNetworkAvailable() || (DateTime.Now - retryStartTime).TotalSeconds >= 10.0)
             {
                 HandleNetworkConnectionAvailability(true);
-                PurchaseSucceededDialog_OnCompleted();
+                ReloadPage();
                 return;
             }
 
@@ -380,8 +380,7 @@ namespace BRIRETO.platform1.xaml {
             TrackingReporter.ReportTracking();
 
             // Listen For Notifications
-            PushChannel pushChannel = PushChannel.GetInstance();
-            pushChannel.AddChannelUriUpdated(new EventHandler<NotificationChannelUriEventArgs>(Notification_ChannelUriChanged));
+            PushChannel.GetInstance().AddChannelUriUpdated(new EventHandler<NotificationChannelUriEventArgs>(Notification_ChannelUriChanged));
             // The channel may already have an address from before subscribing, so it is handled
             // here once instead of waiting for a change event.
             if (PushChannel.GetInstance().GetChannelUri() != null)
@@ -401,7 +400,7 @@ namespace BRIRETO.platform1.xaml {
 
         private void Notification_ChannelUriChanged(object sender, NotificationChannelUriEventArgs e)
         {
-            UriChangeState executionInfo = new UriChangeState();
+            UriChangeState channelUriState = new UriChangeState();
 
             // Called with null arguments from InitializeFirstRun; it reads the channel itself
             // instead of the event data.
@@ -410,15 +409,15 @@ namespace BRIRETO.platform1.xaml {
                 return;
             }
 
-            executionInfo.CurrentUri = PushChannel.GetInstance().GetChannelUri().AbsoluteUri;
+            channelUriState.CurrentUri = PushChannel.GetInstance().GetChannelUri().AbsoluteUri;
 
             string cachedUri = ActivationStore.GetInstance().GetCachedPushNotificationUri();
             // Sends the address only when it differs from the cached one, avoiding a server update
             // on every start.
-            if (executionInfo.CurrentUri != cachedUri)
+            if (channelUriState.CurrentUri != cachedUri)
             {
                 // Notifications channel URI changed, we need to update it on the server
-                Dispatcher.BeginInvoke(new Action(executionInfo.Submit));
+                Dispatcher.BeginInvoke(new Action(channelUriState.Submit));
             }
         }
 
@@ -443,15 +442,15 @@ namespace BRIRETO.platform1.xaml {
             Dispatcher.BeginInvoke(new Action(failureInfo.Report));
         }
 
-        private void PurchaseSucceededDialog_OnCompleted()
+        private void ReloadPage()
         {
-            ShowPlayButtonsDefault();
+            HideBrowser();
 
             // Resumes the last saved address when there is one, else opens the portal start page.
-            if (BrowserDetector.GetInstance().GetUserAgent() != null)
+            if (BrowserDetector.GetInstance().GetLastAddress() != null)
             {
                 // Load from the last URL accessed
-                NavigateBrowser(BrowserDetector.GetInstance().GetUserAgent());
+                NavigateBrowser(BrowserDetector.GetInstance().GetLastAddress());
             }
             else
             {
@@ -462,7 +461,7 @@ namespace BRIRETO.platform1.xaml {
         private void NavigateBrowser(string url)
         {
             // Hides the browser until LoadCompleted fades it back in.
-            ShowPlayButtonsDefault();
+            HideBrowser();
             url = BackendClient.ResolveUrl(url);
             BackendClient.SetAlternateHost(false);
             browser.Navigate(new Uri(url));
@@ -476,12 +475,12 @@ namespace BRIRETO.platform1.xaml {
         private bool OnNavigatingFrom_PreventNavigationToInappropriatePlace()
         {
             // Blocks leaving while offline.
-            if (playOverlayShown)
+            if (networkUnavailable)
             {
                 return true;
             }
 
-            string lastWebAddress = BrowserDetector.GetInstance().BuildUserAgent();
+            string lastWebAddress = BrowserDetector.GetInstance().GetResumeAddress();
             if (lastWebAddress != null)
             {
                 NavigateBrowser(lastWebAddress);
@@ -582,9 +581,9 @@ namespace BRIRETO.platform1.xaml {
                 }
             }
 
-            ShowPlayButtonsDefault();
+            HideBrowser();
             // An empty text shows the indicator without a message while the page loads.
-            StartHeartBeatTimer(string.Empty);
+            StartProgressTimer(string.Empty);
         }
 
         /// <summary>
@@ -642,7 +641,7 @@ namespace BRIRETO.platform1.xaml {
 
         private void browser_LoadCompleted(object sender, NavigationEventArgs e)
         {
-            ShowPlayButtonsLoading();
+            FadeInBrowser();
             HideLoadingIndicator();
         }
 
@@ -653,8 +652,8 @@ namespace BRIRETO.platform1.xaml {
 
         private void RefreshButtonsFromScriptNotify(string args)
         {
-            // Page script sends "?name=value&name=value"; each pair sets visibility, a highlight,
-            // a badge count or the selected button.
+            // Page script sends "?name=value&name=value"; each pair sets visibility, an enabled
+            // state, a badge count or the selected button.
             string[] queryParams = args.TrimStart(new char[] { '?' }).Split(new char[] { '&' });
             foreach (string param in queryParams)
             {
@@ -672,23 +671,23 @@ namespace BRIRETO.platform1.xaml {
                 }
                 else if (paramName == StringResolver.LookupString(-1662090049))
                 {
-                    buttonsManager.SetButtonHighlighted(firstMenuButton, paramValue == StringResolver.LookupString(-1662090041));
+                    buttonsManager.SetButtonEnabled(firstMenuButton, paramValue == StringResolver.LookupString(-1662090041));
                 }
                 else if (paramName == StringResolver.LookupString(-1662090058))
                 {
-                    buttonsManager.SetButtonHighlighted(secondMenuButton, paramValue == StringResolver.LookupString(-1662090041));
+                    buttonsManager.SetButtonEnabled(secondMenuButton, paramValue == StringResolver.LookupString(-1662090041));
                 }
                 else if (paramName == StringResolver.LookupString(-1662090067))
                 {
-                    buttonsManager.SetButtonHighlighted(thirdMenuButton, paramValue == StringResolver.LookupString(-1662090041));
+                    buttonsManager.SetButtonEnabled(thirdMenuButton, paramValue == StringResolver.LookupString(-1662090041));
                 }
                 else if (paramName == StringResolver.LookupString(-1662090076))
                 {
-                    buttonsManager.SetButtonHighlighted(fourthMenuButton, paramValue == StringResolver.LookupString(-1662090041));
+                    buttonsManager.SetButtonEnabled(fourthMenuButton, paramValue == StringResolver.LookupString(-1662090041));
                 }
                 else if (paramName == StringResolver.LookupString(-1662090085))
                 {
-                    buttonsManager.SetButtonHighlighted(fifthMenuButton, paramValue == StringResolver.LookupString(-1662090041));
+                    buttonsManager.SetButtonEnabled(fifthMenuButton, paramValue == StringResolver.LookupString(-1662090041));
                 }
                 else if (paramName == StringResolver.LookupString(-1662090094))
                 {
@@ -714,38 +713,37 @@ namespace BRIRETO.platform1.xaml {
                 {
                     // Script numbers buttons from 1; the controller takes a zero based index, so 3
                     // selects the third button.
-                    int button = Convert.ToInt32(paramValue) - 1;
-                    buttonsManager.SelectButtonByIndex(button);
+                    buttonsManager.SelectButtonByIndex(Convert.ToInt32(paramValue) - 1);
                 }
             }
         }
 
-        private void StartHeartBeatTimer(string indicatorText)
+        private void StartProgressTimer(string indicatorText)
         {
             ProgressTimerState timerState = new ProgressTimerState();
-            timerState.TargetUrl = indicatorText;
+            timerState.IndicatorText = indicatorText;
             timerState.Owner = this;
             // A timer of an earlier navigation that has not fired yet is stopped first.
-            if (heartBeatTimer != null)
-                heartBeatTimer.Dispose();
+            if (progressTimer != null)
+                progressTimer.Dispose();
             // One shot one second after start, so quick loads never show the indicator.
-            heartBeatTimer = new Timer(timerState.OnTick, null, 1000, Timeout.Infinite);
+            progressTimer = new Timer(timerState.OnTick, null, 1000, Timeout.Infinite);
         }
 
         private void HideLoadingIndicator()
         {
             // Disposed only, not cleared: later calls dispose it again and hide the indicator
             // again.
-            if (heartBeatTimer != null)
+            if (progressTimer != null)
             {
                 // Stop the progress timer
-                heartBeatTimer.Dispose();
+                progressTimer.Dispose();
                 // Hide the progress indicator
                 phoneIndicator.IsVisible = false;
             }
         }
 
-        private void ShowPlayButtonsLoading()
+        private void FadeInBrowser()
         {
             // Runs the fade only when the browser was hidden.
             if (browser.Opacity < 1.0)
@@ -754,7 +752,7 @@ namespace BRIRETO.platform1.xaml {
             }
         }
 
-        private void ShowPlayButtonsDefault()
+        private void HideBrowser()
         {
             if (browser.Opacity > 0.0)
             {
@@ -783,7 +781,7 @@ namespace BRIRETO.platform1.xaml {
         private sealed partial class ProgressTimerState
         {
             public BrowserPage Owner;
-            public string TargetUrl;
+            public string IndicatorText;
         }
     }
 }
