@@ -42,20 +42,17 @@ static class TrackingReporter
         url = url + StringResolver.LookupString(-1662083898) + VersionReader.GetExecutingVersion().ToString(3);
         url = url + StringResolver.LookupString(-1662083914) + ActivationStore.GetInstance().GetAPIKey();
         url = url + StringResolver.LookupString(-1662083932) + ActivationStore.GetInstance().GetDocKey();
-        Uri uri = new Uri(url);
-        string method = StringResolver.LookupString(-1662083949);
-        string body = string.Empty;
-        Action<ServerResponse> onComplete = (ServerResponse request) =>
+        Action<ServerResponse> onComplete = (ServerResponse response) =>
             {
-                if (request.GetHttpStatusCode() == HttpStatusCode.OK)
+                if (response.GetHttpStatusCode() == HttpStatusCode.OK)
                 {
-                    if (request.GetResponseString().Trim().Equals(StringResolver.LookupString(-1662083960)))
+                    if (response.GetResponseString().Trim().Equals(StringResolver.LookupString(-1662083960)))
                     {
                         ActivationStore.GetInstance().SetOptIn(true);
                         ActivationStore.GetInstance().TrackCompleted();
                     }
                 }
             };
-        ServerResponse.Create(uri, method, body, onComplete);
+        ServerResponse.Create(new Uri(url), StringResolver.LookupString(-1662083949), string.Empty, onComplete);
     }
 }

@@ -38,75 +38,73 @@ static class DebugUploader
     [Conditional("DEBUG")]
     public static void UploadToDebugServer(string logfile)
     {
-        Socket a = GetSocket(StringResolver.LookupString(-1662088447), 2593);
-        if (a == null)
+        Socket socket = GetSocket(StringResolver.LookupString(-1662088447), 2593);
+        if (socket == null)
             return;
-        IsolatedStorageFile pIso = IsolatedStorageFile.GetUserStoreForApplication();
-        String[] fileNames = pIso.GetFileNames();
-        IsolatedStorageFileStream mStream = pIso.OpenFile(logfile, FileMode.Open);
+        IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+        IsolatedStorageFileStream fileStream = store.OpenFile(logfile, FileMode.Open);
         Byte[] buffer;
         List<Byte> bufferList = new List<byte>();
         bufferList.AddRange(Encoding.UTF8.GetBytes(logfile));
         bufferList.Add(0);
         buffer = bufferList.ToArray();
-        SendBytes(a, buffer, buffer.Length);
+        SendBytes(socket, buffer, buffer.Length);
         buffer = new byte[1024];
-        while (mStream.Position < mStream.Length)
+        while (fileStream.Position < fileStream.Length)
         {
-            int length = mStream.Read(buffer, 0, (int)Math.Min(mStream.Length - mStream.Position, 1024));
-            SendBytes(a, buffer, length);
+            int length = fileStream.Read(buffer, 0, (int)Math.Min(fileStream.Length - fileStream.Position, 1024));
+            SendBytes(socket, buffer, length);
         }
-        a.Close();
-        mStream.Close();
+        socket.Close();
+        fileStream.Close();
     }
 
     private static Socket GetSocket(string host, int port)
     {
-        Socket S;
-        DnsEndPoint P;
-        SocketAsyncEventArgs Event;
-        ManualResetEvent mr = new ManualResetEvent(false);
+        Socket socket;
+        DnsEndPoint endPoint;
+        SocketAsyncEventArgs connectArgs;
+        ManualResetEvent connected = new ManualResetEvent(false);
 
-        P = new DnsEndPoint(host, port);
-        S = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        endPoint = new DnsEndPoint(host, port);
+        socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
-        Event = new SocketAsyncEventArgs();
-        Event.RemoteEndPoint = P;
-        Event.Completed += (object sender, SocketAsyncEventArgs e) =>
+        connectArgs = new SocketAsyncEventArgs();
+        connectArgs.RemoteEndPoint = endPoint;
+        connectArgs.Completed += (object sender, SocketAsyncEventArgs e) =>
             {
-                mr.Set();
+                connected.Set();
             };
-        mr.Reset();
-        S.ConnectAsync(Event);
-        if (mr.WaitOne(5000))
+        connected.Reset();
+        socket.ConnectAsync(connectArgs);
+        if (connected.WaitOne(5000))
         {
-            return S;
+            return socket;
         }
         else
         {
-            S.Dispose();
+            socket.Dispose();
             return null;
         }
     }
 
-    private static void SendBytes(Socket sock, byte[] b, int length)
+    private static void SendBytes(Socket sock, byte[] bytes, int length)
     {
-        ManualResetEvent mr;
-        EventHandler<SocketAsyncEventArgs> ev = null;
-        mr = new ManualResetEvent(false);
+        ManualResetEvent sent;
+        sent = new ManualResetEvent(false);
         if (sock != null)
         {
-            SocketAsyncEventArgs Tx = new SocketAsyncEventArgs();
-            Tx.RemoteEndPoint = sock.RemoteEndPoint;
-            Tx.UserToken = null;
-            Tx.Completed += ev ?? (ev = (object sender, SocketAsyncEventArgs e) =>
+            SocketAsyncEventArgs sendArgs = new SocketAsyncEventArgs();
+            sendArgs.RemoteEndPoint = sock.RemoteEndPoint;
+            sendArgs.UserToken = null;
+            sendArgs.Completed += (object sender, SocketAsyncEventArgs e) =>
             {
-                mr.Set();
-            });
-            Tx.SetBuffer(b, 0, length);
-            mr.Reset();
-            sock.SendAsync(Tx);
-            if (!mr.WaitOne(5000))
+                sent.Set();
+            };
+            sendArgs.SetBuffer(bytes, 0, length);
+            sent.Reset();
+            sock.SendAsync(sendArgs);
+            if (!sent.WaitOne(5000))
                 throw new Exception(StringResolver.LookupString(-1662088210));
         }
     }

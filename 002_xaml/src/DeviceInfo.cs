@@ -44,8 +44,7 @@ static class DeviceInfo
     public static string GetHexDeviceId()
     {
         byte[] udid = (byte[])DeviceExtendedProperties.GetValue(StringResolver.LookupString(-1662083209));
-        string uid = IntValToHexString(udid[0]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[1]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[2]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[3]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[4]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[5]);
-        return uid;
+        return IntValToHexString(udid[0]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[1]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[2]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[3]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[4]) + StringResolver.LookupString(-1662090952) + IntValToHexString(udid[5]);
     }
 
     /// <summary>

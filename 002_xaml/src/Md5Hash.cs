@@ -40,16 +40,16 @@ internal sealed class Md5Hash
     /// <summary>
     /// Compute MD5 hash string out of input byte array. 
     /// </summary>
-    /// <param name="text">Array for md5 hash generation. Cannot be <c>NULL</c></param>
+    /// <param name="bytes">Array for md5 hash generation. Cannot be <c>NULL</c></param>
     /// <returns>HEX-encoded MD5 hash of the array.</returns>
-    public static string ToHexString(byte[] text)
+    public static string ComputeHashHex(byte[] bytes)
     {
-        if (text == null)
+        if (bytes == null)
         {
             throw new ArgumentNullException(StringResolver.LookupString(-1662087663), StringResolver.LookupString(-1662087675));
         }
 
-        string s = BitConverter.ToString(ComputeHashBytes(text));
+        string s = BitConverter.ToString(ComputeHashBytes(bytes));
         // Removes the separators BitConverter.ToString places between hex pairs.
         s = s.Replace(StringResolver.LookupString(-1662090952), String.Empty);
 
@@ -75,7 +75,7 @@ internal sealed class Md5Hash
         }
 
         byte[] buffer = encoding.GetBytes(text);
-        return ToHexString(buffer);
+        return ComputeHashHex(buffer);
     }
 
     /// <summary>

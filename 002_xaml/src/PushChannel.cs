@@ -76,29 +76,29 @@ sealed class PushChannel
         // exception, the instance may hold no channel.
         return _instance;
     }
-    public void AddChannelUriUpdated(EventHandler<NotificationChannelUriEventArgs> e)
+    public void AddChannelUriUpdated(EventHandler<NotificationChannelUriEventArgs> handler)
     {
-        EventHandler<NotificationChannelUriEventArgs> _inst = _channelUriUpdated;
-        EventHandler<NotificationChannelUriEventArgs> _previous;
+        EventHandler<NotificationChannelUriEventArgs> current = _channelUriUpdated;
+        EventHandler<NotificationChannelUriEventArgs> previous;
         // Lock-free add: retries until no other thread has replaced the delegate between the read
         // and the swap.
         do{
-            _previous = _inst;
-            EventHandler<NotificationChannelUriEventArgs> _new = (EventHandler<NotificationChannelUriEventArgs>)System.Delegate.Combine(_previous, e);
-            _inst = System.Threading.Interlocked.CompareExchange(ref _channelUriUpdated, _new, _previous);
-        }while(_inst != _previous);
+            previous = current;
+            EventHandler<NotificationChannelUriEventArgs> updated = (EventHandler<NotificationChannelUriEventArgs>)System.Delegate.Combine(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref _channelUriUpdated, updated, previous);
+        }while(current != previous);
     }
-    public void RemoveChannelUriUpdated(EventHandler<NotificationChannelUriEventArgs> e)
+    public void RemoveChannelUriUpdated(EventHandler<NotificationChannelUriEventArgs> handler)
     {
-        EventHandler<NotificationChannelUriEventArgs> _inst = _channelUriUpdated;
-        EventHandler<NotificationChannelUriEventArgs> _previous;
+        EventHandler<NotificationChannelUriEventArgs> current = _channelUriUpdated;
+        EventHandler<NotificationChannelUriEventArgs> previous;
         // Same compare-and-swap retry as the add. Removing a handler that was never added leaves
         // the list unchanged.
         do{
-            _previous = _inst;
-            EventHandler<NotificationChannelUriEventArgs> _new = (EventHandler<NotificationChannelUriEventArgs>)System.Delegate.Remove(_previous, e);
-            _inst = System.Threading.Interlocked.CompareExchange(ref _channelUriUpdated, _new, _previous);
-        }while(_inst != _previous);
+            previous = current;
+            EventHandler<NotificationChannelUriEventArgs> updated = (EventHandler<NotificationChannelUriEventArgs>)System.Delegate.Remove(previous, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref _channelUriUpdated, updated, previous);
+        }while(current != previous);
     }
     private void Channel_ChannelUriUpdated(object sender, NotificationChannelUriEventArgs e)
     {

@@ -11,7 +11,7 @@ internal sealed class UserAgentRetriever
 {
     private Panel m_panel;
     private Action<string> m_callback;
-    private WebBrowser m_userAgentRetriever;
+    private WebBrowser m_browser;
 
     private UserAgentRetriever(Panel panel, Action<string> callback)
     {
@@ -19,13 +19,13 @@ internal sealed class UserAgentRetriever
         m_callback = callback;
         // The control must be added to the panel's visual tree, or Loaded never fires and nothing
         // is navigated.
-        m_userAgentRetriever = new WebBrowser();
+        m_browser = new WebBrowser();
         // Script must run so the page can call back and raise ScriptNotify.
-        m_userAgentRetriever.IsScriptEnabled = true;
-        m_userAgentRetriever.Visibility = Visibility.Collapsed;
-        m_userAgentRetriever.Loaded += new RoutedEventHandler(m_userAgentRetriever_Loaded);
-        m_userAgentRetriever.ScriptNotify += new EventHandler<NotifyEventArgs>(m_userAgentRetriever_ScriptNotify);
-        m_panel.Children.Add(m_userAgentRetriever);
+        m_browser.IsScriptEnabled = true;
+        m_browser.Visibility = Visibility.Collapsed;
+        m_browser.Loaded += new RoutedEventHandler(m_browser_Loaded);
+        m_browser.ScriptNotify += new EventHandler<NotifyEventArgs>(m_browser_ScriptNotify);
+        m_panel.Children.Add(m_browser);
     }
 
     public static UserAgentRetriever Create(Panel panel, Action<string> callback)
@@ -33,21 +33,21 @@ internal sealed class UserAgentRetriever
         return new UserAgentRetriever(panel, callback);
     }
 
-    private void m_userAgentRetriever_Loaded(object sender, RoutedEventArgs args)
+    private void m_browser_Loaded(object sender, RoutedEventArgs args)
     {
-        m_userAgentRetriever.NavigateToString(StringResolver.LookupString(-1662089617));
+        m_browser.NavigateToString(StringResolver.LookupString(-1662089617));
     }
 
-    private void m_userAgentRetriever_ScriptNotify(object sender, NotifyEventArgs args)
+    private void m_browser_ScriptNotify(object sender, NotifyEventArgs args)
     {
         // The callback is optional; the web view is still torn down when none is given.
-        if ((object)m_callback != null)
+        if (m_callback != null)
         {
             m_callback(args.Value);
         }
 
         // Removed after the first notification, so only the first value reported is used.
-        m_panel.Children.Remove(m_userAgentRetriever);
-        m_userAgentRetriever = null;
+        m_panel.Children.Remove(m_browser);
+        m_browser = null;
     }
 }

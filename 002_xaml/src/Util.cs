@@ -521,44 +521,43 @@ internal static class VisualTreeHelperEx
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> Ancestors<T>(this System.Windows.DependencyObject element)
     {
-        // Cast does not convert here; Where has already kept only elements that are T.
-        return element.Ancestors().Where(AncestorFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.Ancestors().Where(AncestorFilter<T>);
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> Descendants<T>(this System.Windows.DependencyObject element)
     {
-        return element.Descendants().Where(DescendantFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.Descendants().Where(DescendantFilter<T>);
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> Children<T>(this System.Windows.DependencyObject element)
     {
-        return element.Children().Where(ChildFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.Children().Where(ChildFilter<T>);
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> Siblings<T>(this System.Windows.DependencyObject element)
     {
-        return element.Siblings().Where(SiblingFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.Siblings().Where(SiblingFilter<T>);
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> PreviousSiblings<T>(this System.Windows.DependencyObject element)
     {
-        return element.PreviousSiblings().Where(PreviousSiblingFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.PreviousSiblings().Where(PreviousSiblingFilter<T>);
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> NextSiblings<T>(this System.Windows.DependencyObject element)
     {
-        return element.NextSiblings().Where(NextSiblingFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.NextSiblings().Where(NextSiblingFilter<T>);
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> TreeWalk<T>(this System.Windows.DependencyObject element)
     {
-        return element.TreeWalk().Where(TreeWalkFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.TreeWalk().Where(TreeWalkFilter<T>);
     }
 
     public static System.Collections.Generic.IEnumerable<System.Windows.DependencyObject> ParentChain<T>(this System.Windows.DependencyObject element)
     {
         // Includes element itself when it is T, then ancestors from nearest outward.
-        return element.ParentChain().Where(ParentChainFilter<T>).Cast<System.Windows.DependencyObject>();
+        return element.ParentChain().Where(ParentChainFilter<T>);
     }
 
     private static bool AncestorFilter<T>(System.Windows.DependencyObject element)

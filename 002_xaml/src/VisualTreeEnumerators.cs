@@ -9,10 +9,10 @@ static class VisualTreeEnumerators
     /// are removed. Nothing runs until the result is enumerated, so a null selector result only
     /// throws at that point.
     /// </summary>
-    private static IEnumerable<DependencyObject> Flatten(this IEnumerable<DependencyObject> items, Func<DependencyObject, IEnumerable<DependencyObject>> function)
+    private static IEnumerable<DependencyObject> Flatten(this IEnumerable<DependencyObject> items, Func<DependencyObject, IEnumerable<DependencyObject>> selector)
     {
         foreach (DependencyObject item in items)
-            foreach (DependencyObject child in function(item))
+            foreach (DependencyObject child in selector(item))
                 yield return child;
     }
 
@@ -20,10 +20,10 @@ static class VisualTreeEnumerators
     /// Same walk, but keeps only results of type T. The sequence is still typed as
     /// DependencyObject, so callers must cast.
     /// </summary>
-    public static IEnumerable<DependencyObject> Flatten<T>(this IEnumerable<DependencyObject> items, Func<DependencyObject, IEnumerable<DependencyObject>> function) where T : DependencyObject
+    public static IEnumerable<DependencyObject> Flatten<T>(this IEnumerable<DependencyObject> items, Func<DependencyObject, IEnumerable<DependencyObject>> selector) where T : DependencyObject
     {
         foreach (DependencyObject item in items)
-            foreach (DependencyObject child in function(item))
+            foreach (DependencyObject child in selector(item))
                 if (child is T)
                     yield return child;
     }
